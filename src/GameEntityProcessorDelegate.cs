@@ -1,0 +1,4 @@
+/// <summary>
+/// Applies an action to one entity and returns nothing.
+/// </summary>
+public delegate void GameEntityProcessorDelegate(GameEntity Entity);

@@ -1,0 +1,11 @@
+using Zenmevel.AIW2.Core;
+using Zenmevel.Universal;
+
+/// <summary>
+/// Says whether an exo exit is ignored: never, always, or only in the "not only condition" case.
+/// </summary>
+public enum IgnoreExoExitType {
+    DoNotIgnore,
+    CompletelyIgnore,
+    IgnoreIfExitingNotOnlyCondition,
+}

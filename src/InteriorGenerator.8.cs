@@ -1,0 +1,528 @@
+using System;
+using System.Collections.Generic;
+
+public partial class InteriorGenerator
+{
+	public void SetBotSpots(int BotSpotsEasy, int MaximumAddedEasy, int TotalEasy, string Spacer1, int BotSpotsMedium, int MaximumAddedMedium, int TotalMedium, string Spacer2, int BotSpotsHard, int MaximumAddedHard, int TotalHard, string Spacer3, int BotSpotsExpert, int MaximumAddedExpert, int TotalExpert)
+	{
+		switch (CurrentDifficulty)
+		{
+		case GeneralDifficulty.Medium:
+		case GeneralDifficulty.Hard:
+		case GeneralDifficulty.Expert:
+			// Medium, Hard and Expert all read the Medium inputs; the Hard and Expert arguments
+			// are never used. Each count is scaled to 75 percent with integer division, so 10
+			// becomes 7 and 1 becomes 0.
+			NumberOfBotSpotsPriorToDistance = BotSpotsMedium * 75 / 100;
+			MaximumAddedBotSpotsForDistance = MaximumAddedMedium * 75 / 100;
+			NumberOfBotSpotsToReduceToAfterAllAdding = TotalMedium * 75 / 100;
+			break;
+		default:
+			// Any difficulty not listed above, Easy included, takes the Easy inputs at the same 75
+			// percent scale.
+			NumberOfBotSpotsPriorToDistance = BotSpotsEasy * 75 / 100;
+			MaximumAddedBotSpotsForDistance = MaximumAddedEasy * 75 / 100;
+			NumberOfBotSpotsToReduceToAfterAllAdding = TotalEasy * 75 / 100;
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Resets per-generation state so the next level starts empty. Neighbour links are nulled
+	/// before the lists are cleared, so cells still held elsewhere keep no links into the old grid.
+	/// </summary>
+	public void CleanUpAllOldData()
+	{
+		workingCells.Clear();
+		workingCells2.Clear();
+		for (int i = 0; i < MapGrid.Count; i++)
+		{
+			ChunkScriptStampCell item = MapGrid[i];
+			item.CellAbove = null;
+			item.CellBelow = null;
+			item.CellToLeft = null;
+			item.CellToRight = null;
+		}
+		// oldMapGrid, CellsByGroup and CellsByGroupCopy may still be unset on the first run, so
+		// each is checked for null before use.
+		if (oldMapGrid != null)
+		{
+			for (int j = 0; j < oldMapGrid.Count; j++)
+			{
+				ChunkScriptStampCell item2 = oldMapGrid[j];
+				item2.CellAbove = null;
+				item2.CellBelow = null;
+				item2.CellToLeft = null;
+				item2.CellToRight = null;
+			}
+			oldMapGrid.Clear();
+		}
+		MapGridIndexesByRow.Clear();
+		if (CellsByGroup != null)
+		{
+			CellsByGroup.Clear();
+		}
+		if (CellsByGroupCopy != null)
+		{
+			CellsByGroupCopy.Clear();
+		}
+	}
+
+	private MersenneTwister InitializeRandom(int RandomSeed)
+	{
+		return new MersenneTwister(RandomSeed);
+	}
+
+	/// <summary>
+	/// Snapshots each cell's Variable into WorkingVariable, so a later pass can see which tiles
+	/// changed in between.
+	/// </summary>
+	private void MarkAllTileTypes()
+	{
+		for (int i = 0; i < MapGrid.Count; i++)
+		{
+			ChunkScriptStampCell item = MapGrid[i];
+			item.WorkingVariable = item.Variable;
+		}
+	}
+
+	/// <summary>
+	/// Any cell whose Variable differs from the snapshot is set to the given variable, and every
+	/// snapshot is then cleared. MarkAllTileTypes must run first, or unmarked cells with a non-null
+	/// Variable all count as changed.
+	/// </summary>
+	private void ClearAllMarkedTileTypesAndSetAnyChangedToVariable(ChunkScriptVariable VariableToSetOnChanged)
+	{
+		for (int i = 0; i < MapGrid.Count; i++)
+		{
+			ChunkScriptStampCell chunkScriptStampCell = MapGrid[i];
+			if (chunkScriptStampCell.WorkingVariable != chunkScriptStampCell.Variable)
+			{
+				chunkScriptStampCell.Variable = VariableToSetOnChanged;
+			}
+			chunkScriptStampCell.WorkingVariable = null;
+		}
+	}
+
+	/// <summary>
+	/// Collects solid wall tiles that touch solid wall, then keeps only those within 3 rows of the
+	/// largest Y found. If the largest Y is 20, rows 17 to 20 stay. With no match, workingCells
+	/// ends up empty.
+	/// </summary>
+	private void FindLowestSolidWallTilesNotAdjacentToSolidWall()
+	{
+		workingCells.Clear();
+		int num = 0;
+		for (int i = 0; i < MapGrid.Count; i++)
+		{
+			ChunkScriptStampCell chunkScriptStampCell = MapGrid[i];
+			if (TileMatches(chunkScriptStampCell, SolidWall) && TileAdjacentTo(chunkScriptStampCell, SolidWall) && TileAdjacentTo(chunkScriptStampCell, SolidWall))
+			{
+				workingCells.Add(chunkScriptStampCell);
+				if (chunkScriptStampCell.Y > num)
+				{
+					num = chunkScriptStampCell.Y;
+				}
+			}
+		}
+		// Walks backwards so RemoveAt does not shift the indices still to be visited.
+		for (int num2 = workingCells.Count - 1; num2 >= 0; num2--)
+		{
+			if (workingCells[num2].Y < num - 3)
+			{
+				workingCells.RemoveAt(num2);
+			}
+		}
+	}
+
+	private void AddLinesCrossHatch(int xLinesToAddEvery, int yLinesToAddEvery, int xLinesScale, int yLinesScale, MersenneTwister MapRandom)
+	{
+		AddLinesCrossHatchX(xLinesToAddEvery, xLinesScale, MapRandom);
+		AddLinesCrossHatchY(yLinesToAddEvery, yLinesScale, MapRandom);
+	}
+
+	private void AddLinesCrossHatchX(int xLinesToAddEvery, int xLinesScale, MersenneTwister MapRandom)
+	{
+		// A step or width of zero or less would give no lines, or with a zero step loop forever,
+		// so nothing is drawn.
+		if (xLinesToAddEvery <= 0 || xLinesScale <= 0)
+		{
+			return;
+		}
+		// Lines start at one step in from the edge, never at 0. With step 8 and scale 2 on width
+		// 20, columns 8, 9, 16 and 17 become wall. i + j can reach past CurrentWidth.
+		for (int i = xLinesToAddEvery; i < CurrentWidth; i += xLinesToAddEvery)
+		{
+			for (int j = 0; j < xLinesScale; j++)
+			{
+				SetColumn(i + j, SolidWall, true);
+			}
+		}
+	}
+
+	private void AddLinesCrossHatchY(int yLinesToAddEvery, int yLinesScale, MersenneTwister MapRandom)
+	{
+		if (yLinesToAddEvery <= 0 || yLinesScale <= 0)
+		{
+			return;
+		}
+		for (int i = yLinesToAddEvery; i < CurrentHeight; i += yLinesToAddEvery)
+		{
+			for (int j = 0; j < yLinesScale; j++)
+			{
+				SetRow(i + j, SolidWall, true);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each round cuts at most one straight wall run, from one floor group toward another, then
+	/// regroups the floor. Rounds stop when one group is left, after 400 rounds, or after 5 rounds
+	/// in a row with no cut.
+	/// </summary>
+	private void CutStraightInternalPassagesToConnectallSubRooms(MersenneTwister MapRandom)
+	{
+		if (CellsByGroup == null)
+		{
+			CellsByGroup = new List<List<ChunkScriptStampCell>>();
+		}
+		CellsByGroup.Clear();
+		int num = 0;
+		int num2 = 0;
+		bool flag = false;
+		bool flag2;
+		do
+		{
+			num++;
+			SetContiguousTilesIntoGroups(EmptyFloor);
+			FourDirection fourDirection = FourDirection.North;
+			FourDirection fourDirection2 = FourDirection.North;
+			bool flag3 = false;
+			for (int i = 0; i < CellsByGroup.Count; i++)
+			{
+				List<ChunkScriptStampCell> list = CellsByGroup[i];
+				if (list == null)
+				{
+					continue;
+				}
+				// Each group starts at a random direction and tries all four in turn. It moves to
+				// the next group only after every direction has failed for every cell.
+				fourDirection2 = (fourDirection = (FourDirection)MapRandom.Next(0, 4));
+				flag3 = false;
+				while (!flag3)
+				{
+					// WorkingBool marks cells already tried in this direction, so it is reset for
+					// each new direction.
+					for (int j = 0; j < list.Count; j++)
+					{
+						list[j].WorkingBool = false;
+					}
+					ChunkScriptStampCell chunkScriptStampCell = FindNextUnusedCellInGroup(list, MapRandom.Next(0, list.Count));
+					while (chunkScriptStampCell != null)
+					{
+						switch (fourDirection2)
+						{
+						case FourDirection.North:
+						{
+							// A north cut needs a same-group floor tile beside the cell on the
+							// left or right, so the passage leaves from a side at least two wide.
+							// The line of wall above must also reach another group.
+							if ((!DoesTileMatchGroupNumber(chunkScriptStampCell, 1, 0, chunkScriptStampCell.GroupNumber) && !DoesTileMatchGroupNumber(chunkScriptStampCell, -1, 0, chunkScriptStampCell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 0, -1, 0, -1, chunkScriptStampCell.GroupNumber, SolidWall))
+							{
+								break;
+							}
+							flag3 = true;
+							ChunkScriptStampCell cellAbove = chunkScriptStampCell.CellAbove;
+							// Double-wide halls clear one side tile per step, left if it is wall,
+							// else right.
+							flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+							while (cellAbove != null && TileMatches(cellAbove, SolidWall))
+							{
+								cellAbove.Variable = EmptyFloor;
+								if (flag)
+								{
+									if (cellAbove.CellToLeft != null && TileMatches(cellAbove.CellToLeft, SolidWall))
+									{
+										cellAbove.CellToLeft.Variable = EmptyFloor;
+									}
+									else if (cellAbove.CellToRight != null && TileMatches(cellAbove.CellToRight, SolidWall))
+									{
+										cellAbove.CellToRight.Variable = EmptyFloor;
+									}
+								}
+								cellAbove = cellAbove.CellAbove;
+							}
+							break;
+						}
+						case FourDirection.South:
+							// DisallowSouthWallCuts and DisallowEastWallCuts turn off cuts in
+							// those directions. No flag is checked for North or West.
+							if (!DisallowSouthWallCuts)
+							{
+								if ((!DoesTileMatchGroupNumber(chunkScriptStampCell, 1, 0, chunkScriptStampCell.GroupNumber) && !DoesTileMatchGroupNumber(chunkScriptStampCell, -1, 0, chunkScriptStampCell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 0, 1, 0, 1, chunkScriptStampCell.GroupNumber, SolidWall))
+								{
+									break;
+								}
+								flag3 = true;
+								ChunkScriptStampCell cellBelow = chunkScriptStampCell.CellBelow;
+								flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+								while (cellBelow != null && TileMatches(cellBelow, SolidWall))
+								{
+									cellBelow.Variable = EmptyFloor;
+									if (flag)
+									{
+										if (cellBelow.CellToLeft != null && TileMatches(cellBelow.CellToLeft, SolidWall))
+										{
+											cellBelow.CellToLeft.Variable = EmptyFloor;
+										}
+										else if (cellBelow.CellToRight != null && TileMatches(cellBelow.CellToRight, SolidWall))
+										{
+											cellBelow.CellToRight.Variable = EmptyFloor;
+										}
+									}
+									cellBelow = cellBelow.CellBelow;
+								}
+							}
+							break;
+						case FourDirection.East:
+							if (!DisallowEastWallCuts)
+							{
+								if ((!DoesTileMatchGroupNumber(chunkScriptStampCell, 0, 1, chunkScriptStampCell.GroupNumber) && !DoesTileMatchGroupNumber(chunkScriptStampCell, 0, -1, chunkScriptStampCell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 1, 0, 1, 0, chunkScriptStampCell.GroupNumber, SolidWall) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 1, 1, 1, 0, chunkScriptStampCell.GroupNumber, SolidWall))
+								{
+									break;
+								}
+								flag3 = true;
+								ChunkScriptStampCell cellToRight = chunkScriptStampCell.CellToRight;
+								flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+								// Horizontal cuts also require the tile one row below to be wall,
+								// so the double-wide cut always clears that lower tile.
+								while (cellToRight != null && TileMatches(cellToRight, SolidWall) && TileMatches(cellToRight, 0, 1, SolidWall))
+								{
+									cellToRight.Variable = EmptyFloor;
+									if (flag)
+									{
+										GetTile(cellToRight, 0, 1).Variable = EmptyFloor;
+									}
+									cellToRight = cellToRight.CellToRight;
+								}
+							}
+							break;
+						case FourDirection.West:
+							if ((DoesTileMatchGroupNumber(chunkScriptStampCell, 0, 1, chunkScriptStampCell.GroupNumber) || DoesTileMatchGroupNumber(chunkScriptStampCell, 0, -1, chunkScriptStampCell.GroupNumber)) && TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, -1, 0, -1, 0, chunkScriptStampCell.GroupNumber, SolidWall) && TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, -1, 1, -1, 0, chunkScriptStampCell.GroupNumber, SolidWall))
+							{
+								flag3 = true;
+								ChunkScriptStampCell cellToLeft = chunkScriptStampCell.CellToLeft;
+								flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+								while (cellToLeft != null && TileMatches(cellToLeft, SolidWall) && TileMatches(cellToLeft, 0, 1, SolidWall))
+								{
+									cellToLeft.Variable = EmptyFloor;
+									if (flag)
+									{
+										GetTile(cellToLeft, 0, 1).Variable = EmptyFloor;
+									}
+									cellToLeft = cellToLeft.CellToLeft;
+								}
+							}
+							break;
+						}
+						if (flag3)
+						{
+							break;
+						}
+						chunkScriptStampCell.WorkingBool = true;
+						chunkScriptStampCell = FindNextUnusedCellInGroup(list, MapRandom.Next(0, list.Count));
+					}
+					if (flag3)
+					{
+						break;
+					}
+					fourDirection2++;
+					if (fourDirection2 == FourDirection.Length)
+					{
+						fourDirection2 = FourDirection.North;
+					}
+					if (fourDirection2 == fourDirection)
+					{
+						break;
+					}
+				}
+				if (flag3)
+				{
+					break;
+				}
+			}
+			if (flag3)
+			{
+				num2 = 0;
+			}
+			else
+			{
+				num2++;
+			}
+			SetContiguousTilesIntoGroups(EmptyFloor);
+			// The grouping is redone after the cut so the count reflects the join just made.
+			flag2 = CellsByGroup.Count > 1 && num < 400 && num2 < 5;
+		}
+		while (flag2);
+		ClearAllTileGroups();
+	}
+
+	/// <summary>
+	/// Joins the first two non-null floor groups with an L-shaped path between random cells in
+	/// each. It moves vertically until the rows match, then horizontally, turning every tile on the
+	/// way to floor, walls or not. The loop limits match the straight version.
+	/// </summary>
+	private void CutCrookedInternalPassagesToConnectallSubRooms(MersenneTwister MapRandom)
+	{
+		if (CellsByGroup == null)
+		{
+			CellsByGroup = new List<List<ChunkScriptStampCell>>();
+		}
+		CellsByGroup.Clear();
+		int num = 0;
+		int num2 = 0;
+		bool flag = false;
+		bool flag2 = false;
+		bool flag3;
+		do
+		{
+			num++;
+			SetContiguousTilesIntoGroups(EmptyFloor);
+			List<ChunkScriptStampCell> list = null;
+			List<ChunkScriptStampCell> list2 = null;
+			flag2 = false;
+			for (int i = 0; i < CellsByGroup.Count; i++)
+			{
+				if (CellsByGroup[i] == null)
+				{
+					continue;
+				}
+				if (list == null)
+				{
+					list = CellsByGroup[i];
+				}
+				else
+				{
+					list2 = CellsByGroup[i];
+				}
+				// Nothing is cut until a second group has been found. Later groups replace list2,
+				// but the loop breaks after the first cut.
+				if (list == null || list2 == null)
+				{
+					continue;
+				}
+				flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+				ChunkScriptStampCell chunkScriptStampCell = list[MapRandom.Next(0, list.Count)];
+				ChunkScriptStampCell chunkScriptStampCell2 = list2[MapRandom.Next(0, list2.Count)];
+				flag2 = false;
+				ChunkScriptStampCell chunkScriptStampCell3 = chunkScriptStampCell;
+				// The walk follows neighbour links and assumes they run unbroken between the two
+				// cells. A null link on the way would throw.
+				while (chunkScriptStampCell3 != chunkScriptStampCell2)
+				{
+					if (chunkScriptStampCell3.Y > chunkScriptStampCell2.Y)
+					{
+						chunkScriptStampCell3.Variable = EmptyFloor;
+						if (flag)
+						{
+							if (chunkScriptStampCell3.CellToLeft != null && TileMatches(chunkScriptStampCell3.CellToLeft, SolidWall))
+							{
+								chunkScriptStampCell3.CellToLeft.Variable = EmptyFloor;
+							}
+							else if (chunkScriptStampCell3.CellToRight != null && TileMatches(chunkScriptStampCell3.CellToRight, SolidWall))
+							{
+								chunkScriptStampCell3.CellToRight.Variable = EmptyFloor;
+							}
+						}
+						chunkScriptStampCell3 = chunkScriptStampCell3.CellAbove;
+						flag2 = true;
+					}
+					else if (chunkScriptStampCell3.Y < chunkScriptStampCell2.Y)
+					{
+						chunkScriptStampCell3.Variable = EmptyFloor;
+						if (flag)
+						{
+							if (chunkScriptStampCell3.CellToLeft != null && TileMatches(chunkScriptStampCell3.CellToLeft, SolidWall))
+							{
+								chunkScriptStampCell3.CellToLeft.Variable = EmptyFloor;
+							}
+							else if (chunkScriptStampCell3.CellToRight != null && TileMatches(chunkScriptStampCell3.CellToRight, SolidWall))
+							{
+								chunkScriptStampCell3.CellToRight.Variable = EmptyFloor;
+							}
+						}
+						chunkScriptStampCell3 = chunkScriptStampCell3.CellBelow;
+						flag2 = true;
+					}
+					else if (chunkScriptStampCell3.X < chunkScriptStampCell2.X)
+					{
+						chunkScriptStampCell3.Variable = EmptyFloor;
+						if (flag)
+						{
+							SetTile(chunkScriptStampCell3, 0, 1, EmptyFloor, true);
+						}
+						chunkScriptStampCell3 = chunkScriptStampCell3.CellToRight;
+						flag2 = true;
+					}
+					else
+					{
+						// Only reached when X and Y both match, so the walk stops here.
+						if (chunkScriptStampCell3.X <= chunkScriptStampCell2.X)
+						{
+							break;
+						}
+						chunkScriptStampCell3.Variable = EmptyFloor;
+						if (flag)
+						{
+							SetTile(chunkScriptStampCell3, 0, 1, EmptyFloor, true);
+						}
+						chunkScriptStampCell3 = chunkScriptStampCell3.CellToLeft;
+						flag2 = true;
+					}
+				}
+				if (flag2)
+				{
+					break;
+				}
+			}
+			if (flag2)
+			{
+				num2 = 0;
+			}
+			else
+			{
+				num2++;
+			}
+			SetContiguousTilesIntoGroups(EmptyFloor);
+			flag3 = CellsByGroup.Count > 1 && num < 400 && num2 < 5;
+		}
+		while (flag3);
+		ClearAllTileGroups();
+	}
+
+	/// <summary>
+	/// Returns the first cell without WorkingBool set, scanning from Index to the end and then
+	/// wrapping to the start. Returns null once every cell has been tried. Index must be within 0
+	/// to Cells.Count.
+	/// </summary>
+	private ChunkScriptStampCell FindNextUnusedCellInGroup(List<ChunkScriptStampCell> Cells, int Index)
+	{
+		for (int i = Index; i < Cells.Count; i++)
+		{
+			ChunkScriptStampCell chunkScriptStampCell = Cells[i];
+			if (!chunkScriptStampCell.WorkingBool)
+			{
+				return chunkScriptStampCell;
+			}
+		}
+		for (int j = 0; j < Index; j++)
+		{
+			ChunkScriptStampCell chunkScriptStampCell2 = Cells[j];
+			if (!chunkScriptStampCell2.WorkingBool)
+			{
+				return chunkScriptStampCell2;
+			}
+		}
+		return null;
+	}
+}

@@ -1,0 +1,10 @@
+using Zenmevel.AIW2.Core;
+
+/// <summary>
+/// Join mode: fill, weld, or no join.
+/// </summary>
+public enum Joins {
+    Fill,
+    Weld,
+    None,
+}

@@ -1,0 +1,33 @@
+using Zenmevel.AIW2.Core;
+using Zenmevel.Universal;
+
+/// <summary>
+/// The condition that wins a mission. The StandingNextTo members are met by proximity to an object,
+/// not by destroying it.
+/// </summary>
+public enum MissionVictoryConditionType {
+    None,
+
+    ReactorDestroyed,
+    AllEnemiesDestroyed,
+    InvincibleRobotControlComputerDestroyed,
+
+    AllBossesDestroyed,
+    StandingNextToArmory,
+    StandingNextToConstructionVehicle,
+    RobotCommandComputerDestroyed,
+    StandingNextToPartsFabricator,
+    StandingNextToScienceStation,
+    HostagesSaved,
+    RobotFabricationMachineDestroyed,
+    StandingNextToShieldworks,
+    StandingNextToReactorFabricator,
+    StandingNextToPropulsionLab,
+    LargeFuelDepotTankDestroyed,
+    StandingNextToBahamutDevice,
+
+    /// <summary>
+    /// Count sentinel; add new conditions before it.
+    /// </summary>
+    Length
+}

@@ -1,0 +1,121 @@
+/// <summary>
+/// Affix kinds come in blocks of four per stat, in the order Prefix_Minor, Prefix_Major,
+/// Suffix_Minor, Suffix_Major.
+/// </summary>
+public enum ModulePrefixOrSuffixType {
+    None,
+    Ammo_Prefix_Minor,
+    Ammo_Prefix_Major,
+    Ammo_Suffix_Minor,
+    Ammo_Suffix_Major,
+    AOE_Prefix_Minor,
+    AOE_Prefix_Major,
+    AOE_Suffix_Minor,
+    AOE_Suffix_Major,
+    StealthTotal_Prefix_Minor,
+    StealthTotal_Prefix_Major,
+    StealthTotal_Suffix_Minor,
+    StealthTotal_Suffix_Major,
+    /// <summary>
+    /// The reserved blocks keep their place so the four-per-stat grouping and all later values stay
+    /// fixed.
+    /// </summary>
+    Deprecated_DoNotReuse_1,
+    Deprecated_DoNotReuse_2,
+    Deprecated_DoNotReuse_3,
+    Deprecated_DoNotReuse_4,
+    AttackRange_Prefix_Minor,
+    AttackRange_Prefix_Major,
+    AttackRange_Suffix_Minor,
+    AttackRange_Suffix_Major,
+    SensorRange_Prefix_Minor,
+    SensorRange_Prefix_Major,
+    SensorRange_Suffix_Minor,
+    SensorRange_Suffix_Major,
+    MaxHealth_Prefix_Minor,
+    MaxHealth_Prefix_Major,
+    MaxHealth_Suffix_Minor,
+    MaxHealth_Suffix_Major,
+    Regen_Prefix_Minor,
+    Regen_Prefix_Major,
+    Regen_Suffix_Minor,
+    Regen_Suffix_Major,
+    Deprecated_DoNotReuse_5,
+    Deprecated_DoNotReuse_6,
+    Deprecated_DoNotReuse_7,
+    Deprecated_DoNotReuse_8,
+    DamageReduction_Prefix_Minor,
+    DamageReduction_Prefix_Major,
+    DamageReduction_Suffix_Minor,
+    DamageReduction_Suffix_Major,
+    AttackPower_Prefix_Minor,
+    AttackPower_Prefix_Major,
+    AttackPower_Suffix_Minor,
+    AttackPower_Suffix_Major,
+    Hacking_Prefix_Minor,
+    Hacking_Prefix_Major,
+    Hacking_Suffix_Minor,
+    Hacking_Suffix_Major,
+
+
+    /// <summary>
+    /// Power and exo-wide affixes follow the same four-member pattern as the blocks above.
+    /// </summary>
+    SystemPowerReduction_Prefix_Minor,
+    SystemPowerReduction_Prefix_Major,
+    SystemPowerReduction_Suffix_Minor,
+    SystemPowerReduction_Suffix_Major,
+    ExoAttackPower_Prefix_Minor,
+    ExoAttackPower_Prefix_Major,
+    ExoAttackPower_Suffix_Minor,
+    ExoAttackPower_Suffix_Major,
+    ExoShieldStats_Prefix_Minor,
+    ExoShieldStats_Prefix_Major,
+    ExoShieldStats_Suffix_Minor,
+    ExoShieldStats_Suffix_Major,
+    ExoPropulsionStats_Prefix_Minor,
+    ExoPropulsionStats_Prefix_Major,
+    ExoPropulsionStats_Suffix_Minor,
+    ExoPropulsionStats_Suffix_Major,
+    ExoComputerStats_Prefix_Minor,
+    ExoComputerStats_Prefix_Major,
+    ExoComputerStats_Suffix_Minor,
+    ExoComputerStats_Suffix_Major,
+
+    SystemPowerGeneration_Prefix_Minor,
+    SystemPowerGeneration_Prefix_Major,
+    SystemPowerGeneration_Suffix_Minor,
+    SystemPowerGeneration_Suffix_Major,
+    TrapAvoidance_Prefix_Minor,
+    TrapAvoidance_Prefix_Major,
+    TrapAvoidance_Suffix_Minor,
+    TrapAvoidance_Suffix_Major,
+    Virus_Prefix_Minor,
+    Virus_Prefix_Major,
+    Virus_Suffix_Minor,
+    Virus_Suffix_Major,
+    SelfDestruction_Prefix_Minor,
+    SelfDestruction_Prefix_Major,
+    SelfDestruction_Suffix_Minor,
+    SelfDestruction_Suffix_Major,
+    SentryTurrets_Prefix_Minor,
+    SentryTurrets_Prefix_Major,
+    SentryTurrets_Suffix_Minor,
+    SentryTurrets_Suffix_Major,
+    Mines_Prefix_Minor,
+    Mines_Prefix_Major,
+    Mines_Suffix_Minor,
+    Mines_Suffix_Major,
+    /// <summary>
+    /// Reserved slots. Add new affix blocks after them, and before Length.
+    /// </summary>
+    Deprecated_DoNotReuse_9,
+    Deprecated_DoNotReuse_10,
+    Deprecated_DoNotReuse_11,
+    Deprecated_DoNotReuse_12,
+
+    /// <summary>
+    /// Count sentinel; it is not an affix.
+    /// </summary>
+    Length
+}

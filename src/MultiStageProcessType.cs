@@ -1,0 +1,11 @@
+using Zenmevel.AIW2.Core;
+using Zenmevel.Universal;
+
+/// <summary>
+/// Multi-stage processes. GameInit is the only real one.
+/// </summary>
+public enum MultiStageProcessType {
+    None,
+
+    GameInit
+}

@@ -1,0 +1,15 @@
+using Zenmevel.AIW2.Core;
+using Zenmevel.Universal;
+
+/// <summary>
+/// Potion outcome categories, from very nice to very mean.
+/// </summary>
+public enum PotionConsequenceCategory {
+    None,
+    VeryNice,
+    Nice,
+    Mean,
+    VeryMean,
+
+    Length
+}

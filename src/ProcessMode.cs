@@ -1,0 +1,7 @@
+/// <summary>
+/// Single player and the multiplayer host share one mode; only a client differs.
+/// </summary>
+public enum ProcessMode {
+    SinglePlayerOrMultiplayerHost,
+    MultiplayerClient
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Response lengths, from normal down to very short.
+/// </summary>
+public enum ResponseType {
+    Normal,
+    Short,
+    VeryShort,
+}

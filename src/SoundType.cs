@@ -1,0 +1,12 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Categories of sound.
+/// </summary>
+public enum SoundType {
+	GeneralSound,
+	Interface,
+	Ambience,
+	VoiceNormal,
+	VoiceLoud
+}

@@ -1,0 +1,13 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Special sprites. Length counts them.
+/// </summary>
+public enum SpecialSpriteType {
+	None,
+
+	GameLogo,
+	ZenmevelLogo,
+
+	Length
+}

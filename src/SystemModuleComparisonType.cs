@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// Criteria for comparing modules. Length counts them.
+/// </summary>
+public enum SystemModuleComparisonType {
+    None,
+
+    Normal,
+    Type,
+    Power,
+    EffectMagnitude,
+
+    Length
+}

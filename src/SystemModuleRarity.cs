@@ -1,0 +1,14 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Rarity in ascending order from Common to Legendary. Length counts the tiers.
+/// </summary>
+public enum SystemModuleRarity {
+    None,
+    Common,
+    Uncommon,
+    Rare,
+    Epic,
+    Legendary,
+    Length
+}

@@ -1,0 +1,10 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Center is first, so a default value centers the text.
+/// </summary>
+public enum TextAlign {
+    Center,
+    Left,
+    Right,
+}

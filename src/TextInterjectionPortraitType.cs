@@ -1,0 +1,9 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// NotSet is first, so a default value means no portrait.
+/// </summary>
+public enum TextInterjectionPortraitType {
+	NotSet,
+	MysteriousVoice,
+}

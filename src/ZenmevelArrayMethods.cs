@@ -1,0 +1,26 @@
+using System;
+
+public static class ZenmevelArrayMethods
+{
+	public const int SORT_PREFER_LEFT = -1;
+	public const int SORT_PREFER_NEITHER = 0;
+	public const int SORT_PREFER_RIGHT = 1;
+	/// <summary>
+	/// Resets every slot to the element type's default value; the array length is unchanged.
+	/// </summary>
+	public static void Clear<T>( T[] Array )
+	{
+		for ( int i = 0; i < Array.Length; i++ )
+			Array[i] = default(T);
+	}
+	public static Boolean Contains<T>( T[] Array, T Item )
+	{
+		// A null array counts as not containing the item. Elements are compared with Equals, so a
+		// null element throws.
+		if ( Array == null ) return false;
+		for ( int i = 0; i < Array.Length; i++ )
+			if ( Array[i].Equals( Item ) )
+				return true;
+		return false;
+	}
+}

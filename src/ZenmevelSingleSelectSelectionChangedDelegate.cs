@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the newly selected item of a single-select control.
+/// </summary>
+public delegate void ZenmevelSingleSelectSelectionChangedDelegate<ItemType>( ItemType NewSelection );
