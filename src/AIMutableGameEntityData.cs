@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZenmevelTypes;
 using UnityEngine;
-using ZenmevelUI;
 
 /// <summary>
 /// A very important note here: do NOT copy this into the As-Of-Turn start TempState.  That is handled directly in TempState.cs, copy-pasted as there are of course additional per-turn values

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 public class AIMutableWorldData
 {

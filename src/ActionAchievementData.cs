@@ -1,6 +1,4 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.Universal.Serialization;
 
 /// <summary>
 /// Per-action feat data, the single-action counterpart of MissionAchievementData.

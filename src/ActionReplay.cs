@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ZenmevelTypes;
 
 /// <summary>Represents a complete action to be taken by the player or by the enemy, s.t., it can be replayed for the other. i.e., this should asymptomatically get very very close to a full save-game replay</summary>
 public class ActionReplay

@@ -1,5 +1,4 @@
 using System;
-using Zenmevel.Universal;
 
 //a pathfinder specifically designed to handle CityMapNode
 public class BionicCityMapPathfinder : ZenmevelPathfinder<CityMapNode> {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
-using Zenmevel.Universal;
-using Zenmevel.Universal.DelayedRendering;
 using System.Collections.Generic;
-using Zenmevel.Universal.SpriteManagement;
 
 /// <summary>
 /// Pooled draw request for a nine-part sprite. Instances are reused across frames by index rather

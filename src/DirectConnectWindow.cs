@@ -1,5 +1,3 @@
-using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalVis;
 
 /// <summary>
 /// Modal window for typing a server address; a successful lookup is saved to settings and used to

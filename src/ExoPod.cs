@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.Universal.Cosmic;
-using Zenmevel.FSA.Game;
-using Zenmevel.FSA.Main;
 
 /// <summary>
 /// Pod owned by the player: a chassis and one system slot per chassis slot. Every pod built here

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Zenmevel.Universal;
 using System.Net;
 
 /// <summary>

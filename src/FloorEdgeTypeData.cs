@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Soldalor;
 
 /// <summary>
 /// Per edge type images for the four sides, built once by Initialize.

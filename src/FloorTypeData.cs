@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Soldalor;
 
 /// <summary>
 /// Per floor type image data, built once by Initialize.

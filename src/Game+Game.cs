@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using Ionic.Zip;
 using UnityEngine;
 
 public partial class Game {

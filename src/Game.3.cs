@@ -8,9 +8,6 @@ using System.Text; //so that the ui script can write the history data file
 using System.Threading; //so we can run coroutines in a background thread
 using System.Text.RegularExpressions; //so we can run a regex on the different node data
 using UnityEngine; //so we have access to the Unity scripting
-using Lidgren.Network; //so that we can use the network scripting
-using Ionic.Zip; //so we can read our data from an archive
-using ExcelLibrary.SpreadSheet; //so we can read from a spreadsheet
 
 public partial class Game
 {

@@ -6,7 +6,6 @@ using System.Text;
 
 using UnityEngine;
 
-using Ionic.Zip;
 using System.Security.Cryptography;
 
 

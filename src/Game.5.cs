@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using Lidgren.Network;
 
 public partial class Game
 {

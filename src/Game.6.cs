@@ -1,15 +1,10 @@
 using System.IO;
-using Interface;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using InputCommands;
-using Location;
 using System.Xml;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
-using Render;
-using Steamworks;
 
 public partial class Game
 {

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 
 #region package zenmevel.universal.unity
-using Zenmevel.Universal;
-using Zenmevel.Universal.Unity;
 #endregion
 
 public partial class Game {

@@ -2,10 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
-using Ionic.Zip;
-using KHLib;
-using ExcelLibrary.SpreadSheet;
-using Lidgren.Network;
 
 public partial class Game {
     public bool PlaySound( string Filename, SoundType Type ) {

@@ -1,5 +1,3 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Says whether an exo exit is ignored: never, always, or only in the "not only condition" case.

@@ -1,4 +1,3 @@
-using Zenmevel.AIW2.Core;
 
 /// <summary>
 /// Inputs are grouped by the context in which they are accepted. Length counts the real contexts

@@ -1,5 +1,3 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Layout styles for generated interiors. Inserting or reordering members shifts every later value

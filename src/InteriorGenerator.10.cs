@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using System.Collections.Generic;
 
 public partial class InteriorGenerator

@@ -1,4 +1,3 @@
-using Zenmevel.AIW2.Core;
 
 /// <summary>
 /// Join mode: fill, weld, or no join.

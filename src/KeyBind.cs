@@ -1,5 +1,3 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Every bindable action. Ordinals follow declaration order, so add new binds just before Length.

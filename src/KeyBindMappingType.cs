@@ -1,4 +1,3 @@
-using Zenmevel.AIW2.Core;
 
 /// <summary>
 /// Which physical slot a binding uses: two keyboard keys, two modifiers, the mouse, or a joystick

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Display modes for the message log, from off to full.

@@ -1,6 +1,4 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.Universal.Serialization;
 
 /// <summary>
 /// Per-mission feat flags and counters, read by CheckForAchievementsFromThisMission. Clear sets

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quasalio;
 
 #region Mission Map Definition (complete definition of a map for later viewing and possible Unity-based editing)
   //This encapsulates the complete map of ST10, ready for later viewing (though also particular kinds of

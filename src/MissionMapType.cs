@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Only Standard is a real map type; None and Length bracket it.

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// How often a mission is seeded, from frequent to rare. Length counts the categories.

@@ -1,5 +1,3 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 
 /// <summary>
 /// The condition that wins a mission. The StandingNextTo members are met by proximity to an object,

@@ -1,5 +1,3 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Multi-stage processes. GameInit is the only real one.

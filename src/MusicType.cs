@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Music tracks. None and Length bracket the real ones.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 /// <summary>
 /// This represents a single connected player, PER GAME, NOT per computer! Players have their own missions, and shared influence, and a shared world.

@@ -1,5 +1,4 @@
 using System;
-using ZenmevelTypes;
 using System.Collections.Generic;
 using System.IO;
 

@@ -1,5 +1,3 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Potion outcomes are grouped by where they act: the exo, robots or traps in sensor range, or the

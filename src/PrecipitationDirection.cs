@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Directions precipitation can fall in. Length counts them.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ZenmevelTypes;
 
 //This holds data temporarily for a single text interjection, used as a stepping stone toward showing the thing on the interface itself.
 public class QueuedTextInterjection

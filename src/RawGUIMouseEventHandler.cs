@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// This delegate is meant to respond to the Mouse events of the GUI, in their raw form, for odd scenarios (like highlighting a grid tile when dragging.)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AppliedLayers;
 
 /// <summary>Mission Maps have "Rooms" in them, and each of those Rooms can be programmatically
 /// populated according to various weights. This is where all of that logic takes place.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Fills a Width x Height grid of chars with rows of room templates, then overwrites a border of

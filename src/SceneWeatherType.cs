@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Scene weather effects. Length counts them and stays last.

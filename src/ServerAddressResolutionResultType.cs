@@ -1,5 +1,3 @@
-using Zenmevel.AIW2.Core;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Outcome of resolving a server address: a literal IP, an IP found by DNS lookup, or one of two

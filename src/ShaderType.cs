@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Invalid is first, so a default value is never mistaken for a real shader type.

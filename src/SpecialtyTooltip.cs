@@ -1,5 +1,3 @@
-using Zenmevel.Universal;
-using Zenmevel.UniversalUnity;
 using UnityEngine;
 using System;
 

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Names encode texture sizes: d1024_512 is a 1024 texture followed by a 512 one.

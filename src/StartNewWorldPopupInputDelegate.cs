@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Callback for the new-world popup with every chosen option. Exactly four exo types are passed,

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Play statistics for one set. Only PerInstallation sets have an Achievements dictionary; for

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
-using Zenmevel.FSA.Game;
-using Zenmevel.FSA.Universal;
 using UnityEngine;
 
 /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Zenmevel.Universal;
-using Zenmevel.Universal.StringSystem;
 
 
 public class SystemModule

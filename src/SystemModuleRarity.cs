@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Rarity in ascending order from Common to Legendary. Length counts the tiers.

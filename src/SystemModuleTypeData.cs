@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game = ZenmevelCore.Game;
 
 /// <summary>
 /// Static table of every module type's game data, indexed by the integer value of SystemModuleType.

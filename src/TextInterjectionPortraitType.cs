@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// NotSet is first, so a default value means no portrait.

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// There are no real types yet; Length is 1.

@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Types;
-using Zenmevel.Universal;
-using Zenmevel.Core.Exo_44;
-using Zenmevel.FSM;
 using UnityEngine;
 
 /// <summary>

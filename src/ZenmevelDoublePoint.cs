@@ -1,5 +1,4 @@
 using System;
-using Soldalor;
 
 /// <summary>
 /// Two-coordinate point of doubles; equality compares X and Y exactly.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Singleton that holds the mouse state, fed from both Update and OnGUI. Its flags persist between
