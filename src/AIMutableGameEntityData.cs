@@ -779,9 +779,9 @@ public class AIMutableGameEntityData {
 				return;
 			if ( ! IsForAI ) {
 				if ( entity.TypeData.Category == GameEntityCategory.BossEnemy )
-					Game.Instance.QueueRandomSoundBlocking( 0, .75f, SoundType.VoiceLoud, 2, ZenmevelTypes.Configuration.VOICE_BOSS_WELCOME );
+					Game.Instance.QueueRandomSoundBlocking( 0, .75f, SoundType.VoiceLoud, 2, Configuration.VOICE_BOSS_WELCOME );
 				else
-					Game.Instance.QueueRandomSoundBlocking( 0, .75f, SoundType.VoiceNormal, 2, ZenmevelTypes.Configuration.VOICE_ROBOT_WELCOME );
+					Game.Instance.QueueRandomSoundBlocking( 0, .75f, SoundType.VoiceNormal, 2, Configuration.VOICE_ROBOT_WELCOME );
 				ZenmevelGUIManager.Instance.AddLocalMessage(string.Format(Language.Current.GetValue( "EnemyAlertedByOtherEntity" ), entity.TypeData.CalculateName(), this.Entity.TypeData.CalculateName() ), ColorMath.White );
 			}
 		} );

@@ -475,7 +475,7 @@ public static class Ability {
 
                     World.Instance.InventoryParts.Add( mod );
                     ZenmevelGUIManager.Instance.AddLocalMessage( string.Format( Language.Current.GetValue( "LootObtained" ), mod.GetDisplayName( true, "" ) ), ColorMath.White );
-                    if ( World.Instance.DetectedMissionEnd != MissionEndType.None && World.Instance.GetIsInMission() )
+                    if ( World.Instance.DetectedMissionEnd != GameEndType.None && World.Instance.GetIsInMission() )
                         MissionResultWindow.Instance.AddResultListLine( string.Format( Language.Current.GetValue( "LootObtained" ), mod.GetDisplayName( true, "" ) ) );
                     else if ( World.Instance.GetIsInMission() ) {
                         Game.Instance.PlaySound( "LootChest", SoundType.GeneralSound );

@@ -177,4 +177,8 @@ public enum AchievementType : int {
 	/// and Length itself.
 	/// </summary>
 	Length, // = 151
+	/// <summary>
+	/// Count is another name for Length.
+	/// </summary>
+	Count = Length,
 }

@@ -112,6 +112,19 @@ public class ActionReplay
     {
         return new ActionReplay(ActionReplayType.ReduceCounters, ActingEntity, null, RandomSeed);
     }
+    /// <summary>
+    /// A player's direct order on a tile: a hack, or a ground or direct shot with the system picked
+    /// in the entity's ring menu.
+    /// </summary>
+    public static ActionReplay Create_Attack(AbilityType Order, GameEntity ActingEntity, WorldMapTile TargetTile, int RandomSeed)
+    {
+        if (Order == AbilityType.DirectHackOrderFromPlayer)
+            return Create_Hack(ActingEntity, TargetTile, RandomSeed);
+        EntitySystem withSystem = ActingEntity.LastRingMenuItemType.GetSystemFrom(ActingEntity, false);
+        if (Order == AbilityType.DirectAttackOrderFromPlayer_GroundShot)
+            return Create_AttackTile_GroundShot(ActingEntity, TargetTile, withSystem, RandomSeed, false);
+        return Create_AttackTile_DirectShot(ActingEntity, TargetTile, withSystem, RandomSeed, false);
+    }
     #endregion
 
     #region GetIsInherentlyStealthy
@@ -260,7 +273,7 @@ public class ActionReplay
 
     #region IsValidToExecute
     /// <summary>If this returns false when it is our turn to preview this order, we abort the whole thing.  If it returns false in the world simulator, we abort the whole thing.</summary>
-    public bool IsValidToExecute(bool IsForAI)
+    public bool IsValidToExecute(bool IsForAI = false)
     {
         AIMutableWorldData worldData = World.Instance.GetMutable(IsForAI);
         AIMutableGameEntityData ActingEntityData = ActingEntity.GetMutable(IsForAI);
@@ -2032,7 +2045,7 @@ public class ActionReplay
             bool Proceed = true;
             // Mission-restricted death blasts fire only in that mission type. Terminal hack
             // effects and actors with the always-causes flag bypass the restriction.
-            if ( !IsFromTerminalHackEffect && OldTileData.OnDeathAttack_OnlyInThisMissionType != CityMapNodeMissionType.None )
+            if ( !IsFromTerminalHackEffect && OldTileData.OnDeathAttack_OnlyInThisMissionType != CityMapNodeType.None )
             {
                 if (EntityCausingSwitch != null
                     && EntityCausingSwitch.TypeData.AlwaysCausesTileOnDeathAttackRegardlessOfMissionType)

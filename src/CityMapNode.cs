@@ -236,6 +236,7 @@ public class CityMapNode
             {
                 #region HomeCommands
                 case CityMapNodeType.HomeCommand:
+                case CityMapNodeType.H7:
                 {
                     TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.LastStandHQ];
                     break;
@@ -248,6 +249,8 @@ public class CityMapNode
             #region HomeCommand/HomeCommandDefense
             case CityMapNodeType.HomeCommand:
             case CityMapNodeType.HomeCommandDefense:
+            case CityMapNodeType.H7:
+            case CityMapNodeType.LastStandHQ:
             {
                 // Home command nodes are kept permanently NotAttempted so they can be chosen
                 // again. This runs every sim tick and undoes any Won or Lost result.
@@ -367,6 +370,8 @@ public class CityMapNode
                 #region HomeCommands
                 case CityMapNodeType.HomeCommand:
                 case CityMapNodeType.HomeCommandDefense:
+                case CityMapNodeType.H7:
+                case CityMapNodeType.LastStandHQ:
                 {
                     break;
                 }
@@ -555,6 +560,7 @@ public class CityMapNode
                     {
                         #region HomeCommands
                         case CityMapNodeType.HomeCommand:
+                        case CityMapNodeType.H7:
                         {
                             Node.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.LastStandHQ];
                             break;

@@ -9,7 +9,7 @@ using System.Reflection.Emit;
 /// </summary>
 public enum CityMapNodeType : int {
 	/// <summary>
-	/// HomeCommand (1) and HomeCommandDefense (23) are separate values. Length, 24, sizes per-type
+	/// HomeCommand (1) and HomeCommandDefense (23) are separate values. Length, 26, sizes per-type
 	/// tables, so new types go before it.
 	/// </summary>
 	None, // = 0
@@ -36,5 +36,7 @@ public enum CityMapNodeType : int {
 	Bahamut, // = 21
 	RobotCommandCenter, // = 22
 	HomeCommandDefense, // = 23
-	Length, // = 24
+	H7, // = 24
+	LastStandHQ, // = 25
+	Length, // = 26
 }

@@ -73,6 +73,7 @@ public class CityMapNodeTypeData
                 break;
             #region CommandBase
             case CityMapNodeType.HomeCommand:
+            case CityMapNodeType.H7:
                 //other values
                 IsCritical = true;
                 IsHQNode = true;
@@ -83,6 +84,7 @@ public class CityMapNodeTypeData
                 HasIconSidebars = false;
                 break;
             case CityMapNodeType.HomeCommandDefense:
+            case CityMapNodeType.LastStandHQ:
                 //other values
                 IsCritical = true;
                 IsHQNode = true;

@@ -125,7 +125,7 @@ public class CityMapTypeData
     // node qualifies are dropped.
     int afterwards = 40;
     List<CityMapNodeTypeData> seedingNormal =
-      CityMapNodeTypeData.TypesBySeedingCategory[(int)CityMapNodeTypeSeedingCategory.Normal];
+      CityMapNodeTypeData.TypesBySeedingCategory[(int)MissionSeedingCategory.CommonFrequent];
     for ( count = 0; count < afterwards; count++ )
       pickRandom.Add( seedingNormal[Random.Next( 0, seedingNormal.Count )].Type );
     // Each list is shuffled three times with the same generator, so the outcome depends on the

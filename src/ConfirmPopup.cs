@@ -101,11 +101,20 @@ public class ConfirmPopup : AbstractZenmevelWindow
     }
 
     /// <summary>
+    /// Plain confirm dialog whose Cancel only closes it.
+    /// </summary>
+    public void Show(string Header, string Content,
+                     ZenmevelButtonClickDelegate ConfirmClickedDelegate)
+    {
+        this.Show(Header, Content, OptOutType.None, ConfirmClickedDelegate, null, null, null, false);
+    }
+
+    /// <summary>
     /// Plain confirm dialog with no opt-out offer, default button labels and mouse support left on.
     /// </summary>
     public void Show(string Header, string Content,
                      ZenmevelButtonClickDelegate ConfirmClickedDelegate,
-                     ZenmevelButtonClickDelegate CancelClickedDelegate)
+                     ZenmevelButtonClickDelegate CancelClickedDelegate = null)
     {
         this.Show(Header, Content, OptOutType.None, ConfirmClickedDelegate, CancelClickedDelegate, null, null, false);
     }

@@ -145,7 +145,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow {
         for ( GameEntityType type = ZenmevelUtility.GetMinValue<GameEntityType>(); 
             type <= ZenmevelUtility.GetMaxValue<GameEntityType>(); 
             type++ ) {
-            GameEntityTypeData entity = GameEntityTypeData.Lookup[type];
+            GameEntityTypeData entity = GameEntityTypeData.Lookup[(int)type];
             // Exos are excluded so the picker only offers types that make sense as enemies.
             if (entity.Category == GameEntityCategory.Exo)
                 continue;
@@ -203,7 +203,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow {
         for ( WorldMapTileType type = ZenmevelUtility.GetMinValue<WorldMapTileType>(); 
             type <= ZenmevelUtility.GetMaxValue<WorldMapTileType>(); 
             type++ ) {
-            WorldMapTileTypeData tile = WorldMapTileTypeData.Lookup[type];
+            WorldMapTileTypeData tile = WorldMapTileTypeData.Lookup[(int)type];
             // Only single-cell, placeable tile types are offered, since one Floor cell gets
             // swapped. Floor itself is left out because it is the tile being replaced.
             if ( tile.IsNotValidForActualMapTile )
@@ -295,7 +295,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow {
         for ( SystemModuleType type = ZenmevelUtility.GetMinValue<SystemModuleType>(); 
             type <= ZenmevelUtility.GetMaxValue<SystemModuleType>(); 
             type++ ) {
-            SystemModuleTypeData mod = SystemModuleTypeData.Lookup[type];
+            SystemModuleTypeData mod = SystemModuleTypeData.Lookup[(int)type];
             if ( mod.IsDeprecated )
                 continue;
             modList.Add( mod );

@@ -80,4 +80,10 @@ public enum DrawLayer : int {
 	/// Length is 61 and sizes any array kept per layer.
 	/// </summary>
 	Length, // = 61
+	/// <summary>
+	/// Other names for existing layers: the first layer drawn in screen space, and the layer for
+	/// targeting overlays drawn on the background.
+	/// </summary>
+	FirstGUILayer = PreGUI_FreestandingStuffUnsorted,
+	WorldMap_CallbackOverlays = WorldMap_MapTileFlags,
 }

@@ -149,7 +149,7 @@ public class EntitySystem
         }
     }
 
-    public AIMutableSystemData GetMutable(bool IsForAI)
+    public AIMutableSystemData GetMutable(bool IsForAI = false)
     {
         return IsForAI ? this.MutableAI : this.MutableOfficial;
     }

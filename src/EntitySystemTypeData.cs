@@ -80,6 +80,10 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_LaserRifle_TethysBot:
 		case EntitySystemType.Robot_LaserRifle_TigerBot:
 		case EntitySystemType.Robot_LaserRifle_DoomBot:
+		case EntitySystemType.Weapon_Aris:
+		case EntitySystemType.Robot_SplashM:
+		case EntitySystemType.Robot_BullPlus:
+		case EntitySystemType.Robot_VenomBarb:
 			baseType = EntitySystemType.LaserRifle;
 			this.Category = EntitySystemCategory.Weapon;
 			for (int i = 0; i < 3; i++)
@@ -94,12 +98,14 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_LaserRifle_TethysBot:
+			case EntitySystemType.Robot_VenomBarb:
 				this.AttackPower = 180;
 				this.AttackRange = 7;
 				this.MaxAmmoCapacity = 50;
 				this.PercentChanceOfSystemDamageOnHit = 10;
 				break;
 			case EntitySystemType.Robot_LaserRifle_TigerBot:
+			case EntitySystemType.Robot_BullPlus:
 				this.AttackPower = 140;
 				this.AttackRange = 4;
 				this.MaxAmmoCapacity = 99;
@@ -112,6 +118,7 @@ public class EntitySystemTypeData
 				this.MaxAmmoCapacity = 35;
 				break;
 			case EntitySystemType.Robot_LaserRifle_DoomBot:
+			case EntitySystemType.Robot_SplashM:
 				this.AttackPower = 90;
 				this.AttackRange = 7;
 				this.MaxAmmoCapacity = 20;
@@ -128,6 +135,14 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_MachineGun_Skybot:
 		case EntitySystemType.Robot_MachineGun_GalaxyBot:
 		case EntitySystemType.PlayerTurret_MachineGun:
+		case EntitySystemType.Weapon_Scrap:
+		case EntitySystemType.Weapon_Scrap3:
+		case EntitySystemType.Weapon_Salvage3:
+		case EntitySystemType.Robot_AnkleBullet:
+		case EntitySystemType.Robot_ScyGodAndHisAngel:
+		case EntitySystemType.Robot_ScyDomino:
+		case EntitySystemType.Robot_KnockBack:
+		case EntitySystemType.Weapon_StabilizedMachineGun:
 			baseType = EntitySystemType.MachineGun;
 			this.Category = EntitySystemCategory.Weapon;
 			for (int i = 0; i < 3; i++)
@@ -148,21 +163,25 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.MachineGun:
+			case EntitySystemType.Weapon_Scrap:
 				this.AttackPower = 120;
 				this.AttackRange = 6;
 				this.MaxAmmoCapacity = 55;
 				break;
 			case EntitySystemType.Robot_MachineGun_GalaxyBot:
+			case EntitySystemType.Robot_ScyDomino:
 				this.AttackPower = 120;
 				this.AttackRange = 2;
 				this.MaxAmmoCapacity = 2;
 				break;
 			case EntitySystemType.Robot_MachineGun_DumBot:
+			case EntitySystemType.Weapon_Scrap3:
 				this.AttackPower = 10;
 				this.AttackRange = 4;
 				this.MaxAmmoCapacity = 10;
 				break;
 			case EntitySystemType.Robot_MachineGun_DumBotInvigorated:
+			case EntitySystemType.Weapon_Salvage3:
 				this.AttackPower = 20;
 				this.AttackRange = 5;
 				this.MaxAmmoCapacity = 20;
@@ -178,21 +197,25 @@ public class EntitySystemTypeData
 				this.MaxAmmoCapacity = 10;
 				break;
 			case EntitySystemType.Robot_MachineGun_RecoilBot:
+			case EntitySystemType.Robot_KnockBack:
 				this.AttackPower = 20;
 				this.AttackRange = 4;
 				this.MaxAmmoCapacity = 10;
 				break;
 			case EntitySystemType.Robot_MachineGun_SentryBot:
+			case EntitySystemType.Robot_AnkleBullet:
 				this.AttackPower = 10;
 				this.AttackRange = 6;
 				this.MaxAmmoCapacity = 10;
 				break;
 			case EntitySystemType.Robot_MachineGun_Skybot:
+			case EntitySystemType.Robot_ScyGodAndHisAngel:
 				this.AttackPower = 5;
 				this.AttackRange = 6;
 				this.MaxAmmoCapacity = 40;
 				break;
 			case EntitySystemType.PlayerTurret_MachineGun:
+			case EntitySystemType.Weapon_StabilizedMachineGun:
 				this.AttackPower = 150;
 				this.AttackRange = 6;
 				this.MaxAmmoCapacity = 10;
@@ -204,6 +227,10 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_RocketLauncher_GaffeBot:
 		case EntitySystemType.Robot_RocketLauncher_PantherBot:
 		case EntitySystemType.Robot_RocketLauncher_Siege_Tier3:
+		case EntitySystemType.Weapon_RocketMedium:
+		case EntitySystemType.Robot_IncoFrag:
+		case EntitySystemType.Robot_IncoFragUnstableM:
+		case EntitySystemType.Robot_BullLaserPlus:
 			baseType = EntitySystemType.RocketLauncher;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AreaOfEffect_CanDamageFriends = true;
@@ -229,18 +256,21 @@ public class EntitySystemTypeData
 				this.AreaOfEffect_SplashDamageDistance = 2;
 				break;
 			case EntitySystemType.Robot_RocketLauncher_BlunderBot:
+			case EntitySystemType.Robot_IncoFrag:
 				this.AttackPower = 500;
 				this.AttackRange = 6;
 				this.MaxAmmoCapacity = 2;
 				this.AreaOfEffect_SplashDamageDistance = 2;
 				break;
 			case EntitySystemType.Robot_RocketLauncher_GaffeBot:
+			case EntitySystemType.Robot_IncoFragUnstableM:
 				this.AttackPower = 500;
 				this.AttackRange = 6;
 				this.MaxAmmoCapacity = 4;
 				this.AreaOfEffect_SplashDamageDistance = 1;
 				break;
 			case EntitySystemType.Robot_RocketLauncher_PantherBot:
+			case EntitySystemType.Robot_BullLaserPlus:
 				this.AttackPower = 500;
 				this.AttackRange = 1;
 				this.MaxAmmoCapacity = 2;
@@ -258,6 +288,9 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_PlasmaRifle_CannonBot:
 		case EntitySystemType.Robot_PlasmaRifle_BlasterMaster:
 		case EntitySystemType.Robot_PlasmaRifle_WyvernBot:
+		case EntitySystemType.Weapon_SalvageUnstableL:
+		case EntitySystemType.Robot_Splash:
+		case EntitySystemType.Robot_CurveScalpel:
 			baseType = EntitySystemType.PlasmaRifle;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AreaOfEffect_CanDamageFriends = true;
@@ -275,6 +308,7 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_PlasmaRifle_BlasterMaster:
+			case EntitySystemType.Weapon_SalvageUnstableL:
 				this.AttackPower = 100;
 				this.AttackRange = 5;
 				this.MaxAmmoCapacity = 2;
@@ -284,6 +318,7 @@ public class EntitySystemTypeData
 				this.AreaOfEffect_SplashDamageDistance = 1;
 				break;
 			case EntitySystemType.Robot_PlasmaRifle_CannonBot:
+			case EntitySystemType.Robot_Splash:
 				this.AttackPower = 100;
 				this.AttackRange = 5;
 				this.MaxAmmoCapacity = 10;
@@ -291,6 +326,7 @@ public class EntitySystemTypeData
 				this.AreaOfEffect_SplashDamageDistance = 1;
 				break;
 			case EntitySystemType.Robot_PlasmaRifle_WyvernBot:
+			case EntitySystemType.Robot_CurveScalpel:
 				this.AttackPower = 200;
 				this.AttackRange = 7;
 				this.MaxAmmoCapacity = 15;
@@ -352,6 +388,13 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_GammaRayLaser_BlasterBot:
 		case EntitySystemType.Robot_GammaRayLaser_ScorpionBot:
 		case EntitySystemType.Robot_GammaRayLaser_DeathBot:
+		case EntitySystemType.Weapon_Azurite:
+		case EntitySystemType.Weapon_SalvageUnstableS:
+		case EntitySystemType.Robot_SineTeslaLimn:
+		case EntitySystemType.Robot_SineStatic:
+		case EntitySystemType.Robot_Concussion:
+		case EntitySystemType.Robot_SplashMU:
+		case EntitySystemType.Robot_VenomBile:
 			baseType = EntitySystemType.GammaRayLaser;
 			this.Category = EntitySystemCategory.Weapon;
 			for (int i = 0; i < 3; i++)
@@ -374,6 +417,7 @@ public class EntitySystemTypeData
 				this.ShootsForFreeOnEvenNumberedAmmo = true;
 				break;
 			case EntitySystemType.Robot_GammaRayLaser_TeslaBot:
+			case EntitySystemType.Robot_SineTeslaLimn:
 				this.AttackPower = 25;
 				this.AttackRange = 20;
 				this.MaxAmmoCapacity = 3;
@@ -381,24 +425,28 @@ public class EntitySystemTypeData
 				this.PlaybackSpeed = 0.5f;
 				break;
 			case EntitySystemType.Robot_GammaRayLaser_HunterBot:
+			case EntitySystemType.Robot_SineStatic:
 				this.AttackPower = 20;
 				this.AttackRange = 12;
 				this.MaxAmmoCapacity = 5;
 				this.PlaybackSpeed = 0.5f;
 				break;
 			case EntitySystemType.Robot_GammaRayLaser_ThunderBot:
+			case EntitySystemType.Robot_Concussion:
 				this.AttackPower = 35;
 				this.AttackRange = 8;
 				this.MaxAmmoCapacity = 40;
 				this.PlaybackSpeed = 0.5f;
 				break;
 			case EntitySystemType.Robot_GammaRayLaser_BlasterBot:
+			case EntitySystemType.Weapon_SalvageUnstableS:
 				this.AttackPower = 50;
 				this.AttackRange = 20;
 				this.MaxAmmoCapacity = 1;
 				this.PlaybackSpeed = 0.5f;
 				break;
 			case EntitySystemType.Robot_GammaRayLaser_ScorpionBot:
+			case EntitySystemType.Robot_VenomBile:
 				this.AttackPower = 100;
 				this.AttackRange = 10;
 				this.MaxAmmoCapacity = 99;
@@ -406,6 +454,7 @@ public class EntitySystemTypeData
 				this.PlaybackSpeed = 0.5f;
 				break;
 			case EntitySystemType.Robot_GammaRayLaser_DeathBot:
+			case EntitySystemType.Robot_SplashMU:
 				this.AttackPower = 80;
 				this.AttackRange = 14;
 				this.MaxAmmoCapacity = 5;
@@ -415,6 +464,8 @@ public class EntitySystemTypeData
 			break;
 		case EntitySystemType.Dissolver:
 		case EntitySystemType.Robot_Dissolver_BodyBot:
+		case EntitySystemType.Weapon_Abrasion:
+		case EntitySystemType.Robot_SerialKiller:
 			baseType = EntitySystemType.Dissolver;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AttackPower = 600;
@@ -436,7 +487,7 @@ public class EntitySystemTypeData
 			this.ExplosionOnShotHit = ParticlePattern.DissolverShotHit;
 			// Robot override replaces the family stats set above, including splash distance 4
 			// becoming 2.
-			if (Type == EntitySystemType.Robot_Dissolver_BodyBot)
+			if (Type == EntitySystemType.Robot_Dissolver_BodyBot || Type == EntitySystemType.Robot_SerialKiller)
 			{
 				this.AttackPower = 40;
 				this.AttackRange = 4;
@@ -447,6 +498,8 @@ public class EntitySystemTypeData
 			break;
 		case EntitySystemType.GrenadeLauncher:
 		case EntitySystemType.Robot_GrenadeLauncher_DragonBot:
+		case EntitySystemType.Weapon_Thudd:
+		case EntitySystemType.Robot_VenomBreauth:
 			baseType = EntitySystemType.GrenadeLauncher;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AttackPower = 300;
@@ -466,7 +519,7 @@ public class EntitySystemTypeData
 				"GrenadeLauncher"
 			};
 			this.RangedAttackAnimator = EntitySystemTypeData.animGrenade;
-			if (Type == EntitySystemType.Robot_GrenadeLauncher_DragonBot)
+			if (Type == EntitySystemType.Robot_GrenadeLauncher_DragonBot || Type == EntitySystemType.Robot_VenomBreauth)
 			{
 				this.AttackPower = 50;
 				this.AttackRange = 7;
@@ -502,6 +555,11 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_KineticBurstWeapon_RazorBot:
 		case EntitySystemType.Robot_BatBot_KineticBurstWeapon:
 		case EntitySystemType.Robot_TreadBot_KineticBurstWeapon:
+		case EntitySystemType.Weapon_Brimstone:
+		case EntitySystemType.Robot_FastAsFuck:
+		case EntitySystemType.Robot_CyberRampage:
+		case EntitySystemType.Robot_ScyRazor:
+		case EntitySystemType.Robot_BullLaser:
 			baseType = EntitySystemType.KineticBurstWeapon;
 			this.Category = EntitySystemCategory.Weapon;
 			// KineticBurst keeps the default area type None and CanAttackBeMirrored false, unlike
@@ -521,21 +579,25 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_KineticBurstWeapon_MurderBot:
+			case EntitySystemType.Robot_CyberRampage:
 				this.AttackPower = 8000;
 				this.AttackRange = 1;
 				this.MaxAmmoCapacity = 999;
 				break;
 			case EntitySystemType.Robot_KineticBurstWeapon_RazorBot:
+			case EntitySystemType.Robot_ScyRazor:
 				this.AttackPower = 300;
 				this.AttackRange = 3;
 				this.MaxAmmoCapacity = 8;
 				break;
 			case EntitySystemType.Robot_BatBot_KineticBurstWeapon:
+			case EntitySystemType.Robot_FastAsFuck:
 				this.AttackPower = 300;
 				this.AttackRange = 3;
 				this.MaxAmmoCapacity = 8;
 				break;
 			case EntitySystemType.Robot_TreadBot_KineticBurstWeapon:
+			case EntitySystemType.Robot_BullLaser:
 				this.AttackPower = 600;
 				this.AttackRange = 2;
 				this.MaxAmmoCapacity = 16;
@@ -546,6 +608,10 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_Pistol_Leaderbot:
 		case EntitySystemType.Robot_Pistol_NotForFiring:
 		case EntitySystemType.Robot_Pistol_HideBot:
+		case EntitySystemType.Weapon_Teasel:
+		case EntitySystemType.Robot_MagnetophonePlus:
+		case EntitySystemType.Robot_MuscularlyAnimatedExplosives:
+		case EntitySystemType.Weapon_WoodpeckerDint:
 			baseType = EntitySystemType.Pistol;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AttackPower = 40;
@@ -569,16 +635,19 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_Pistol_Leaderbot:
+			case EntitySystemType.Robot_MagnetophonePlus:
 				this.AttackPower = 20;
 				this.AttackRange = 6;
 				this.MaxAmmoCapacity = 999;
 				break;
 			case EntitySystemType.Robot_Pistol_NotForFiring:
+			case EntitySystemType.Robot_MuscularlyAnimatedExplosives:
 				this.AttackPower = 1;
 				this.AttackRange = 1;
 				this.MaxAmmoCapacity = 999;
 				break;
 			case EntitySystemType.Robot_Pistol_HideBot:
+			case EntitySystemType.Weapon_WoodpeckerDint:
 				this.AttackPower = 20;
 				this.AttackRange = 2;
 				this.MaxAmmoCapacity = 4;
@@ -588,6 +657,9 @@ public class EntitySystemTypeData
 		case EntitySystemType.Railgun:
 		case EntitySystemType.Robot_Railgun_MantaBot:
 		case EntitySystemType.Robot_Railgun_ClawBot:
+		case EntitySystemType.Weapon_Mercurius:
+		case EntitySystemType.Robot_FlapUnstab:
+		case EntitySystemType.Robot_VenomRuby:
 			baseType = EntitySystemType.Railgun;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AttackPower = 1000;
@@ -607,6 +679,7 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_Railgun_MantaBot:
+			case EntitySystemType.Robot_FlapUnstab:
 				this.AttackPower = 200;
 				this.AttackRange = 4;
 				this.MaxAmmoCapacity = 1;
@@ -614,6 +687,7 @@ public class EntitySystemTypeData
 				this.PlaybackSpeed *= 0.5f;
 				break;
 			case EntitySystemType.Robot_Railgun_ClawBot:
+			case EntitySystemType.Robot_VenomRuby:
 				this.AttackPower = 50;
 				this.AttackRange = 7;
 				this.MaxAmmoCapacity = 99;
@@ -625,6 +699,9 @@ public class EntitySystemTypeData
 		case EntitySystemType.ChainGun:
 		case EntitySystemType.Robot_ChainGun_DiamondBot:
 		case EntitySystemType.Robot_ChainGun_ThiefBot:
+		case EntitySystemType.Weapon_Flurry:
+		case EntitySystemType.Robot_NanoCrunch:
+		case EntitySystemType.Robot_Pinch:
 			baseType = EntitySystemType.ChainGun;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AttackPower = 250;
@@ -643,11 +720,13 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_ChainGun_DiamondBot:
+			case EntitySystemType.Robot_Pinch:
 				this.AttackPower = 10;
 				this.AttackRange = 5;
 				this.MaxAmmoCapacity = 20;
 				break;
 			case EntitySystemType.Robot_ChainGun_ThiefBot:
+			case EntitySystemType.Robot_NanoCrunch:
 				this.AttackPower = 5;
 				this.AttackRange = 3;
 				this.MaxAmmoCapacity = 99;
@@ -658,6 +737,10 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_Shotgun_NinjaBot:
 		case EntitySystemType.Robot_Shotgun_StealthBot:
 		case EntitySystemType.Robot_Shotgun_Leaderbot:
+		case EntitySystemType.Weapon_Jam:
+		case EntitySystemType.Robot_NinjaBeam:
+		case EntitySystemType.Robot_MagnetophonePlusU:
+		case EntitySystemType.Weapon_WoodpeckerDintUnstableS:
 			baseType = EntitySystemType.Shotgun;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AttackPower = 250;
@@ -686,18 +769,21 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_Shotgun_NinjaBot:
+			case EntitySystemType.Robot_NinjaBeam:
 				this.AttackPower = 50;
 				this.AttackRange = 4;
 				this.MaxAmmoCapacity = 5;
 				this.AreaOfEffect_CanDamageFriends = true;
 				break;
 			case EntitySystemType.Robot_Shotgun_StealthBot:
+			case EntitySystemType.Weapon_WoodpeckerDintUnstableS:
 				this.AttackPower = 25;
 				this.AttackRange = 5;
 				this.MaxAmmoCapacity = 10;
 				this.AreaOfEffect_CanDamageFriends = true;
 				break;
 			case EntitySystemType.Robot_Shotgun_Leaderbot:
+			case EntitySystemType.Robot_MagnetophonePlusU:
 				this.AttackPower = 70;
 				this.AttackRange = 5;
 				this.MaxAmmoCapacity = 5;
@@ -710,6 +796,11 @@ public class EntitySystemTypeData
 		case EntitySystemType.Robot_Volatizer_RaptorBot:
 		case EntitySystemType.Robot_Volatizer_EagleBot:
 		case EntitySystemType.Robot_Volatizer_AmmoBot:
+		case EntitySystemType.Weapon_Blizzar4:
+		case EntitySystemType.Robot_SuperSupplyBelt:
+		case EntitySystemType.Robot_SuperElectroDisplace:
+		case EntitySystemType.Robot_CurveVapor:
+		case EntitySystemType.Weapon_WoodpeckerIsotope:
 			baseType = EntitySystemType.Volatizer;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AreaOfEffect_CanDamageFriends = true;
@@ -732,24 +823,28 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.Robot_Volatizer_SilenceBot:
+			case EntitySystemType.Weapon_WoodpeckerIsotope:
 				this.AreaOfEffect_SplashDamageDistance = 1;
 				this.AttackPower = 100;
 				this.AttackRange = 3;
 				this.MaxAmmoCapacity = 4;
 				break;
 			case EntitySystemType.Robot_Volatizer_RaptorBot:
+			case EntitySystemType.Robot_CurveVapor:
 				this.AreaOfEffect_SplashDamageDistance = 4;
 				this.AttackPower = 50;
 				this.AttackRange = 4;
 				this.MaxAmmoCapacity = 8;
 				break;
 			case EntitySystemType.Robot_Volatizer_EagleBot:
+			case EntitySystemType.Robot_SuperElectroDisplace:
 				this.AreaOfEffect_SplashDamageDistance = 2;
 				this.AttackPower = 50;
 				this.AttackRange = 2;
 				this.MaxAmmoCapacity = 8;
 				break;
 			case EntitySystemType.Robot_Volatizer_AmmoBot:
+			case EntitySystemType.Robot_SuperSupplyBelt:
 				this.AreaOfEffect_SplashDamageDistance = 2;
 				this.AttackPower = 25;
 				this.AttackRange = 3;
@@ -759,6 +854,8 @@ public class EntitySystemTypeData
 			break;
 		case EntitySystemType.WeldingLaser:
 		case EntitySystemType.Robot_WeldingLaser_ViperBot:
+		case EntitySystemType.Weapon_Combust:
+		case EntitySystemType.Robot_VenomFlamer:
 			baseType = EntitySystemType.WeldingLaser;
 			this.Category = EntitySystemCategory.Weapon;
 			this.AreaOfEffect_CanDamageFriends = true;
@@ -778,7 +875,7 @@ public class EntitySystemTypeData
 			};
 			this.RangedAttackBeam = Game.Instance.LoadImage("Projectiles/WeldingLaser", 1024, CompressionType.None, TextureWrapMode.Clamp, true);
 			this.WaveAroundRangedAttackBeam = true;
-			if (Type == EntitySystemType.Robot_WeldingLaser_ViperBot)
+			if (Type == EntitySystemType.Robot_WeldingLaser_ViperBot || Type == EntitySystemType.Robot_VenomFlamer)
 			{
 				// 0.8 × 0.4 = 0.32 playback speed for the ViperBot.
 				this.PlaybackSpeed *= 0.4f;
@@ -790,6 +887,7 @@ public class EntitySystemTypeData
 			}
 			break;
 		case EntitySystemType.SelfDestructDevice:
+		case EntitySystemType.Weapon_MeganToxComRound:
 			// No baseType change, so name and description are looked up under SelfDestructDevice
 			// itself.
 			hasImages = false;
@@ -814,6 +912,14 @@ public class EntitySystemTypeData
 		case EntitySystemType.Propulsion_Average_Epic:
 		case EntitySystemType.Propulsion_Poor_NonEpic:
 		case EntitySystemType.Propulsion_Poor_Epic:
+		case EntitySystemType.Propulsion_RQ:
+		case EntitySystemType.Propulsion_Caterpillar:
+		case EntitySystemType.Propulsion_Rol0:
+		case EntitySystemType.Propulsion_Tracked2:
+		case EntitySystemType.Propulsion_MiscM:
+		case EntitySystemType.Propulsion_Wheeled3:
+		case EntitySystemType.Robot_SystemGenericMechLegsA:
+		case EntitySystemType.Movement:
 		{
 			this.Category = EntitySystemCategory.Propulsion;
 			baseType = EntitySystemType.DefaultPropulsion;
@@ -828,6 +934,14 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.DefaultPropulsion:
+			case EntitySystemType.Propulsion_RQ:
+			case EntitySystemType.Propulsion_Caterpillar:
+			case EntitySystemType.Propulsion_Rol0:
+			case EntitySystemType.Propulsion_Tracked2:
+			case EntitySystemType.Propulsion_MiscM:
+			case EntitySystemType.Propulsion_Wheeled3:
+			case EntitySystemType.Robot_SystemGenericMechLegsA:
+			case EntitySystemType.Movement:
 			case EntitySystemType.Propulsion_Good_Epic:
 			case EntitySystemType.Propulsion_Good_NonEpic:
 			case EntitySystemType.Propulsion_Average_Epic:
@@ -861,6 +975,13 @@ public class EntitySystemTypeData
 		case EntitySystemType.Shields_Average_Epic:
 		case EntitySystemType.Shields_Poor_NonEpic:
 		case EntitySystemType.Shields_Poor_Epic:
+		case EntitySystemType.Shields_RubbleL1:
+		case EntitySystemType.Shields_BerthaJ:
+		case EntitySystemType.Shields_ToleriteL1:
+		case EntitySystemType.Shields_ThickL1:
+		case EntitySystemType.Shields_SaltwayJ:
+		case EntitySystemType.Shields_BerthaKa:
+		case EntitySystemType.ShieldGeneration:
 		{
 			this.Category = EntitySystemCategory.Shields;
 			baseType = EntitySystemType.DefaultShields;
@@ -870,6 +991,13 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.DefaultShields:
+			case EntitySystemType.Shields_RubbleL1:
+			case EntitySystemType.Shields_BerthaJ:
+			case EntitySystemType.Shields_ToleriteL1:
+			case EntitySystemType.Shields_ThickL1:
+			case EntitySystemType.Shields_SaltwayJ:
+			case EntitySystemType.Shields_BerthaKa:
+			case EntitySystemType.ShieldGeneration:
 			case EntitySystemType.Shields_Good_Epic:
 			case EntitySystemType.Shields_Good_NonEpic:
 			case EntitySystemType.Shields_Average_Epic:
@@ -903,6 +1031,11 @@ public class EntitySystemTypeData
 		case EntitySystemType.Computer_Average_Epic:
 		case EntitySystemType.Computer_Poor_NonEpic:
 		case EntitySystemType.Computer_Poor_Epic:
+		case EntitySystemType.ProcessorBoard_Basic:
+		case EntitySystemType.ProcessorBoard_Advanced:
+		case EntitySystemType.ProcessorBoard_Multi:
+		case EntitySystemType.ProcessorBoard_Master:
+		case EntitySystemType.Support:
 		{
 			this.Category = EntitySystemCategory.Computer;
 			baseType = EntitySystemType.DefaultComputer;
@@ -914,6 +1047,11 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.DefaultComputer:
+			case EntitySystemType.ProcessorBoard_Basic:
+			case EntitySystemType.ProcessorBoard_Advanced:
+			case EntitySystemType.ProcessorBoard_Multi:
+			case EntitySystemType.ProcessorBoard_Master:
+			case EntitySystemType.Support:
 			case EntitySystemType.Computer_Good_Epic:
 				slotCount = 5;
 				break;
@@ -951,6 +1089,13 @@ public class EntitySystemTypeData
 		case EntitySystemType.Reactor_Average_Epic:
 		case EntitySystemType.Reactor_Poor_NonEpic:
 		case EntitySystemType.Reactor_Poor_Epic:
+		case EntitySystemType.Reactor_Norm:
+		case EntitySystemType.Reactor_Comp:
+		case EntitySystemType.Reactor_ShortArc:
+		case EntitySystemType.Reactor_Max:
+		case EntitySystemType.Reactor_Overc:
+		case EntitySystemType.Reactor_Mega:
+		case EntitySystemType.PowerGeneration:
 		{
 			this.Category = EntitySystemCategory.Reactor;
 			baseType = EntitySystemType.DefaultReactor;
@@ -964,6 +1109,13 @@ public class EntitySystemTypeData
 			switch (Type)
 			{
 			case EntitySystemType.DefaultReactor:
+			case EntitySystemType.Reactor_Norm:
+			case EntitySystemType.Reactor_Comp:
+			case EntitySystemType.Reactor_ShortArc:
+			case EntitySystemType.Reactor_Max:
+			case EntitySystemType.Reactor_Overc:
+			case EntitySystemType.Reactor_Mega:
+			case EntitySystemType.PowerGeneration:
 				slotCount = 4;
 				this.BasePowerBalance = 100;
 				break;
@@ -1080,9 +1232,9 @@ public class EntitySystemTypeData
 		EntitySystemTypeData.animPlasmaRifle = OtherAnimator.Create("Projectiles/PlasmaRifle", 1, true, 30f, CompressionType.None, TextureWrapMode.Clamp, 64, SpriteDict.d64, true);
 		EntitySystemTypeData.animRailgun = OtherAnimator.Create("Projectiles/Railgun", 1, true, 30f, CompressionType.None, TextureWrapMode.Clamp, 64, SpriteDict.d64, true);
 		EntitySystemTypeData.animRocket = OtherAnimator.Create("Projectiles/Rocket", 1, true, 30f, CompressionType.None, TextureWrapMode.Clamp, 256, SpriteDict.d256, true);
-		// Builds one entry per enum value from LaserRifle up to Lookup.Length (95); values before
-		// LaserRifle, such as None, keep a null slot. If the enum grows past 95 the extra values
-		// never get an entry, and a value with no case in the constructor throws here.
+		// Builds one entry per enum value from LaserRifle up to Lookup.Length (EntitySystemType.Length);
+		// values before LaserRifle, such as None, keep a null slot. A value with no case in the
+		// constructor throws here.
 		for (EntitySystemType entitySystemType = EntitySystemType.LaserRifle; (int)entitySystemType < EntitySystemTypeData.Lookup.Length; entitySystemType++)
 		{
 			EntitySystemTypeData.Lookup[(int)entitySystemType] = new EntitySystemTypeData(entitySystemType);
@@ -1154,9 +1306,8 @@ public class EntitySystemTypeData
 		this.Shot_OnDeathNonSimEffectSpawningProfiles = particlePatternData.OnDeathNonSimEffectSpawningProfiles;
 	}
 	/// <summary>
-	/// Indexed by the int value of EntitySystemType. The fixed size of 95 must cover every enum
-	/// value that gets an entry.
+	/// Indexed by the int value of EntitySystemType, sized to cover every enum value.
 	/// </summary>
-	public static EntitySystemTypeData[] Lookup = new EntitySystemTypeData[95];
+	public static EntitySystemTypeData[] Lookup = new EntitySystemTypeData[(int)EntitySystemType.Length];
 	private static bool HasInitialized = false;
 }

@@ -159,7 +159,7 @@ public class EscapeMenu : AbstractZenmevelWindow
 
                     // Defeat is only declared, after confirmation, while both mission and campaign
                     // are still incomplete; otherwise the mission is simply left.
-                    if (World.Instance.DetectedMissionEnd == MissionOutcome.Incomplete && World.Instance.DetectedCampaignEnd == MissionOutcome.Incomplete && !hasExosWithMissionIncarnationStillPending)
+                    if (World.Instance.DetectedMissionEnd == GameEndType.None && World.Instance.DetectedCampaignEnd == GameEndType.None && !hasExosWithMissionIncarnationStillPending)
                     {
                         ConfirmPopup.Instance.Show(Language.Current.GetValue("AbandonMission_ConfirmHeader"),
                             Language.Current.GetValue("AbandonMission_ConfirmBody"),

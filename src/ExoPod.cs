@@ -243,7 +243,7 @@ public class ExoPod {
     /// inherent effects. If the effect has an enhancing stat, that stat is looked up recursively,
     /// so the enhancement chain must end at None to avoid endless recursion.
     /// </summary>
-    public float GetUnitScopeStat( ModuleEffectType StatType, float BaseValue ) {
+    public float GetUnitScopeStat( ModuleEffectType StatType, float BaseValue = 0f ) {
         ModuleEffectTypeData moduleEffectTypeData = ModuleEffectTypeData.Lookup[( int )StatType];
         if ( moduleEffectTypeData.IsSystemScopeStat )
             ZenmevelDebugging.ZenmevelDebugLog( "Warning! GetUnitScopeStat called on system-scope stat " + (object)moduleEffectTypeData.Type );

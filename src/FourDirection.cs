@@ -16,4 +16,8 @@ public enum FourDirection : int {
 	South, // = 2
 	West, // = 3
 	Length, // = 4
+	/// <summary>
+	/// Num is another name for Length, the number of directions.
+	/// </summary>
+	Num = Length,
 }

@@ -322,7 +322,7 @@ public partial class Game {
                     // Half the spare width of a 2048-wide image. For example, a 1280 screen gives
                     // (2048-1280)>>1 = 384, so the offset falls in [-384, 384).
                     int DistanceToTheSideToRandomizeBetween = ( 2048 - GetScreenWidth() ) >> 1;
-                    this.MainMenuImageOffset = Configuration.PermanentRandom.Next( -DistanceToTheSideToRandomizeBetween, DistanceToTheSideToRandomizeBetween );
+                    MainMenuImageOffset = Configuration.PermanentRandom.Next( -DistanceToTheSideToRandomizeBetween, DistanceToTheSideToRandomizeBetween );
                 } catch {
                     //Because we null check all these images everywhere, sometimes they don't exist on the server,
                     //so we just let them be and handle it gracefully

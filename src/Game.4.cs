@@ -168,7 +168,7 @@ public partial class Game
                 StringBuilder debugStringBuilder = new StringBuilder();
                 debugStringBuilder.AppendLine();
                 debugStringBuilder.AppendLine("------------- GAME SPEED -----------------");
-                debugStringBuilder.Append("FPS: ").Append(this.AverageFramesPerSecond.ToString("0.0"))
+                debugStringBuilder.Append("FPS: ").Append(AverageFramesPerSecond.ToString("0.0"))
                                   .Append(" Delta Time: ").Append(this.GameDeltaTime.ToString("0.0000"))
                                   .Append(" Indirect Draws: ").Append((DelayedRenderer.LastIndirect_RendererCount + DelayedRenderer.LastIndirect_TextCount).ToString())
                                   .Append(" Direct Draws: ").Append((DelayedRenderer.LastDirect_RendererCount + DelayedRenderer.LastDirect_TextCount).ToString())
@@ -277,7 +277,7 @@ public partial class Game
         if ( this.lastDebugText != "" )
         {
             this.renderer.DrawSpriteTextAutosized( this.lastDebugText, 10, 10, Mathf.FloorToInt( ActualWidth - 10 ), 0, 0, AnchorLocation.DownLeft,
-                                                    ColorMath.LightGray, BitmapFontType.SommetBlackTinyPlain, 11, DrawIn.ScreenUnits, NonWindowFadeDisplayType.DebugText, false, this.defPanelTextWhite, DrawLayer.DebugText );
+                                                    ColorMath.LightGray, BitmapFontType.SommetBlackTinyPlain, 11, DrawIn.ScreenUnits, NonWindowFadeDisplayType.DebugText, false, defPanelTextWhite, DrawLayer.DebugText );
         }
     }
 
@@ -681,9 +681,9 @@ public partial class Game
         bool hadAnyFailures = false;
 
         //textboxes
-        if ( !this.CheckForGUIImageInit_GUIStyleStateBackground( MainCameraLogic.Instance.CurrentSkin.textField.normal, this.guiTextboxActive ) ) hadAnyFailures = true;
-        if ( !this.CheckForGUIImageInit_GUIStyleStateBackground( MainCameraLogic.Instance.CurrentSkin.textField.active, this.guiTextboxActive ) ) hadAnyFailures = true;
-        if ( !this.CheckForGUIImageInit_GUIStyleStateBackground( MainCameraLogic.Instance.CurrentSkin.textField.focused, this.guiTextboxActive ) ) hadAnyFailures = true;
+        if ( !this.CheckForGUIImageInit_GUIStyleStateBackground( MainCameraLogic.Instance.CurrentSkin.textField.normal, guiTextboxActive ) ) hadAnyFailures = true;
+        if ( !this.CheckForGUIImageInit_GUIStyleStateBackground( MainCameraLogic.Instance.CurrentSkin.textField.active, guiTextboxActive ) ) hadAnyFailures = true;
+        if ( !this.CheckForGUIImageInit_GUIStyleStateBackground( MainCameraLogic.Instance.CurrentSkin.textField.focused, guiTextboxActive ) ) hadAnyFailures = true;
 
         //if there is a failure, there was no backing image... just keep going until we don't have a failure, aka we have finished loading
         if ( hadAnyFailures )

@@ -87,6 +87,11 @@ public partial class Game
 	public bool HasLoggedUnhandledException = false;
 	public bool HasLoggedServerUnhandledException = false;
 
+	public void AddFatalError( Exception e )
+	{
+		MainCameraLogic.Instance.LogWritten( e.ToString(), e.StackTrace, LogType.Exception, e );
+	}
+
 	/// <summary>
 	/// Command-line arguments are scanned once; any argument exactly equal to "steam" sets
 	/// IS_STEAM_VERSION, and unknown arguments are ignored. The first element is usually the
@@ -186,6 +191,9 @@ public partial class Game
 						Configuration.CurrentDirectory += "RuntimeData/";
 						foundDirectoryToContinueToUse = true;
 					}
+					break;
+				case RuntimePlatform.LinuxPlayer:
+					foundDirectoryToContinueToUse = true;
 					break;
 				case RuntimePlatform.OSXWebPlayer:
 				case RuntimePlatform.OSXDashboardPlayer:

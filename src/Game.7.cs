@@ -710,7 +710,7 @@ public partial class Game {
       if ( wouldHitOurOwnTeamLol ) {
         ConfirmPopup.Instance.Show( Language.Current.GetValue( "WouldHitSelf_ConfirmHeader" ),
                                     Language.Current.GetValue( "WouldHitSelf_ConfirmBody" ),
-                                    postConfirmAction ?? del.DoConfirm_PostShown );
+                                    postConfirmAction ?? new ZenmevelButtonClickDelegate( del.DoConfirm_PostShown ) );
       } else {
         Helper_DoPostConfirmAttackOrderLogic( del.WithSystem, del.ByEntity, del.AgainstTile,
                                              del.abilityTypeThatWouldResult, del.usingAlternateFireMode );
@@ -728,7 +728,7 @@ public partial class Game {
     public AbilityType abilityTypeThatWouldResult;
     public bool usingAlternateFireMode;
 
-    public void DoConfirm_PostShown() {
+    public void DoConfirm_PostShown( bool WasRightClick ) {
       Helper_DoPostConfirmAttackOrderLogic( this.WithSystem, this.ByEntity, this.AgainstTile,
                                            this.abilityTypeThatWouldResult, this.usingAlternateFireMode );
     }
@@ -741,7 +741,7 @@ public partial class Game {
     public int entityIDForDelegate;
     public WorldMapTile tileForDelegate;
 
-    public void DoConfirmClick() {
+    public void DoConfirmClick( bool WasRightClick ) {
       GameEntity entityForDelegate = World.Instance.GetEntityByID( this.entityIDForDelegate );
       // Either value missing is reported as a fatal error, and nothing is queued.
       if ( entityForDelegate == null || this.tileForDelegate == null ) {

@@ -61,7 +61,7 @@ public partial class Game //note that it does not extend ZenmevelBehavior or the
                         break;
                 }
                 if (direction == FourDirection.Length) break; //invalid
-                this.Helper_GiveMovementOrder(direction);
+                Helper_GiveMovementOrder(direction);
             }
             break;
         }

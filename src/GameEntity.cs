@@ -25,7 +25,7 @@ public class GameEntity
 
 
 
-  public AIMutableGameEntityData GetMutable(bool IsAIVersion)
+  public AIMutableGameEntityData GetMutable(bool IsAIVersion = false)
     {
     if (IsAIVersion)
       return this.MutableForAI;
@@ -951,7 +951,7 @@ public class GameEntity
         }
       }
     }
-  public void RotateToFaceTile( WorldMapTile Tile, bool IsForAI )
+  public void RotateToFaceTile( WorldMapTile Tile, bool IsForAI = false )
     {
     if ( Tile == null )
       return;

@@ -76,8 +76,35 @@ public enum GameEntityType : int {
 	GaffeBot, // = 61
 	DeathBot, // = 62
 	AbsentmindedLeaderBot, // = 63
+	BotScouterController, // = 64
+	BotDruidPuppetController, // = 65
+	BotHealerController, // = 66
+	BotShieldGenController, // = 67
+	BotScouter, // = 68
+	BotFrierL1, // = 69
+	BotMagicMisotL1, // = 70
+	BotMortarL1, // = 71
+	BotRetFlingerL1, // = 72
+	BotMagicMortarL1, // = 73
+	BotSniperL1, // = 74
+	BotSlicerL1, // = 75
+	BotTankL1, // = 76
+	BotTankL2, // = 77
+	BotLascrawlerL1, // = 78
+	BotChainGunnerL1, // = 79
+	BotRetZapperL1, // = 80
+	BotLongarmL1, // = 81
+	BotLascalierL1, // = 82
+	BotRespondersL1, // = 83
+	BotSlimeTongueL1, // = 84
+	BotManySlashesL1, // = 85
+	JumboFuelTank, // = 86
 	/// <summary>
-	/// Length is 64, and new types go before it.
+	/// Length is 87, and new types go before it.
 	/// </summary>
-	Length, // = 64
+	Length, // = 87
+	/// <summary>
+	/// Invalid is another name for None, so the first real type is Invalid + 1.
+	/// </summary>
+	Invalid = None,
 }

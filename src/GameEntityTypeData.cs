@@ -481,7 +481,9 @@ public class GameEntityTypeData {
             #endregion
             #region DumBot
             case GameEntityType.DumBot:
+            case GameEntityType.BotFrierL1:
             case GameEntityType.BlasterBot:
+            case GameEntityType.BotMagicMisotL1:
             case GameEntityType.BlasterMaster:
             case GameEntityType.DumBotInvigorated:
 
@@ -503,6 +505,7 @@ public class GameEntityTypeData {
                 HasUnderglow = true;
                 switch ( this.Type ) {
                     case GameEntityType.DumBot:
+                    case GameEntityType.BotFrierL1:
                         this.RobotRole = RobotRole.Tiny;
                         this.AddInherentEffect( ModuleEffectType.MissesEveryXShots, 2f );
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Weapon_Scrap3, EntitySystemCategory.Weapon ) );
@@ -513,6 +516,7 @@ public class GameEntityTypeData {
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Weapon_Salvage3, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.BlasterBot:
+                    case GameEntityType.BotMagicMisotL1:
                         this.RobotRole = RobotRole.Small;
                         this.IsGastrointestinallyChallenged = true;
                         this.SystemSlots.Add( new EntitySystemSlot(EntitySystemType.Weapon_SalvageUnstableS, EntitySystemCategory.Weapon ) );
@@ -534,6 +538,7 @@ public class GameEntityTypeData {
             #endregion
             #region ThiefBot
             case GameEntityType.ThiefBot:
+            case GameEntityType.BotChainGunnerL1:
             case GameEntityType.AmmoBot:
                 this.Category = GameEntityCategory.NormalEnemy;
                 this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
@@ -549,6 +554,7 @@ public class GameEntityTypeData {
                 HasUnderglow = true;
                 switch ( this.Type ) {
                     case GameEntityType.ThiefBot:
+                    case GameEntityType.BotChainGunnerL1:
                         this.RobotRole = RobotRole.Small;
                         this.BaseMaxHealth = 40;
                         this.OnIHitSomething_ReduceTargetAmmo = true;
@@ -568,8 +574,10 @@ public class GameEntityTypeData {
             #endregion
             #region BatBot
             case GameEntityType.BatBot:
+            case GameEntityType.BotManySlashesL1:
             case GameEntityType.EagleBot:
             case GameEntityType.NinjaBot:
+            case GameEntityType.BotSlicerL1:
                 this.Category = GameEntityCategory.NormalEnemy;
                 this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
 
@@ -585,6 +593,7 @@ public class GameEntityTypeData {
 
                 switch ( this.Type ) {
                     case GameEntityType.BatBot:
+                    case GameEntityType.BotManySlashesL1:
                         this.RobotRole = RobotRole.Tiny;
                         this.BaseMaxHealth = 150;
                         this.CanBeInFinalBattle = false;
@@ -599,6 +608,7 @@ public class GameEntityTypeData {
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_SuperElectroDisplace, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.NinjaBot:
+                    case GameEntityType.BotSlicerL1:
                         this.RobotRole = RobotRole.Small;
                         this.BaseMaxHealth = 50;
                         this.ClampsSightRangeOfNearbyExos = true;
@@ -610,8 +620,11 @@ public class GameEntityTypeData {
             #endregion
             #region LeaderBot
             case GameEntityType.LeaderBot:
+            case GameEntityType.BotScouterController:
             case GameEntityType.CommandBot:
+            case GameEntityType.BotHealerController:
             case GameEntityType.MastermindBot:
+            case GameEntityType.BotDruidPuppetController:
             case GameEntityType.AbsentmindedLeaderBot:
                 this.Category = GameEntityCategory.NormalEnemy;
                 this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
@@ -629,6 +642,7 @@ public class GameEntityTypeData {
                 HasUnderglow = true;
                 switch ( this.Type ) {
                     case GameEntityType.LeaderBot:
+                    case GameEntityType.BotScouterController:
                         this.RobotRole = RobotRole.Uncommon;
                         this.BaseMaxHealth = 200;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_MagnetophonePlus, EntitySystemCategory.Weapon ) );
@@ -657,6 +671,7 @@ public class GameEntityTypeData {
                         this.VirusCostMultiplier = 5;
                         break;
                     case GameEntityType.CommandBot:
+                    case GameEntityType.BotHealerController:
                         this.RobotRole = RobotRole.Uncommon;
                         this.BaseMaxHealth = 175;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_MagnetophonePlus, EntitySystemCategory.Weapon ) );
@@ -671,6 +686,7 @@ public class GameEntityTypeData {
                         this.VirusCostMultiplier = 3;
                         break;
                     case GameEntityType.MastermindBot:
+                    case GameEntityType.BotDruidPuppetController:
                         this.RobotRole = RobotRole.Rare;
                         this.BaseMaxHealth = 175;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_MagnetophonePlus, EntitySystemCategory.Weapon ) );
@@ -783,8 +799,12 @@ public class GameEntityTypeData {
             #endregion
             #region BlunderBot
             case GameEntityType.BlunderBot:
+            case GameEntityType.BotMortarL1:
+            case GameEntityType.BotRetFlingerL1:
             case GameEntityType.CannonBot:
+            case GameEntityType.BotMagicMortarL1:
             case GameEntityType.DoomBot:
+            case GameEntityType.BotLascalierL1:
             case GameEntityType.GaffeBot:
             case GameEntityType.DeathBot:
                 this.Category = GameEntityCategory.NormalEnemy;
@@ -803,6 +823,8 @@ public class GameEntityTypeData {
                 HasUnderglow = true;
                 switch ( this.Type ) {
                     case GameEntityType.BlunderBot:
+                    case GameEntityType.BotMortarL1:
+                    case GameEntityType.BotRetFlingerL1:
                         this.RobotRole = RobotRole.Uncommon;
                         this.ShootsRandomOtherDirectionEveryXShots = 2;
                         this.WhenShootingRandomOtherDirectionPreferNotHittingActualTarget = true;
@@ -816,11 +838,13 @@ public class GameEntityTypeData {
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_IncoFragUnstableM, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.CannonBot:
+                    case GameEntityType.BotMagicMortarL1:
                         this.RobotRole = RobotRole.Uncommon;
                         this.RefusesToActIfNotAdjacentToAlly = true;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_Splash, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.DoomBot:
+                    case GameEntityType.BotLascalierL1:
                         this.RobotRole = RobotRole.Small;
                         this.BaseMaxHealth = 800;
                         this.OnIHitSomethingElse_ApplyToSelf.Add( ModuleEffect.Create( ModuleEffectType.IncreaseAttackPowerCumulative, EntitySystemCategory.None, 1.5f ) );
@@ -845,8 +869,11 @@ public class GameEntityTypeData {
             #endregion
             #region TreadBot
             case GameEntityType.TreadBot:
+            case GameEntityType.BotTankL1:
+            case GameEntityType.BotTankL2:
             case GameEntityType.PantherBot:
             case GameEntityType.TigerBot:
+            case GameEntityType.BotLascrawlerL1:
                 this.Category = GameEntityCategory.NormalEnemy;
                 this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
 
@@ -863,6 +890,8 @@ public class GameEntityTypeData {
                 HasUnderglow = true;
                 switch ( this.Type ) {
                     case GameEntityType.TreadBot:
+                    case GameEntityType.BotTankL1:
+                    case GameEntityType.BotTankL2:
                         this.RobotRole = RobotRole.SuperFrequent;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_BullLaser, EntitySystemCategory.Weapon ) );
                         this.WhenAlertedForcesAllOthersOfSameTypeToAlert = true;
@@ -877,6 +906,7 @@ public class GameEntityTypeData {
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_BullLaserPlus, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.TigerBot:
+                    case GameEntityType.BotLascrawlerL1:
                         this.RobotRole = RobotRole.Tiny;
                         this.OnHitTaken_ParalyzeSelfForTime = 3;
                         this.BaseMaxHealth = 600;
@@ -887,8 +917,11 @@ public class GameEntityTypeData {
             #endregion
             #region HunterBot
             case GameEntityType.HunterBot:
+            case GameEntityType.BotSniperL1:
             case GameEntityType.TeslaBot:
+            case GameEntityType.BotRetZapperL1:
             case GameEntityType.ThunderBot:
+            case GameEntityType.BotLongarmL1:
                 this.Category = GameEntityCategory.NormalEnemy;
                 this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
 
@@ -905,18 +938,21 @@ public class GameEntityTypeData {
                 HasUnderglow = true;
                 switch ( this.Type ) {
                     case GameEntityType.TeslaBot:
+                    case GameEntityType.BotRetZapperL1:
                         this.RobotRole = RobotRole.Rare;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_SineTeslaLimn, EntitySystemCategory.Weapon ) );
                         HasCustomAnimatorSourceFile = true;
                         this.MinimumDayForSeeding = 3;
                         break;
                     case GameEntityType.HunterBot:
+                    case GameEntityType.BotSniperL1:
                         this.RobotRole = RobotRole.Rare;
                         this.AIShouldOnlyTargetExos = true;
                         this.AlertConditionType |= AlertConditionType.OutsideNeverSeenSpace;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_SineStatic, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.ThunderBot:
+                    case GameEntityType.BotLongarmL1:
                         this.RobotRole = RobotRole.Rare;
                         this.GetsFreeShotAtFlavorObject = true;
                         this.AlwaysCausesTileOnDeathAttackRegardlessOfMissionType = true;
@@ -928,6 +964,7 @@ public class GameEntityTypeData {
             #region WyvernBot
             case GameEntityType.WyvernBot:
             case GameEntityType.RaptorBot:
+            case GameEntityType.BotSlimeTongueL1:
                 this.Category = GameEntityCategory.NormalEnemy;
                 this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
 
@@ -953,6 +990,7 @@ public class GameEntityTypeData {
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_CurveScalpel, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.RaptorBot:
+                    case GameEntityType.BotSlimeTongueL1:
                         this.RobotRole = RobotRole.Rare;
                         this.VampRepairsFromAllies_Range = 3;
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_CurveVapor, EntitySystemCategory.Weapon ) );
@@ -962,7 +1000,9 @@ public class GameEntityTypeData {
             #endregion
             #region SentryBot
             case GameEntityType.SentryBot:
+            case GameEntityType.BotScouter:
             case GameEntityType.SkyBot:
+            case GameEntityType.BotRespondersL1:
             case GameEntityType.GalaxyBot:
                 // Sentry-group types set their alert rules per type below, because SentryBot adds
                 // alerting on damaged friends and a broadcast range.
@@ -980,6 +1020,7 @@ public class GameEntityTypeData {
 
                 switch ( this.Type ) {
                     case GameEntityType.SentryBot:
+                    case GameEntityType.BotScouter:
                         this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.LineOfSightOnFriendThatHasTakenDamage | AlertConditionType.HasEverBeenAlerted;
                         this.SentryPrimaryBroadcastAlertRange = 40;
                         this.SentryBroadcastTriggers = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.LineOfSightOnFriendThatHasTakenDamage;
@@ -988,6 +1029,7 @@ public class GameEntityTypeData {
                         this.SystemSlots.Add( new EntitySystemSlot( EntitySystemType.Robot_AnkleBullet, EntitySystemCategory.Weapon ) );
                         break;
                     case GameEntityType.SkyBot:
+                    case GameEntityType.BotRespondersL1:
                         this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
                         this.RobotRole = RobotRole.Uncommon;
                         this.AutomaticallySpawnsTheseWhileActive = GameEntityType.DumBot;
@@ -1098,6 +1140,7 @@ public class GameEntityTypeData {
             #endregion
             #region ShieldBot
             case GameEntityType.ShieldBot:
+            case GameEntityType.BotShieldGenController:
                 this.RobotRole = RobotRole.Uncommon;
                 this.Category = GameEntityCategory.SpecialSeedingEnemy;
                 this.AlertConditionType = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.ForcedAlertBySentry | AlertConditionType.HasEverBeenAlerted;
@@ -1267,6 +1310,7 @@ public class GameEntityTypeData {
             #region FuelTank
             case GameEntityType.FuelTank:
             case GameEntityType.FuelTank2:
+            case GameEntityType.JumboFuelTank:
                 this.Category = GameEntityCategory.Other;
                 this.BaseMaxHealth = 300;
                 this.DoesNotHaveAI = true;
@@ -1329,14 +1373,14 @@ public class GameEntityTypeData {
         this.Animator = OtherAnimator.Create( "Units/" + this.StringForImagesAndNames, animCount,
                                         HasCustomAnimatorSourceFile, PlaybackSpeed,
                                         CompressionType.None, TextureWrapMode.Clamp, 128,
-                                        animDict );
+                                        animDict, false );
 
 
         if ( HasCustomAnimatorStealth )
             this.AnimatorStealth = OtherAnimator.Create( "Units/" + this.StringForImagesAndNames + "_Stealth", animCount,
                                             HasCustomAnimatorSourceFile, PlaybackSpeed,
                                             CompressionType.None, TextureWrapMode.Clamp, 128,
-                                             animDict );
+                                             animDict, false );
 
         // This clears the animBasicExhaust assigned at the start of the constructor, so no type
         // keeps an exhaust animator here.
@@ -1600,11 +1644,11 @@ public class GameEntityTypeData {
         // constructor reads animBasicExhaust.
         animBasicEnemyExhaust = OtherAnimator.Create( "TileModifiers/BasicEnemyExhaust", 33, true, 10,
                                     CompressionType.None, TextureWrapMode.Clamp, 256,
-                                    SpriteDict.d2048 );
+                                    SpriteDict.d2048, false );
 
         animBasicExhaust = OtherAnimator.Create( "TileModifiers/BasicExhaust", 19, true, 5,
                                     CompressionType.None, TextureWrapMode.Clamp, 256,
-                                    SpriteDict.d2048 );
+                                    SpriteDict.d2048, false );
         GameEntityTypeData entityType;
         for ( GameEntityType Count = GameEntityType.None; Count < GameEntityType.Length; Count++ ) {
             entityType = new GameEntityTypeData( Count );

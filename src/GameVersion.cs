@@ -60,4 +60,8 @@ public enum GameVersion : int {
 	/// Next is kept last, above every released version.
 	/// </summary>
 	Next, // = 44
+	/// <summary>
+	/// UnknownGameVersion is another name for None.
+	/// </summary>
+	UnknownGameVersion = None,
 }

@@ -20,5 +20,14 @@ public enum InputContext {
     /// <summary>
     /// Count sentinel; it is not a real context.
     /// </summary>
-    Length
+    Length,
+
+    /// <summary>
+    /// Other names for the contexts above, as Game.CheckInput turns them on each frame.
+    /// </summary>
+    Default = UtilityAnytime,
+    Play = InGameEvenWhileOnKeyboardNavigableMenu,
+    ModalChat = OnKeyboardNavigableMenu,
+    ModalTextInputUI = InGame,
+    ButUIDoesntAllowModalTextInput = InGameOrOnMultiplayerServer
 }

@@ -85,27 +85,27 @@ public partial class InteriorGenerator
 
                 switch (Current)
                 {
-                    case ',': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, EmptyFloor); break; }
-                    case 'B': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, Blockade); break; }
+                    case ',': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, EmptyFloor, true); break; }
+                    case 'B': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, Blockade, true); break; }
 
-                    case 'W': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall); break; }
+                    case 'W': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall, true); break; }
                     // 'F' and 'f' give the same result as 'W'.
-                    case 'F': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall); break; }
-                    case 'f': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall); break; }
+                    case 'F': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall, true); break; }
+                    case 'f': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall, true); break; }
 
-                    case 'L': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, FlavorObject); break; }
-                    case 'R': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, ExplosiveRune); break; }
-                    case 'e': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, ElectricFloor); break; }
+                    case 'L': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, FlavorObject, true); break; }
+                    case 'R': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, ExplosiveRune, true); break; }
+                    case 'e': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, ElectricFloor, true); break; }
 
-                    case 'S': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, Switchplate); break; }
-                    case 'H': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, HumanReactor); break; }
-                    case 'Q': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, BotSpot); break; }
+                    case 'S': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, Switchplate, true); break; }
+                    case 'H': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, HumanReactor, true); break; }
+                    case 'Q': { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, BotSpot, true); break; }
 
                     // 'N' leaves the underlying tile unchanged.
                     case 'N': { break; }
 
                     // Any character not listed above becomes solid wall.
-                    default: { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall); break; }
+                    default: { SetTileByIndex(UpperLeftX + x, UpperLeftY + y, SolidWall, true); break; }
                 }
             }
         }

@@ -12,15 +12,15 @@ public partial class InteriorGenerator {
     /// </summary>
     private void PlaceBots(MersenneTwister Random) {
         List <RoomTemplate> templates = this.GetBotPlacement(0);
-        this.workingCells.Clear();
+        workingCells.Clear();
         int num = 0;
 
         // This loop depends on FindAllTilesOfTypes refilling workingCells with the current BotSpot
         // cells, so the count reflects every stamp made so far. The 300-pass cap ends the loop
         // when stamping keeps failing, so fewer spots than requested is a possible result.
-        while (this.workingCells.Count < this.NumberOfBotSpotsPriorToDistance && num < 300) {
+        while (workingCells.Count < this.NumberOfBotSpotsPriorToDistance && num < 300) {
             this.PlacePatternsOnTopOfEmptyFloor(1, 1, this.GetBotPlacement(0), false, false, false, false, false, false, false, Random);
-            this.FindAllTilesOfTypes(new ChunkScriptVariable[] { this.BotSpot });
+            this.FindAllTilesOfTypes(new ChunkScriptVariable[] { BotSpot });
             num++;
         }
         int num2 = 1;
@@ -32,16 +32,16 @@ public partial class InteriorGenerator {
         }
         // Re-collect after the distance pass, because the inner method adds spots that the list
         // from the first loop does not contain.
-        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { this.BotSpot });
+        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { BotSpot });
 
         // Excess spots are picked at random and turned into ExplosiveRune, not back into floor.
         // Each removal keeps workingCells equal to the set of remaining BotSpot cells.
-        while (this.workingCells.Count > this.NumberOfBotSpotsToReduceToAfterAllAdding) {
-            int index = Random.Next(0, this.workingCells.Count);
-            this.workingCells[index].Variable = this.ExplosiveRune;
-            this.workingCells.RemoveAt(index);
+        while (workingCells.Count > this.NumberOfBotSpotsToReduceToAfterAllAdding) {
+            int index = Random.Next(0, workingCells.Count);
+            workingCells[index].Variable = ExplosiveRune;
+            workingCells.RemoveAt(index);
         }
-        int num5 = this.workingCells.Count;
+        int num5 = workingCells.Count;
         this.SetStatus(num5.ToString() + "/" + this.NumberOfBotSpotsPriorToDistance + " (" + this.NumberOfBotSpotsToReduceToAfterAllAdding + ")");
     }
 
@@ -50,9 +50,9 @@ public partial class InteriorGenerator {
     /// exist or when the farthest floor is closer than MinDistanceForBotSpots.
     /// </summary>
     private bool PlaceBotsExtraBotInner(MersenneTwister Random) {
-        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { this.BotSpot });
+        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { BotSpot });
 
-        if (this.workingCells.Count == 0) {
+        if (workingCells.Count == 0) {
             return false;
         }
         int index = 0;
@@ -65,18 +65,18 @@ public partial class InteriorGenerator {
         // Only the listed tile types carry the distance. Walls and any other types block it, so
         // distances are walking distances through these tiles.
         this.FindDistancesFromWorkingCells(new ChunkScriptVariable[] { 
-            this.LootContainerSmall, this.EmptyFloor, this.SafeArea1, this.SafeArea2, this.SafeArea3, this.SafeArea4, this.SafeArea5, this.SafeArea6, this.SafeArea7, this.SafeArea8, 
-            this.SafeArea9, this.SafeArea10, this.FlavorObject, this.DoorStub, this.DoorLocked, this.DoorGlass, this.DoorAuto, this.DoorBlast, this.DoorNormal, this.Mines, 
-            this.Tripwire, this.ExplosiveRune, this.ElectricFloor, this.Switchplate, this.HumanReactor, this.KeyMonster, this.FuelTank
+            LootContainerSmall, EmptyFloor, SafeArea1, SafeArea2, SafeArea3, SafeArea4, SafeArea5, SafeArea6, SafeArea7, SafeArea8, 
+            SafeArea9, SafeArea10, FlavorObject, DoorStub, DoorLocked, DoorGlass, DoorAuto, DoorBlast, DoorNormal, Mines, 
+            Tripwire, ExplosiveRune, ElectricFloor, Switchplate, HumanReactor, KeyMonster, FuelTank
          });
         // Shuffling workingCells2 means that, among cells that tie at the threshold, the one
         // chosen below is random instead of fixed by grid order.
-        Configuration.Randomize(this.workingCells2, Random);
+        Configuration.Randomize(workingCells2, Random);
         int num2 = 0;
 
-        for (index = this.workingCells2.Count - 1; index >= 0; index--) {
-            ChunkScriptStampCell cell = this.workingCells2[index];
-            if (cell.Variable != this.EmptyFloor) {
+        for (index = workingCells2.Count - 1; index >= 0; index--) {
+            ChunkScriptStampCell cell = workingCells2[index];
+            if (cell.Variable != EmptyFloor) {
                 continue;
             }
             int workingInt = cell.WorkingInt;
@@ -96,16 +96,16 @@ public partial class InteriorGenerator {
         // maximum qualifies and the shuffle decides which one.
         num2 = (num2 * 5) / 6;
 
-        for (index = this.workingCells2.Count - 1; index >= 0; index--) {
-            ChunkScriptStampCell cell2 = this.workingCells2[index];
+        for (index = workingCells2.Count - 1; index >= 0; index--) {
+            ChunkScriptStampCell cell2 = workingCells2[index];
 
             // Only the first qualifying empty floor cell is converted. Returning true even when
             // none qualifies lets the caller's cap end the loop.
             if (cell2.WorkingInt >= num2) {
-                if (cell2.Variable != this.EmptyFloor) {
+                if (cell2.Variable != EmptyFloor) {
                     continue;
                 }
-                cell2.Variable = this.BotSpot;
+                cell2.Variable = BotSpot;
                 break;
             }
         }
@@ -129,7 +129,7 @@ public partial class InteriorGenerator {
         if (num <= 0) {
             return;
         }
-        this.workingCells.Clear();
+        workingCells.Clear();
         int index = 0;
 
         while (index < this.MapGrid.Count) {
@@ -138,51 +138,51 @@ public partial class InteriorGenerator {
             // The candidate wall must touch floor so the door opens onto it. It must have walls on
             // three sides so the door sits in a straight wall. At least one neighbour must be
             // walled on all six checked sides to hold the contents.
-            if( ((item.Variable == this.SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { this.EmptyFloor })) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { this.SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall }) ||
-                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })))) {
+            if( ((item.Variable == SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { EmptyFloor })) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { SolidWall }) ||
+                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { SolidWall })))) {
 
-                this.workingCells.Add(item);
+                workingCells.Add(item);
             }
             index++;
         }
 
         // Ends when the requested count is placed or the candidates run out, so fewer closets than
         // rolled can appear.
-        while ((num > 0) && (this.workingCells.Count > 0)) {
-            index = Random.Next(0, this.workingCells.Count);
-            ChunkScriptStampCell cell = this.workingCells[index];
-            this.workingCells.RemoveAt(index);
+        while ((num > 0) && (workingCells.Count > 0)) {
+            index = Random.Next(0, workingCells.Count);
+            ChunkScriptStampCell cell = workingCells[index];
+            workingCells.RemoveAt(index);
 
             // Each candidate is checked again because closets placed earlier in this loop may have
             // turned its neighbours into doors or containers.
-            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { this.EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { this.SolidWall })) {
+            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { SolidWall })) {
 
                 // Directions are tried in a fixed order: above, below, left, right. Only the first
                 // enclosed neighbour is used, so each door gets exactly one container.
-                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { SolidWall })) {
                     // A roll below PercentChanceOfLockedDoorsVersusBlast gives a locked door,
                     // otherwise a blast door. For example, a value of 70 gives locked doors in
                     // about 70 of 100 closets.
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellAbove.Variable = this.LootContainerLarge;
+                    cell.CellAbove.Variable = LootContainerLarge;
                     num--;
 
                 }
-                else if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                else if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellBelow.Variable = this.LootContainerLarge;
+                    cell.CellBelow.Variable = LootContainerLarge;
                     num--;
 
                 }
-                else if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                else if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToLeft.Variable = this.LootContainerLarge;
+                    cell.CellToLeft.Variable = LootContainerLarge;
                     num--;
 
                 }
-                else if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                else if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToRight.Variable = this.LootContainerLarge;
+                    cell.CellToRight.Variable = LootContainerLarge;
                     num--;
                 }
             }
@@ -195,45 +195,45 @@ public partial class InteriorGenerator {
         if (num <= 0) {
             return;
         }
-        this.workingCells.Clear();
+        workingCells.Clear();
         int index = 0;
         while (index < this.MapGrid.Count) {
             ChunkScriptStampCell item = this.MapGrid[index];
-            if ((item.Variable == this.SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { this.EmptyFloor }) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { this.SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall }) ||
-                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })))) {
-                this.workingCells.Add(item);
+            if ((item.Variable == SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { EmptyFloor }) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { SolidWall }) ||
+                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { SolidWall })))) {
+                workingCells.Add(item);
             }
             index++;
         }
 
-        while ((num > 0) && (this.workingCells.Count > 0)) {
-            index = Random.Next(0, this.workingCells.Count);
-            ChunkScriptStampCell cell = this.workingCells[index];
-            this.workingCells.RemoveAt(index);
+        while ((num > 0) && (workingCells.Count > 0)) {
+            index = Random.Next(0, workingCells.Count);
+            ChunkScriptStampCell cell = workingCells[index];
+            workingCells.RemoveAt(index);
 
-            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { this.EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { this.SolidWall })) {
+            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { SolidWall })) {
 
-                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellAbove.Variable = this.AmmoChest;
+                    cell.CellAbove.Variable = AmmoChest;
                     num--;
 
                 }
-                else if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                else if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellBelow.Variable = this.AmmoChest;
+                    cell.CellBelow.Variable = AmmoChest;
                     num--;
 
                 }
-                else if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                else if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToLeft.Variable = this.AmmoChest;
+                    cell.CellToLeft.Variable = AmmoChest;
                     num--;
 
                 }
-                else if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                else if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToRight.Variable = this.AmmoChest;
+                    cell.CellToRight.Variable = AmmoChest;
                     num--;
                 }
             }
@@ -246,56 +246,56 @@ public partial class InteriorGenerator {
         if (num <= 0) {
             return;
         }
-        this.workingCells.Clear();
+        workingCells.Clear();
         int index = 0;
 
         while (index < this.MapGrid.Count) {
             ChunkScriptStampCell item = this.MapGrid[index];
 
-            if ((item.Variable == this.SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { this.EmptyFloor }) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { this.SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall }) ||
-                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })))) {
+            if ((item.Variable == SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { EmptyFloor }) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { SolidWall }) ||
+                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { SolidWall })))) {
 
-                this.workingCells.Add(item);
+                workingCells.Add(item);
             }
             index++;
         }
 
-        while ((num > 0) && (this.workingCells.Count > 0)) {
-            index = Random.Next(0, this.workingCells.Count);
-            ChunkScriptStampCell cell = this.workingCells[index];
-            this.workingCells.RemoveAt(index);
+        while ((num > 0) && (workingCells.Count > 0)) {
+            index = Random.Next(0, workingCells.Count);
+            ChunkScriptStampCell cell = workingCells[index];
+            workingCells.RemoveAt(index);
 
-            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { this.EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { this.SolidWall })) {
+            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { SolidWall })) {
 
-                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellAbove.Variable = this.HullRepairBay;
+                    cell.CellAbove.Variable = HullRepairBay;
                     num--;
 
                     continue;
                 }
 
 
-                if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellBelow.Variable = this.HullRepairBay;
+                    cell.CellBelow.Variable = HullRepairBay;
                     num--;
 
 
                     continue;
                 }
 
-                if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToLeft.Variable = this.HullRepairBay;
+                    cell.CellToLeft.Variable = HullRepairBay;
                     num--;
 
 
                     continue;
                 }
-                if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToRight.Variable = this.HullRepairBay;
+                    cell.CellToRight.Variable = HullRepairBay;
                     num--;
                 }
             }
@@ -309,55 +309,55 @@ public partial class InteriorGenerator {
         if (num <= 0) {
             return;
         }
-        this.workingCells.Clear();
+        workingCells.Clear();
         int index = 0;
 
         while (index < this.MapGrid.Count) {
             ChunkScriptStampCell item = this.MapGrid[index];
 
-            if ((item.Variable == this.SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { this.EmptyFloor }) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { this.SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall }) ||
-                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })))) {
+            if ((item.Variable == SolidWall) && this.TileAdjacentTo(item, new ChunkScriptVariable[] { EmptyFloor }) && (this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { SolidWall }) && (this.TileAdjacentToOnSixSides(item.CellAbove, false, new ChunkScriptVariable[] { SolidWall }) ||
+                    this.TileAdjacentToOnSixSides(item.CellBelow, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToLeft, false, new ChunkScriptVariable[] { SolidWall }) || this.TileAdjacentToOnSixSides(item.CellToRight, false, new ChunkScriptVariable[] { SolidWall })))) {
 
-                this.workingCells.Add(item);
+                workingCells.Add(item);
             }
             index++;
         }
 
-        while ((num > 0) && (this.workingCells.Count > 0)) {
-            index = Random.Next(0, this.workingCells.Count);
-            ChunkScriptStampCell cell = this.workingCells[index];
-            this.workingCells.RemoveAt(index);
+        while ((num > 0) && (workingCells.Count > 0)) {
+            index = Random.Next(0, workingCells.Count);
+            ChunkScriptStampCell cell = workingCells[index];
+            workingCells.RemoveAt(index);
 
-            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { this.EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { this.SolidWall })) {
+            if (this.TileAdjacentTo(cell, new ChunkScriptVariable[] { EmptyFloor }) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { SolidWall })) {
 
-                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellAbove.Variable = this.StealthGeneratorBay;
+                    cell.CellAbove.Variable = StealthGeneratorBay;
                     num--;
 
                     continue;
                 }
 
-                if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellBelow.Variable = this.StealthGeneratorBay;
+                    cell.CellBelow.Variable = StealthGeneratorBay;
                     num--;
 
 
                     continue;
                 }
-                if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToLeft.Variable = this.StealthGeneratorBay;
+                    cell.CellToLeft.Variable = StealthGeneratorBay;
                     num--;
 
 
                     continue;
                 }
 
-                if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { this.SolidWall })) {
+                if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
-                    cell.CellToRight.Variable = this.StealthGeneratorBay;
+                    cell.CellToRight.Variable = StealthGeneratorBay;
                     num--;
                 }
             }
@@ -378,7 +378,7 @@ public partial class InteriorGenerator {
         if (num <= 0) {
             return;
         }
-        this.workingCells.Clear();
+        workingCells.Clear();
         int index = 0;
 
         while (index < this.MapGrid.Count) {
@@ -386,36 +386,36 @@ public partial class InteriorGenerator {
 
             // Neighbouring flavor objects count as open, so objects may cluster as long as three
             // sides are not walled.
-            if ((item.Variable == this.EmptyFloor) && this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { this.EmptyFloor, this.FlavorObject }) && !(this.FlavorObjectsMustBeNextToWall && !this.TileAdjacentTo(item, new ChunkScriptVariable[] { this.SolidWall }))) {
+            if ((item.Variable == EmptyFloor) && this.TileAdjacentToOnThreeSides(item, false, new ChunkScriptVariable[] { EmptyFloor, FlavorObject }) && !(this.FlavorObjectsMustBeNextToWall && !this.TileAdjacentTo(item, new ChunkScriptVariable[] { SolidWall }))) {
 
-                this.workingCells.Add(item);
+                workingCells.Add(item);
             }
             index++;
         }
 
-        while ((num > 0) && (this.workingCells.Count > 0)) {
-            index = Random.Next(0, this.workingCells.Count);
-            ChunkScriptStampCell cell = this.workingCells[index];
-            this.workingCells.RemoveAt(index);
+        while ((num > 0) && (workingCells.Count > 0)) {
+            index = Random.Next(0, workingCells.Count);
+            ChunkScriptStampCell cell = workingCells[index];
+            workingCells.RemoveAt(index);
 
             // The same test is repeated because objects placed earlier in this loop change the
             // neighbourhood of the remaining candidates.
-            if ((cell.Variable == this.EmptyFloor) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { this.EmptyFloor, this.FlavorObject }) && !(this.FlavorObjectsMustBeNextToWall && !this.TileAdjacentTo(cell, new ChunkScriptVariable[] { this.SolidWall }))) {
+            if ((cell.Variable == EmptyFloor) && this.TileAdjacentToOnThreeSides(cell, false, new ChunkScriptVariable[] { EmptyFloor, FlavorObject }) && !(this.FlavorObjectsMustBeNextToWall && !this.TileAdjacentTo(cell, new ChunkScriptVariable[] { SolidWall }))) {
 
                 // Skip a cell whose wall on one side faces another wall within two cells on the
                 // opposite side. Filling such a spot would narrow or close a corridor that is at
                 // most about two tiles wide.
                 if (this.FlavorObjectsMustNotEntirelyBlockHallways && (
-                    (this.TileMatches(cell.CellToLeft, new ChunkScriptVariable[] { this.SolidWall }) && this.TileRangeAnyMatches(cell.X + 1, cell.X + 2, cell.Y, cell.Y, new ChunkScriptVariable[] { this.SolidWall }))
+                    (this.TileMatches(cell.CellToLeft, new ChunkScriptVariable[] { SolidWall }) && this.TileRangeAnyMatches(cell.X + 1, cell.X + 2, cell.Y, cell.Y, new ChunkScriptVariable[] { SolidWall }))
 
                     ||
 
 
-                    (this.TileMatches(cell.CellAbove, new ChunkScriptVariable[] { this.SolidWall }) && this.TileRangeAnyMatches(cell.X, cell.X, cell.Y + 1, cell.Y + 2, new ChunkScriptVariable[] { this.SolidWall }))
+                    (this.TileMatches(cell.CellAbove, new ChunkScriptVariable[] { SolidWall }) && this.TileRangeAnyMatches(cell.X, cell.X, cell.Y + 1, cell.Y + 2, new ChunkScriptVariable[] { SolidWall }))
                 )) {
                     continue;
                 }
-                cell.Variable = this.FlavorObject;
+                cell.Variable = FlavorObject;
                 num--;
             }
         }
@@ -438,8 +438,8 @@ public partial class InteriorGenerator {
             // WallBorder1 is in the exclusion list, so a wall that touches only walls and new
             // borders is not promoted. This keeps the first layer one cell thick within a single
             // pass.
-            if ((item.Variable == this.SolidWall) && this.TileAdjacentToAnythingElseOnAnyOfSixSides(item, true, new ChunkScriptVariable[] { this.SolidWall, this.WallBorder1 })) {
-                item.Variable = this.WallBorder1;
+            if ((item.Variable == SolidWall) && this.TileAdjacentToAnythingElseOnAnyOfSixSides(item, true, new ChunkScriptVariable[] { SolidWall, WallBorder1 })) {
+                item.Variable = WallBorder1;
             }
             index++;
         }
@@ -450,8 +450,8 @@ public partial class InteriorGenerator {
         while (index < this.MapGrid.Count) {
             ChunkScriptStampCell cell2 = this.MapGrid[index];
 
-            if ((cell2.Variable == this.SolidWall) && this.TileAdjacentToOnAnyOfSixSides(cell2, new ChunkScriptVariable[] { this.WallBorder1 })) {
-                cell2.Variable = this.WallBorder2;
+            if ((cell2.Variable == SolidWall) && this.TileAdjacentToOnAnyOfSixSides(cell2, new ChunkScriptVariable[] { WallBorder1 })) {
+                cell2.Variable = WallBorder2;
             }
             index++;
         }
@@ -460,8 +460,8 @@ public partial class InteriorGenerator {
         while (index < this.MapGrid.Count) {
             ChunkScriptStampCell cell3 = this.MapGrid[index];
 
-            if ((cell3.Variable == this.SolidWall) && this.TileAdjacentToOnAnyOfSixSides(cell3, new ChunkScriptVariable[] { this.WallBorder2 })) {
-                cell3.Variable = this.WallBorder3;
+            if ((cell3.Variable == SolidWall) && this.TileAdjacentToOnAnyOfSixSides(cell3, new ChunkScriptVariable[] { WallBorder2 })) {
+                cell3.Variable = WallBorder3;
             }
             index++;
         }
@@ -477,21 +477,21 @@ public partial class InteriorGenerator {
     /// other small chests.
     /// </summary>
     private void SeedSmallLootChestPickupsAtVeryEnd(MersenneTwister Random) {
-        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { this.EmptyFloor });
+        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { EmptyFloor });
 
-        if (this.workingCells.Count == 0) {
+        if (workingCells.Count == 0) {
             return;
         }
         // workingCells2 keeps the empty floor snapshot, and workingCells is cleared because the
         // inner method refills it with the distance sources.
-        this.workingCells2.Clear();
+        workingCells2.Clear();
         int index = 0;
 
-        while (index < this.workingCells.Count) {
-            this.workingCells2.Add(this.workingCells[index]);
+        while (index < workingCells.Count) {
+            workingCells2.Add(workingCells[index]);
             index++;
         }
-        this.workingCells.Clear();
+        workingCells.Clear();
         int num2 = 0;
 
         // At most nine inner calls are made, since the counter starts at 0 and is checked after
@@ -505,9 +505,9 @@ public partial class InteriorGenerator {
     /// Each new chest becomes a distance source for the next call, so the chests spread apart.
     /// </summary>
     private bool SeedSmallLootChestPickupsAtVeryEndInner(MersenneTwister Random) {
-        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { this.LandingZone, this.LootContainerSmall });
+        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { LandingZone, LootContainerSmall });
 
-        if (this.workingCells.Count == 0) {
+        if (workingCells.Count == 0) {
             return false;
         }
         int index = 0;
@@ -518,19 +518,19 @@ public partial class InteriorGenerator {
         }
 
         this.FindDistancesFromWorkingCells(new ChunkScriptVariable[] { 
-            this.EmptyFloor, this.SafeArea1, this.SafeArea2, this.SafeArea3, this.SafeArea4, this.SafeArea5, this.SafeArea6, this.SafeArea7, this.SafeArea8, this.SafeArea9, 
-            this.SafeArea10, this.FlavorObject, this.DoorStub, this.DoorLocked, this.DoorGlass, this.DoorAuto, this.DoorBlast, this.DoorNormal, this.MissionExit, this.FinaleZone, 
-            this.Mines, this.Tripwire, this.ExplosiveRune, this.ElectricFloor, this.Switchplate, this.HumanReactor, this.KeyMonster, this.FuelTank
+            EmptyFloor, SafeArea1, SafeArea2, SafeArea3, SafeArea4, SafeArea5, SafeArea6, SafeArea7, SafeArea8, SafeArea9, 
+            SafeArea10, FlavorObject, DoorStub, DoorLocked, DoorGlass, DoorAuto, DoorBlast, DoorNormal, MissionExit, FinaleZone, 
+            Mines, Tripwire, ExplosiveRune, ElectricFloor, Switchplate, HumanReactor, KeyMonster, FuelTank
          });
 
-        Configuration.Randomize(this.workingCells2, Random);
+        Configuration.Randomize(workingCells2, Random);
         int num2 = 0;
 
-        for (index = this.workingCells2.Count - 1; index >= 0; index--) {
-            ChunkScriptStampCell cell = this.workingCells2[index];
+        for (index = workingCells2.Count - 1; index >= 0; index--) {
+            ChunkScriptStampCell cell = workingCells2[index];
             // Floor touching any door type is ignored, so chests are never placed in a doorway
             // approach.
-            if ((cell.Variable == this.EmptyFloor) && !this.TileAdjacentTo(cell, new ChunkScriptVariable[] { this.DoorStub, this.DoorLocked, this.DoorGlass, this.DoorAuto, this.DoorBlast, this.DoorNormal })) {
+            if ((cell.Variable == EmptyFloor) && !this.TileAdjacentTo(cell, new ChunkScriptVariable[] { DoorStub, DoorLocked, DoorGlass, DoorAuto, DoorBlast, DoorNormal })) {
                 int workingInt = cell.WorkingInt;
 
                 if ((workingInt > 0) && (workingInt > num2)) {
@@ -548,17 +548,17 @@ public partial class InteriorGenerator {
         // integer division, for example 12 becomes 10.
         num2 = (num2 * 5) / 6;
 
-        for (index = this.workingCells2.Count - 1; index >= 0; index--) {
-            ChunkScriptStampCell cell2 = this.workingCells2[index];
+        for (index = workingCells2.Count - 1; index >= 0; index--) {
+            ChunkScriptStampCell cell2 = workingCells2[index];
 
             if (cell2.WorkingInt >= num2) {
-                if (cell2.Variable != this.EmptyFloor) {
+                if (cell2.Variable != EmptyFloor) {
                     continue;
                 }
-                if (this.TileAdjacentTo(cell2, new ChunkScriptVariable[] { this.DoorStub, this.DoorLocked, this.DoorGlass, this.DoorAuto, this.DoorBlast, this.DoorNormal })) {
+                if (this.TileAdjacentTo(cell2, new ChunkScriptVariable[] { DoorStub, DoorLocked, DoorGlass, DoorAuto, DoorBlast, DoorNormal })) {
                     continue;
                 }
-                cell2.Variable = this.LootContainerSmall;
+                cell2.Variable = LootContainerSmall;
                 break;
             }
         }
@@ -576,19 +576,19 @@ public partial class InteriorGenerator {
     /// call returns false or when the counter reaches MaxComputersPerLevel.
     /// </summary>
     private void SeedComputersAtVeryEnd(MersenneTwister Random, InteriorGenerationStyle Style) {
-        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { this.EmptyFloor });
+        this.FindAllTilesOfTypes(new ChunkScriptVariable[] { EmptyFloor });
 
-        if (this.workingCells.Count == 0) {
+        if (workingCells.Count == 0) {
             return;
         }
-        this.workingCells2.Clear();
+        workingCells2.Clear();
         int index = 0;
 
-        while (index < this.workingCells.Count) {
-            this.workingCells2.Add(this.workingCells[index]);
+        while (index < workingCells.Count) {
+            workingCells2.Add(workingCells[index]);
             index++;
         }
-        this.workingCells.Clear();
+        workingCells.Clear();
         int num2 = 0;
 
         while (this.SeedComputersAtVeryEndInner(Random, Style) && (num2 < this.MaxComputersPerLevel)) {

@@ -96,7 +96,7 @@ public partial class InteriorGenerator
             FlavorObject, DoorStub, DoorLocked, DoorGlass, DoorAuto, DoorBlast, DoorNormal, MissionExit, FinaleZone, Mines, Tripwire, ExplosiveRune, ElectricFloor, Switchplate, HumanReactor, KeyMonster, FuelTank);
         // Shuffling first means that when several cells tie for distance, the one picked differs
         // between seeds instead of always following grid order.
-        workingCells2.Randomize(Random);
+        Configuration.Randomize(workingCells2, Random);
         closestNonEmptyType = 0;
         // The first pass only finds the greatest distance reached by any cell that could hold a
         // computer; nothing is placed yet.

@@ -8,7 +8,7 @@ public partial class InteriorGenerator {
 	/// every shape TimesToCopy times. Every shape gets the same number of repeats, so relative odds
 	/// come only from how often a shape is listed.
 	/// </summary>
-	private List<RoomTemplate> GetClosedTemplates( int TimesToCopy ) {
+	private List<RoomTemplate> GetClosedTemplates( int TimesToCopy = 0 ) {
 		// The list is a field that is reused and handed back to the caller, so it is emptied
 		// before refilling. Without this, each call would stack another full set on top. A caller
 		// still holding the list from an earlier call sees it refilled here.
@@ -144,7 +144,7 @@ public partial class InteriorGenerator {
 	/// Builds the solid blocked shapes, all F with no interior, and repeats them the same way as
 	/// the closed list.
 	/// </summary>
-	private List<RoomTemplate> GetBlockedTemplates( int TimesToCopy ) {
+	private List<RoomTemplate> GetBlockedTemplates( int TimesToCopy = 0 ) {
 		if(templates_Blocked.Count > 0) templates_Blocked.Clear();
 
 		templates_Blocked.Add(new RoomTemplate(new string[]{ 	"FFFFFFFFFF",
@@ -485,7 +485,7 @@ public partial class InteriorGenerator {
 	/// Every row within a template has the same width, but widths differ between templates: 17, 18,
 	/// 16 and 16.
 	/// </summary>
-	private List<RoomTemplate> GetXTemplates( int TimesToCopy ) {
+	private List<RoomTemplate> GetXTemplates( int TimesToCopy = 0 ) {
 		if(templates_X.Count > 0) templates_X.Clear();
 
 		// This room has two border columns on the left and one on the right. Its middle row

@@ -10,7 +10,7 @@ public partial class InteriorGenerator
     /// templates_Crazy field itself, so the next call clears and refills the list a caller is still
     /// holding.
     /// </summary>
-    List<RoomTemplate> GetCrazyTemplates(int TimesToCopy)
+    List<RoomTemplate> GetCrazyTemplates(int TimesToCopy = 0)
     {
         // The field is reused between calls, so it is emptied before filling. Without this,
         // repeated calls would keep stacking patterns and copies.
@@ -135,7 +135,7 @@ public partial class InteriorGenerator
     /// Rebuilds the ring patterns the same way: the 4 originals are added, then repeated. The
     /// templates_Rings field itself is returned and is refilled on the next call.
     /// </summary>
-    List<RoomTemplate> GetRingTemplates(int TimesToCopy)
+    List<RoomTemplate> GetRingTemplates(int TimesToCopy = 0)
     {
         if (templates_Rings.Count > 0)
             templates_Rings.Clear();
@@ -219,7 +219,7 @@ public partial class InteriorGenerator
     /// Rebuilds the small ruin patterns. The templates_Wilderness field itself is returned and is
     /// refilled on the next call.
     /// </summary>
-    List<RoomTemplate> GetWildernessTemplates(int TimesToCopy)
+    List<RoomTemplate> GetWildernessTemplates(int TimesToCopy = 0)
     {
         if (templates_Wilderness.Count > 0)
             templates_Wilderness.Clear();

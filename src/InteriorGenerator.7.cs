@@ -8,7 +8,7 @@ public partial class InteriorGenerator
 	/// extra entries for each one. The caller gets that field itself, so the result is only good
 	/// until the next call.
 	/// </summary>
-	List<RoomTemplate> GetOpenTemplates(int TimesToCopy)
+	List<RoomTemplate> GetOpenTemplates(int TimesToCopy = 0)
 	{
 		// Clearing first makes every call start from the 68 grids alone. Without it, a second call
 		// would keep the last call's entries and copies, and the copy loop below would duplicate

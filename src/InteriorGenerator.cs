@@ -137,7 +137,8 @@ public partial class InteriorGenerator //not a STUB, because it just gets given 
             case CityMapNodeType.Factory: Style = InteriorGenerationStyle.Mission_Factory; break;
             case CityMapNodeType.FuelDepot: Style = InteriorGenerationStyle.Mission_FuelDepot; break;
             case CityMapNodeType.Bahamut: Style = InteriorGenerationStyle.Mission_Bahamut; break;
-            case CityMapNodeType.HomeCommandDefense: Style = InteriorGenerationStyle.Mission_Defense; break;
+            case CityMapNodeType.HomeCommandDefense:
+            case CityMapNodeType.LastStandHQ: Style = InteriorGenerationStyle.Mission_Defense; break;
             // Unmapped node types are logged and then built as office buildings, so a new node
             // type still produces a playable map.
             default: ZenmevelDebugging.ZenmevelDebugLogSingleLine("Missing InteriorGenerationStyle for " + CityNode.TypeData.Type, Verbosity.Displayed); Style = InteriorGenerationStyle.Mission_OfficeBuilding; break;

@@ -85,9 +85,21 @@ public enum KeyBind {
     LayawayModifier,
     HoldToSkipAnimationOfEnemyMoves,
     DebugClearGraphicalEffects,
+    Pan_Up,
+    Pan_Down,
+    Pan_Left,
+    Pan_Right,
+    Ingame_SpeedUp,
+    InventoryScreen,
+    ShowDetailedTextTooltips,
     
     /// <summary>
     /// Count sentinel; it is not a bindable action.
     /// </summary>
-    Length
+    Length,
+
+    /// <summary>
+    /// ShiftModifier is another name for Shift.
+    /// </summary>
+    ShiftModifier = Shift
 }

@@ -354,7 +354,7 @@ public class MainMenu : AbstractZenmevelWindow
         // The menu is hidden outside the menu state, during any multi-stage process, while items
         // are loading, while the loading window is up, or before init has started.
         bool hideMain = !( Game.Instance.RunStatus == RunStatus.Menu &&
-                        Game.Instance.CurrentMultiStageProcess == MultiStageGameProcessStatus.Invalid &&
+                        Game.Instance.CurrentMultiStageProcess == MultiStageProcessType.None &&
                         Game.Instance.LoadingItems <= 0 &&
                         !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame ) ||
                         !Game.Instance.HasStartedInit;

@@ -280,7 +280,7 @@ public static class RingMenuItemTypeExtensionMethods
     /// Only the five UseSystem items can apply, and only when the entity has a system in that slot
     /// and that system is a weapon.
     /// </summary>
-    public static bool GetIsApplicableTo(this RingMenuItemType Type, GameEntity Entity, bool IsForAI )
+    public static bool GetIsApplicableTo(this RingMenuItemType Type, GameEntity Entity, bool IsForAI = false )
     {
         AIMutableGameEntityData MutableData = Entity.GetMutable( IsForAI );
         switch ( Type )
@@ -304,7 +304,7 @@ public static class RingMenuItemTypeExtensionMethods
     /// Maps UseSystem1 to 5 onto slots 0 to 4. It returns null for other types or when the entity
     /// has fewer systems than the slot needs.
     /// </summary>
-    public static EntitySystem GetSystemFrom(this RingMenuItemType Type, GameEntity Entity, bool IsForAI )
+    public static EntitySystem GetSystemFrom(this RingMenuItemType Type, GameEntity Entity, bool IsForAI = false )
 	{
 		int realValue;
         switch ( Type )
@@ -438,7 +438,7 @@ public static class RingMenuItemTypeExtensionMethods
 			// in this slot.
 			AIMutableSystemData systemData = sysInUse.GetMutable(false);
 			if (systemData.CalculateCurrentAmmo() <= 0 ||
-				systemData.IsDisabled != Tristate.False)
+				systemData.IsDisabled != 0)
 				return RingMenuItemStatus.Disabled;
 
 			if (Entity.LastRingMenuItemType != Type)

@@ -582,7 +582,7 @@ public class MissionSidebarWindow : AbstractZenmevelWindow {
                 SpecialtyTooltip.Instance.ShowDataFor(Entity, Button, AnchorLocation.DownRight, true);
         });
 
-        AIMutableEntityData entityMutable = Entity.GetMutable();
+        AIMutableGameEntityData entityMutable = Entity.GetMutable();
 
         Button.OverlayImage2 = Entity.GetHealthBarImage(0, entityMutable.DamageTakenThatIsEligibleForRegen);
         // Draws the health bar 10 above the overlay's normal position.

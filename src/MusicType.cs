@@ -10,5 +10,13 @@ public enum MusicType {
 	CityMapMusic,
 	ComicTheme,
 
-	Length
+	Length,
+
+	/// <summary>
+	/// Other names for the tracks above.
+	/// </summary>
+	StartScreen = TitleTheme,
+	MissionGeneral = MissionMusic,
+	OutsideGeneral = CityMapMusic,
+	Comic = ComicTheme
 }

@@ -106,4 +106,9 @@ public enum NetworkMessageType : byte {
     /// </summary>
     C_Heartbeat = 65,
     S_Heartbeat = 66,
+    S_ReconnectPlayer = 67, //C -> S
+    /// <summary>
+    /// Another name for S_RequestAbilityUse: a client asks the server to run an ability.
+    /// </summary>
+    S_NotifyOfAbilityUse = S_RequestAbilityUse,
 }

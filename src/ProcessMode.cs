@@ -3,5 +3,10 @@
 /// </summary>
 public enum ProcessMode {
     SinglePlayerOrMultiplayerHost,
-    MultiplayerClient
+    MultiplayerClient,
+    /// <summary>
+    /// Other names for the single player or host mode.
+    /// </summary>
+    LocalOnly = SinglePlayerOrMultiplayerHost,
+    Normal = SinglePlayerOrMultiplayerHost
 }

@@ -7,6 +7,7 @@ public enum RingMenuItemType {
     UseSystem3,
     UseSystem4,
     UseSystem5,
+    LookAround,
 
     Length
 }

@@ -9,6 +9,7 @@ public enum RobotRole {
     Small = 16,
     Uncommon = 28,
     Rare = 40,
+    RareBackup = 45,
     Boss = 50
 
 }

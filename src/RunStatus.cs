@@ -5,4 +5,12 @@ public enum RunStatus {
     GameStart,
     Running,
     Paused,
+    None,
+    NotRunning,
+    ShutdownForEndOfRun,
+    /// <summary>
+    /// Other names for GameStart, the state in which the main menu shows.
+    /// </summary>
+    MainMenu = GameStart,
+    Menu = GameStart,
 }

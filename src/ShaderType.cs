@@ -18,5 +18,8 @@ public enum ShaderType {
     HSVAdditive,
     NormalImmuneToDiffuseOffsets,
     InvisibleAffectsLighting,
-    InverseSubtractive
+    InverseSubtractive,
+    FadeTo,
+    RadialOutline2px,
+    RadialOutlineThick
 }

@@ -148,7 +148,7 @@ public class WorldMapTile
     }
     catch { return ZenmevelPoint.ZeroZeroPoint; }
   }
-  public AIMutableMapTileData GetMutable(bool IsAIVersion)
+  public AIMutableMapTileData GetMutable(bool IsAIVersion = false)
   {
     if (IsAIVersion) return MutableForAI;
     else return MutableOfficial;
@@ -792,7 +792,7 @@ public class WorldMapTile
   }
   #endregion
   #region Custom Logic
-  public bool GetCanBeEnteredBy(GameEntity Entity, bool IsForAI, bool ConsiderAlliedUnitsBlocking, bool ConsiderEnemyUnitsBlocking )
+  public bool GetCanBeEnteredBy(GameEntity Entity, bool IsForAI = false, bool ConsiderAlliedUnitsBlocking = true, bool ConsiderEnemyUnitsBlocking = true )
   {
     AIMutableMapTileData mutable = this.GetMutable(IsForAI);
     switch (this.GetTypeData(IsForAI).SpecialFunction)
@@ -847,7 +847,7 @@ public class WorldMapTile
     }
     return true;
   }
-  public bool GetIsDoorThatCanBeOpenedBy(GameEntity Entity, bool IsForAI)
+  public bool GetIsDoorThatCanBeOpenedBy(GameEntity Entity, bool IsForAI = false)
   {
     AIMutableMapTileData mutable = this.GetMutable(IsForAI);
     if (!mutable.TypeData.IsDoor)
@@ -855,7 +855,7 @@ public class WorldMapTile
     if (mutable.TypeData.MustBeHacked) return false;
     return true;
   }
-  public bool GetIsDoor(bool IsForAI)
+  public bool GetIsDoor(bool IsForAI = false)
   {
     AIMutableMapTileData mutable = this.GetMutable(IsForAI);
     if (!mutable.TypeData.IsDoor)
@@ -868,7 +868,7 @@ public class WorldMapTile
     if (level < 1) level = 1;
     return level;
   }
-  public int GetHackingCost( bool IsForAI )
+  public int GetHackingCost( bool IsForAI = false )
   {
     int tileLevel = GetTileLevel();
     float percent = this.GetMutable(IsForAI).TypeData.HackingCostMultiplier;
@@ -1219,7 +1219,7 @@ public class WorldMapTile
   /// <summary>
   /// Returns true if this is an adjacent map tile to the entity's current location
   /// </summary>
-  public bool GetCanEntityMoveHereInOneTurn(GameEntity Entity, bool IsForAI)
+  public bool GetCanEntityMoveHereInOneTurn(GameEntity Entity, bool IsForAI = false)
   {
     if (Entity == null)
       return false;

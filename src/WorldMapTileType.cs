@@ -305,6 +305,15 @@
         /// See note on LootContainerEmpty
         /// </summary>
         LootContainerSmallRareEmpty,
+        Blockade_Six_TopLeft3Tiles,
+        Blockade_Six_TopLeft5Tiles,
+        Blockade_Six_TopLeft3Tiles_Rotate90,
+        Blockade_Six_TopLeft5Tiles_Rotate90,
+        Traversable_Hallway_BlockadedSouth1,
+        Traversable_Hallway_BlockadedSouth2,
+        Traversable_Room_BlockadedSouth1,
+        Traversable_Room_BlockadedSouth2,
+        Mine,
         /// <summary>
         /// Not a tile kind: its value equals the count of members before it, for sizing arrays
         /// indexed by this enum; keep it last.

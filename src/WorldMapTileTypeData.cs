@@ -16,7 +16,7 @@ public class WorldMapTileTypeData
 
 	public static Color BadObjectColor = ColorMath.Red;
 
-	public static WorldMapTileTypeData[] Lookup = new WorldMapTileTypeData[154];
+	public static WorldMapTileTypeData[] Lookup = new WorldMapTileTypeData[(int)WorldMapTileType.Length];
 
 	private static bool HasInitialized = false;
 
@@ -484,6 +484,14 @@ public class WorldMapTileTypeData
 		case WorldMapTileType.Blockade_OneTile_Rotation90:
 		case WorldMapTileType.Blockade_OneTile2_Rotation0:
 		case WorldMapTileType.Blockade_OneTile2_Rotation90:
+		case WorldMapTileType.Blockade_Six_TopLeft3Tiles:
+		case WorldMapTileType.Blockade_Six_TopLeft5Tiles:
+		case WorldMapTileType.Blockade_Six_TopLeft3Tiles_Rotate90:
+		case WorldMapTileType.Blockade_Six_TopLeft5Tiles_Rotate90:
+		case WorldMapTileType.Traversable_Hallway_BlockadedSouth1:
+		case WorldMapTileType.Traversable_Hallway_BlockadedSouth2:
+		case WorldMapTileType.Traversable_Room_BlockadedSouth1:
+		case WorldMapTileType.Traversable_Room_BlockadedSouth2:
 			MaxHealth = 100;
 			ShouldBeTargetableByPlayer = true;
 			BlocksLineOfSightMain = true;
@@ -510,6 +518,8 @@ public class WorldMapTileTypeData
 				break;
 			case WorldMapTileType.Blockade_FourTile_Rotation0:
 			case WorldMapTileType.Blockade_FourTile2_Rotation0:
+			case WorldMapTileType.Blockade_Six_TopLeft3Tiles:
+			case WorldMapTileType.Blockade_Six_TopLeft5Tiles:
 				AddChildTileOffsetsForRectangularMultiTile(4, 1);
 				num = 4;
 				break;
@@ -523,6 +533,8 @@ public class WorldMapTileTypeData
 				break;
 			case WorldMapTileType.Blockade_FourTile_Rotation90:
 			case WorldMapTileType.Blockade_FourTile2_Rotation90:
+			case WorldMapTileType.Blockade_Six_TopLeft3Tiles_Rotate90:
+			case WorldMapTileType.Blockade_Six_TopLeft5Tiles_Rotate90:
 				AddChildTileOffsetsForRectangularMultiTile(1, 4);
 				num = 4;
 				break;
@@ -904,6 +916,7 @@ public class WorldMapTileTypeData
 			break;
 		case WorldMapTileType.Mines:
 		case WorldMapTileType.PlayerMines:
+		case WorldMapTileType.Mine:
 			IsTrap = true;
 			ShouldShowTileLevel = true;
 			MaxHealth = 400;
@@ -1198,8 +1211,7 @@ public class WorldMapTileTypeData
 			// retry, and Lookup stays partly filled.
 			HasInitialized = true;
 			// Starts at Floor, so None and every enum value below Floor stay null in Lookup.
-			// Lookup's fixed size of 154 must be at least the integer value of
-			// WorldMapTileType.Length, or this indexing throws.
+			// Lookup is sized by WorldMapTileType.Length.
 			for (WorldMapTileType worldMapTileType = WorldMapTileType.Floor; worldMapTileType < WorldMapTileType.Length; worldMapTileType++)
 			{
 				WorldMapTileTypeData worldMapTileTypeData = new WorldMapTileTypeData(worldMapTileType);

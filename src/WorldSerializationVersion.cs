@@ -55,6 +55,15 @@
         /// This is the version right after terrain Z heights were added
         /// </summary>
         _12,
+        Version10_ExoActions,
+        Version11_NonExoTwoWeapons,
+        BrokeStealthLastTurn,
+        AddedTokenHP,
+        IsSummonedEnemyUnit,
+        FluctatingEconomies,
+        IsNewModules,
+        SpecialGunModeAndExoVisionRange,
+        Absolute_26_City_Map_Revisions,
         /// <summary>
         /// This goes along with a save format change. That "next" version is the next version of that save format, whatever it is.
         /// </summary>

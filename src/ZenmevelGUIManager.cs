@@ -307,6 +307,10 @@ public class ZenmevelGUIManager
 
     private const BitmapFontType DefaultTooltipFont = BitmapFontType.MirForParagraphs;
     private const float DefaultTooltipCharacterSize = 13;
+    public void AddLineToNextTooltip( string Line )
+    {
+        AddLineToNextTooltip( Line, TooltipLinePriorityType.Normal );
+    }
     public void AddLineToNextTooltip( string Line, TooltipLinePriorityType PriorityType )
     {
         AddLineToNextTooltip( Line, DefaultTooltipFont, DefaultTooltipCharacterSize, ColorMath.White, PriorityType, 0, 0, TooltipAnchoringType.None, 500 );

@@ -38,7 +38,7 @@ public class ZenmevelMouseInput {
   /// Used. It throws if UpdateMouseLocationFromGUI has never run.
   /// </summary>
   public ClickType GetOriginalEventClickType() {
-    if ( Game.Instance.ActiveKeyBinds[(int)KeyBindAction.SwapLeftAndRightMouse] != InputSource.None ) {
+    if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SwapLeftAndRightMouseButtons] != InputSource.None ) {
       switch ( OriginalEvent.button ) {
         case 0: return ClickType.Right;
         case 1: return ClickType.Left;
@@ -195,7 +195,7 @@ public class ZenmevelMouseInput {
   /// CRITICAL: you must use this instead of the EventType when drawing your GUI, or you are not respecting the swap key binding, and will be sad
   /// </summary>
   public ClickType ForGUI_GetClickType() {
-    if ( Game.Instance.ActiveKeyBinds[(int)KeyBindAction.SwapLeftAndRightMouse] != InputSource.None ) {
+    if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SwapLeftAndRightMouseButtons] != InputSource.None ) {
       switch ( Event.current.button ) {
         case 0: return ClickType.Right;
         case 1: return ClickType.Left;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-namespace ASM
-{
     public class AbilityUseResult
     {
         #region static: Creation
@@ -250,7 +248,7 @@ namespace ASM
         {
             OutputBuffer.AddItem( (int) this.ResultType );
             if ( this.updatedMapTileData == null )
-                OutputBuffer.AddItem( '0' );
+                OutputBuffer.AddItem( 0 );
             else
             {
                 OutputBuffer.AddItem( this.updatedMapTileData.Count );
@@ -258,7 +256,7 @@ namespace ASM
                     this.updatedMapTileData[ i ].SerializeTo( OutputBuffer, true );
             }
             if ( this.GeneratedTileIDs == null )
-                OutputBuffer.AddItem( '0' );
+                OutputBuffer.AddItem( 0 );
             else
             {
                 OutputBuffer.AddItem( this.GeneratedTileIDs.Count );
@@ -269,7 +267,7 @@ namespace ASM
             OutputBuffer.AddItem( this.CurrentIsConnectedForRelatedPlayerAccount );
             
             if ( this.newlySpawnedEntities == null )
-                OutputBuffer.AddItem( '0' );
+                OutputBuffer.AddItem( 0 );
             else
             {
                 OutputBuffer.AddItem( this.newlySpawnedEntities.Count );
@@ -345,4 +343,3 @@ namespace ASM
         }
 
     }
-}

@@ -1,5 +1,3 @@
-namespace ASM
-{
     public class ModuleEffect
     {
         public ModuleEffectTypeData TypeData;
@@ -11,7 +9,7 @@ namespace ASM
             this.TypeData = ModuleEffectTypeData.Lookup[ (int)Type ];
             this.PreloadAllImages();
         }
-        public static ModuleEffect Create(ModuleEffectType Type, EntitySystemCategory AppliesOnlyToSsytemCategory, float Magnitude, int OriginalItemLevelInvestment )
+        public static ModuleEffect Create(ModuleEffectType Type, EntitySystemCategory AppliesOnlyToSsytemCategory, float Magnitude, int OriginalItemLevelInvestment = 0 )
         {
             return new ModuleEffect( Type )
                    {
@@ -72,4 +70,3 @@ namespace ASM
                 Buffer.Add( string.Format( this.TypeData.Name, (this.Magnitude * 100f).ToString("0") ) );
         }
     }
-}

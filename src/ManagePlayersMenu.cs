@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace ASM
-{
-
     public class ManagePlayersMenu : AbstractZenmevelWindow
     {
         public static ManagePlayersMenu Instance = new ManagePlayersMenu();
@@ -173,4 +170,3 @@ namespace ASM
             this.KickButton.childBounds.y += 1;
         }
     }
-}
