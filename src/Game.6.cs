@@ -448,7 +448,7 @@ public partial class Game
                                                              ColorMath.LightRed );
                 }
                 else
-                    MainCameraLogic.Instance.StartCoroutine( StartDownloadingNextUpdateInner() );
+                    MainCameraLogic.Instance.StartCoroutine( DownloadUpdates() );
             }
         }
         else if ( DownloadedUpdates.Count > 0 )
@@ -859,8 +859,8 @@ public partial class Game
         {
             // A mission can start only while the campaign is running, the node is active and
             // within deployment range, and no result window is open.
-            if ( World.Instance.DetectedCampaignEnd == CampaignEndState.Active &&
-                WorldMapTile.CityMapNodeBeingHoveredOver.State == EntityState.Active &&
+            if ( World.Instance.DetectedCampaignEnd == GameEndType.None &&
+                WorldMapTile.CityMapNodeBeingHoveredOver.State == CityMapNodeState.NotAttempted &&
                  WorldMapTile.CityMapNodeBeingHoveredOver.GetFogOfWarDistance() <= World.Instance.CommanderData.CityMapDeploymentRange
                  && !MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame)
             {

@@ -39,7 +39,7 @@ public partial class Game //note that it does not extend ZenmevelBehavior or the
                 if (exo == null) break;
                 WorldMapTile fromTile = exo.GetMutable( false ).CurrentMapTile;
                 if (World.Instance.PlaybackActionReplay != null
-                    && World.Instance.PlaybackActionReplay.Type == RecordedActionType.Movement
+                    && World.Instance.PlaybackActionReplay.Type == ActionReplayType.MoveSingle
                     && World.Instance.PlaybackActionReplay.ActingEntity == exo
                     && World.Instance.PlaybackActionReplay.TimeProgressNonSim >= 0.9f)
                     fromTile = World.Instance.PlaybackActionReplay.TargetTileEffective;

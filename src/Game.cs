@@ -495,7 +495,7 @@ public partial class Game {
                     World.Instance.AllCityMapNodes[i].ProcessSim();
                 }
                 if ( Instance.ProcessMode != ProcessMode.MultiplayerClient ) {
-                    if ( World.Instance.DetectedCampaignEnd == EndCampaignType.NotEnded && World.Instance.GetIsCampaignVictoryConditionSatisfied() )
+                    if ( World.Instance.DetectedCampaignEnd == GameEndType.None && World.Instance.GetIsCampaignVictoryConditionSatisfied() )
                         Instance.QueueAbilityUse( QueuedAbilityUse.Create(AbilityType.DeclareCampaignVictory));    
                 }
             }

@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        internal float length;
+        public float length;
         public bool isReadyToPlay = true;
     }
 }

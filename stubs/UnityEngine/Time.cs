@@ -4,10 +4,10 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public const float Step = 1f / 60f;
+        internal const float Step = 1f / 60f;
 
         public static float time { get; internal set; }
         public static float deltaTime { get { return Step; } }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
     }
 }
