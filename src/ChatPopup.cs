@@ -19,7 +19,7 @@ public class ChatPopup : AbstractZenmevelWindow
     /// it is not typed into it.
     /// </summary>
     private bool focusPending = false;
-    private int shownOnFrame = 0;
+    private float shownAtTime = 0f;
 
     private ChatPopup()
     {
@@ -65,7 +65,7 @@ public class ChatPopup : AbstractZenmevelWindow
             PreShow();
         this.ShouldBeDrawnNextGUIFrame = true;
         focusPending = true;
-        shownOnFrame = UnityEngine.Time.frameCount;
+        shownAtTime = UnityEngine.Time.time;
     }
 
     public void Close()
@@ -86,7 +86,7 @@ public class ChatPopup : AbstractZenmevelWindow
 
     protected override bool SubclassPreRender()
     {
-        if ( focusPending && UnityEngine.Time.frameCount > shownOnFrame )
+        if ( focusPending && UnityEngine.Time.time > shownAtTime )
         {
             focusPending = false;
             this.SetFocus();

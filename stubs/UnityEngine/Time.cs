@@ -8,6 +8,6 @@ namespace UnityEngine
 
         public static float time { get; internal set; }
         public static float deltaTime { get { return Step; } }
-        internal static int frameCount { get; set; }
+        public static int frameCount { get; set; }
     }
 }
