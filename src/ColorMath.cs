@@ -75,7 +75,7 @@ public static class ColorMath
 
     #region Health bars
     private const int HEALTH_BAR_WIDTH = GameEntity.HEALTH_BAR_SLICE_COUNT;
-    private const int HEALTH_BAR_HEIGHT = 6;
+    private const int HEALTH_BAR_HEIGHT = 8;
     private static readonly Dictionary<int, GameImage> unitHealthBars = new Dictionary<int, GameImage>();
     private static readonly Dictionary<int, GameImage> buildingHealthBars = new Dictionary<int, GameImage>();
 

@@ -677,9 +677,9 @@ public partial class Game
 	public WWW UpdateWWW = null;
 
 	public bool CanDoFullInputCheck = true;
-	public InputSource[] ActiveKeyBinds = new InputSource[55];
-	public InputSource[] KeyBindsActiveLastStep = new InputSource[55];
-	public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[55];
+	public InputSource[] ActiveKeyBinds = new InputSource[(int)KeyBind.Length];
+	public InputSource[] KeyBindsActiveLastStep = new InputSource[(int)KeyBind.Length];
+	public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[(int)KeyBind.Length];
 	public List<KeyBind> KeyBindsActivatedByGUIAliasLastFrame = new List<KeyBind>();
 	public bool[] ActiveKeyboardKeyCodes = new bool[410];
 	private ZenmevelPoint lastMiddleDragPoint = ZenmevelPoint.Create( -9999, -9999 );

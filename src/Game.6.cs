@@ -687,9 +687,7 @@ public partial class Game
 
     public void ClearKeyDownsForBeginningOfNewStep()
     {
-        // The 55 here is a fixed count, not ActiveKeyBinds.Length; it must be at least the number
-        // of commands read from these arrays.
-        for ( int i = 0; i < 55; i++ )
+        for ( int i = 0; i < (int)KeyBind.Length; i++ )
         {
             // Last step's state is kept before clearing so that handlers can tell a new press from
             // a held key.
