@@ -674,6 +674,12 @@ public partial class Game
             ZenmevelMouseInput.Instance.IsUnhandledRightMouseDownFirstEvent = false;
             ZenmevelMouseInput.Instance.IsUnhandledRightMouseDownOngoingEvent = false;
         }
+        if ( ZenmevelMouseInput.Instance.IsUnhandledLeftMouseDownFirstEvent )
+            OnLeftMouseDownFirst();
+        else if ( ZenmevelMouseInput.Instance.IsUnhandledLeftMouseDownOngoingEvent && Event.current.type == EventType.Repaint )
+            OnLeftMouseDownOngoing();
+        if ( ZenmevelMouseInput.Instance.IsUnhandledRightMouseDownFirstEvent )
+            OnRightMouseDownFirst();
 
         if ( ZenmevelMouseInput.Instance.ExtendedUseEvent.isMouse &&
              ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.mouseUp &&
