@@ -32,7 +32,9 @@ public static class Configuration
     /// </summary>
     public static string GetLocalApplicationDataFolder()
     {
-        string folder = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData ).Replace( "\\", "/" );
+        // Create: without it an absent system folder comes back as "", which would put the
+        // folder at the root of the disk.
+        string folder = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create ).Replace( "\\", "/" );
         folder = folder.TrimEnd( '/' ) + "/Zenmevel/";
         if ( !Directory.Exists( folder ) )
             Directory.CreateDirectory( folder );

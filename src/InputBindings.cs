@@ -78,8 +78,8 @@ public class InputBindings
         /// <summary>
         /// IncludeModifiers puts the modifier keys in front ("LeftShift+S"). IsForMouse describes
         /// only the mouse button. Otherwise the keyboard key is described (the alternate key for
-        /// SecondaryKeyboardDisplay), and IncludeJoystick falls back to the joystick button or
-        /// axis when no key is set. An unbound binding gives "".
+        /// SecondaryKeyboardDisplay); when no key is set, IncludeJoystick falls back to the joystick
+        /// button or axis, and then the mouse button is given. An unbound binding gives "".
         /// </summary>
         public string GetHumanReadableDescription( bool IncludeModifiers, bool IsForMouse, BindingDisplayPurpose Purpose, bool IncludeJoystick, ResponseType ResponseType )
         {
@@ -102,14 +102,17 @@ public class InputBindings
                 return text;
             }
 
-            if ( IncludeJoystick && Purpose != BindingDisplayPurpose.SecondaryKeyboardDisplay )
+            if ( Purpose == BindingDisplayPurpose.SecondaryKeyboardDisplay )
+                return "";
+            if ( IncludeJoystick )
             {
                 if ( JoystickKey != KeyCode.None )
                     return GetKeyCodeText( JoystickKey );
                 if ( Axis != CustomAxis.None && CustomAxisData.Lookup[(int)Axis] != null )
                     return CustomAxisData.Lookup[(int)Axis].GetName( ResponseType );
             }
-            return "";
+            // A binding with only a mouse button is described by that.
+            return MouseKey == KeyCode.None ? "" : GetKeyCodeText( MouseKey );
         }
     }
 
@@ -159,10 +162,10 @@ public class InputBindings
         bindings.Add( KeyBind.HoldToSeeEnemyAttackRanges, InputContext.InGame, KeyCode.R );
         bindings.Add( KeyBind.SmoothZoomIn, InputContext.InGame, KeyCode.Equals, KeyCode.KeypadPlus );
         bindings.Add( KeyBind.SmoothZoomOut, InputContext.InGame, KeyCode.Minus, KeyCode.KeypadMinus );
-        bindings.Add( KeyBind.Ingame_MoveViewportLeft_UKB1, InputContext.InGame, KeyCode.LeftArrow );
-        bindings.Add( KeyBind.Ingame_MoveViewportRight_UKB1, InputContext.InGame, KeyCode.RightArrow );
-        bindings.Add( KeyBind.Ingame_MoveViewportDown_UKB1, InputContext.InGame, KeyCode.DownArrow );
-        bindings.Add( KeyBind.Ingame_MoveViewportUp_UKB1, InputContext.InGame, KeyCode.UpArrow );
+        bindings.Add( KeyBind.Ingame_MoveViewportLeft_UKB1, InputContext.UtilityAnytime, KeyCode.LeftArrow );
+        bindings.Add( KeyBind.Ingame_MoveViewportRight_UKB1, InputContext.UtilityAnytime, KeyCode.RightArrow );
+        bindings.Add( KeyBind.Ingame_MoveViewportDown_UKB1, InputContext.UtilityAnytime, KeyCode.DownArrow );
+        bindings.Add( KeyBind.Ingame_MoveViewportUp_UKB1, InputContext.UtilityAnytime, KeyCode.UpArrow );
         bindings.Add( KeyBind.HoldToPanViaMouse, InputContext.InGame, KeyCode.None ).MouseKey = KeyCode.Mouse2;
         bindings.Bindings[KeyBind.HoldToPanViaMouse].PreventNonMouseBinding = true;
         bindings.Add( KeyBind.Ingame_ConfirmOrAction2_UKB1, InputContext.UtilityAnytime, KeyCode.Return, KeyCode.KeypadEnter );
@@ -200,6 +203,13 @@ public class InputBindings
         bindings.Add( KeyBind.LayawayModifier, InputContext.InGame, KeyCode.LeftAlt, KeyCode.RightAlt );
         bindings.Add( KeyBind.HoldToSkipAnimationOfEnemyMoves, InputContext.InGame, KeyCode.LeftControl, KeyCode.RightControl );
         bindings.Add( KeyBind.DebugClearGraphicalEffects, InputContext.UtilityAnytime, KeyCode.None );
+        // The arrow keys both pan the view while held (Pan_) and, on each press, navigate a window
+        // that takes the keyboard or turn the selected unit (Ingame_MoveViewport).
+        bindings.Add( KeyBind.Pan_Up, InputContext.InGame, KeyCode.UpArrow );
+        bindings.Add( KeyBind.Pan_Down, InputContext.InGame, KeyCode.DownArrow );
+        bindings.Add( KeyBind.Pan_Left, InputContext.InGame, KeyCode.LeftArrow );
+        bindings.Add( KeyBind.Pan_Right, InputContext.InGame, KeyCode.RightArrow );
+        bindings.Add( KeyBind.Ingame_SpeedUp, InputContext.InGame, KeyCode.LeftShift, KeyCode.RightShift );
         // Any bind without a default above still gets an (unbound) entry, so every bind can be edited.
         for ( KeyBind bind = KeyBind.None + 1; bind < KeyBind.Length; bind++ )
         {

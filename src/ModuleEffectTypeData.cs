@@ -653,9 +653,8 @@ public class ModuleEffectTypeData
                         float valueIncrement = valueDif / (float)indexDif;
                         float curValue = athValue;
                         // Walks backwards from the anchor, overwriting the -1 slots between the
-                        // previous anchor and this one; j == indexDif lands back on the previous
-                        // anchor and rewrites it with the same value, apart from float rounding.
-                        for ( int j = 1; j <= indexDif; j++ )
+                        // previous anchor and this one.
+                        for ( int j = 1; j < indexDif; j++ )
                         {
                             int nextIndex = i - j;
                             // This can only trigger if a gap reaches below index 0; the -1 start
