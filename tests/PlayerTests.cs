@@ -12,6 +12,10 @@ using Xunit;
 public static class Player
 {
     private static bool started = false;
+    /// <summary>
+    /// What the screen showed after the first 300 frames.
+    /// </summary>
+    public static string FirstScreen;
 
     public static string Run( string Script )
     {
@@ -21,7 +25,7 @@ public static class Player
             GameObject mainCamera = new GameObject( "Main Camera" );
             mainCamera.AddComponent<Camera>();
             mainCamera.AddComponent<MainCameraLogic>();
-            Run( "frames 300" );
+            FirstScreen = Run( "frames 300\nscreen" );
         }
         StringWriter output = new StringWriter();
         EngineLoop.Run( new StringReader( Script ), output );
@@ -34,7 +38,8 @@ public class PlayerTests
     [Fact]
     public void StartShowsTheMainMenu()
     {
-        string screen = Player.Run( "frames 5\nscreen" );
+        Player.Run( "frames 1" );
+        string screen = Player.FirstScreen;
         Assert.Contains( "MainMen_btnStartNewGame", screen );
         Assert.Contains( "MainMen_btnSetting", screen );
         Assert.Contains( "MainMen_btnLoadSavegame", screen );

@@ -25,14 +25,18 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs the script one line at a time until `quit`, its end, or Application.Quit, writing what
-        /// `screen` shows to Output. Input commands run the frames they need: `move` one frame,
+        /// `screen` shows to Output. At the script's end the game stays as it is, so a later call goes
+        /// on from there; `quit` and Application.Quit send OnApplicationQuit once, and any later call
+        /// then does nothing. Input commands run the frames they need: `move` one frame,
         /// `click`/`rclick` a frame with the button down and one with it up, `key` a frame with the key
         /// down (a KeyDown GUI event carrying the key and its character) and one with it released,
-        /// `type` one frame with each character as a KeyDown GUI event (no key code). X and Y are pixels from the top left. Blank lines and lines starting
-        /// with # are skipped.
+        /// `type` one frame with each character as a KeyDown GUI event (no key code). X and Y are
+        /// pixels from the top left. Blank lines and lines starting with # are skipped.
         /// </summary>
         public static void Run(TextReader script, TextWriter output)
         {
+            if (Application.quitRequested)
+                return;
             // The scene's sound object, which the game clones for its sound slots.
             if (GameObject.Find("audio") == null)
                 new GameObject("audio").AddComponent<AudioSource>();
@@ -52,8 +56,11 @@ namespace UnityEngine
                     System.Console.Error.WriteLine("Bad script line: " + line);
                 }
             }
-            foreach (MonoBehaviour behaviour in ActiveBehaviours())
-                Send(behaviour, "OnApplicationQuit");
+            if (Application.quitRequested)
+            {
+                foreach (MonoBehaviour behaviour in ActiveBehaviours())
+                    Send(behaviour, "OnApplicationQuit");
+            }
             output.Flush();
         }
 
