@@ -515,8 +515,7 @@ public partial class Game {
               AbstractZenmevelWindow window = ZenmevelGUIManager.Instance.AllWindows[index];
               if ( !window.ShouldBeDrawnNextGUIFrame )
                 continue;
-              if ( window.HandleKeyboardNavigation(
-                  Game.Instance.RunStatus == RunStatus.GameStart ? Bind : KeyBind.InventoryScreen ) ) {
+              if ( window.HandleKeyboardNavigation( Bind ) ) {
                 isConsumed = true;
                 break;
               }

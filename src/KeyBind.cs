@@ -90,7 +90,6 @@ public enum KeyBind {
     Pan_Left,
     Pan_Right,
     Ingame_SpeedUp,
-    InventoryScreen,
     ShowDetailedTextTooltips,
     
     /// <summary>

@@ -48,3 +48,37 @@ public class PlayerTests
         Assert.Contains( "Start_trial", screen );
     }
 }
+
+public class KeyBindingTests
+{
+    [Fact]
+    public void EscapeOpensAndClosesTheEscapeMenuAndAReassignedKeyIsSavedAndFires()
+    {
+        WorldTests.StartNewWorld();
+        Player.Run( "frames 30" );
+        Assert.False( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
+        Player.Run( "key Escape\nframes 5" );
+        Assert.True( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
+        Player.Run( "key Escape\nframes 5" );
+        Assert.False( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
+
+        InputBindings bindings = Game.Instance.GameSettings.Bindings;
+        try
+        {
+            bindings.ReassignBinding( KeyBind.OpenMenuSlashCancel, KeyCode.P, KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.None, CustomAxis.None, 5 );
+            Game.Instance.GameSettings.SaveToDisk();
+            GameSettings loaded = GameSettings.LoadFromDisk();
+            Assert.Equal( KeyCode.P, loaded.Bindings.Bindings[KeyBind.OpenMenuSlashCancel].KeyboardKey1 );
+            Player.Run( "key Escape\nframes 5" );
+            Assert.False( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
+            Player.Run( "key P\nframes 5" );
+            Assert.True( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
+            Player.Run( "key P\nframes 5" );
+        }
+        finally
+        {
+            bindings.ReassignBinding( KeyBind.OpenMenuSlashCancel, KeyCode.Escape, KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.None, CustomAxis.None, 5 );
+            Game.Instance.GameSettings.SaveToDisk();
+        }
+    }
+}
