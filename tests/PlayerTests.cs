@@ -31,6 +31,20 @@ public static class Player
         EngineLoop.Run( new StringReader( Script ), output );
         return output.ToString();
     }
+
+    public static readonly GameEntityType[] Exos = { GameEntityType.PlayerChassis_Assault1, GameEntityType.PlayerChassis_Siege1,
+                                                       GameEntityType.PlayerChassis_Tank1, GameEntityType.PlayerChassis_Science1 };
+
+    /// <summary>
+    /// A new world as the new-world popup's OK starts it.
+    /// </summary>
+    public static void StartNewWorld()
+    {
+        Player.Run( "frames 1" );
+        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Medium, CommanderType.Meg,
+                                                       Exos[0], Exos[1], Exos[2], Exos[3], false, false );
+        Player.Run( "frames 5" );
+    }
 }
 
 public class PlayerTests
@@ -54,7 +68,7 @@ public class KeyBindingTests
     [Fact]
     public void EscapeOpensAndClosesTheEscapeMenuAndAReassignedKeyIsSavedAndFires()
     {
-        WorldTests.StartNewWorld();
+        Player.StartNewWorld();
         Player.Run( "frames 30" );
         Assert.False( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
         Player.Run( "key Escape\nframes 5" );

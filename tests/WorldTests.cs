@@ -6,20 +6,6 @@ using Xunit;
 
 public class WorldTests
 {
-    private static readonly GameEntityType[] Exos = { GameEntityType.PlayerChassis_Assault1, GameEntityType.PlayerChassis_Siege1,
-                                                       GameEntityType.PlayerChassis_Tank1, GameEntityType.PlayerChassis_Science1 };
-
-    /// <summary>
-    /// A new world as the new-world popup's OK starts it.
-    /// </summary>
-    public static void StartNewWorld()
-    {
-        Player.Run( "frames 1" );
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Medium, CommanderType.Meg,
-                                                       Exos[0], Exos[1], Exos[2], Exos[3], false, false );
-        Player.Run( "frames 5" );
-    }
-
     private static CityMapNode FirstNodeWithMission()
     {
         return World.Instance.AllCityMapNodes.First( n => n.TypeData.MissionMapType != MissionMapType.None && !n.TypeData.IsHQNode );
@@ -36,21 +22,21 @@ public class WorldTests
     [Fact]
     public void NewCityHasTheNodesAndRoadsOfPortCityAndTheFourExos()
     {
-        StartNewWorld();
+        Player.StartNewWorld();
         XmlDocument xml = new XmlDocument();
         xml.Load( Configuration.CurrentDirectory + "Images/CityMap/PortCity.xml" );
         Assert.Equal( xml.GetElementsByTagName( "node" ).Count, World.Instance.AllCityMapNodes.Count );
         int ends = World.Instance.AllCityMapNodes.Sum( n => n.GetNeighborCount() );
         Assert.Equal( 2 * xml.GetElementsByTagName( "con" ).Count, ends );
         Assert.Single( World.Instance.AllCityMapNodes, n => n.TypeData.IsHQNode );
-        Assert.Equal( Exos, World.Instance.AllExoPods.Select( p => p.ChassisTypeData.Type ).ToArray() );
+        Assert.Equal( Player.Exos, World.Instance.AllExoPods.Select( p => p.ChassisTypeData.Type ).ToArray() );
         Assert.True( World.Instance.DaysLeft > 0 );
     }
 
     [Fact]
     public void SameSeedGivesTheSameMissionWithTheExoOnAnOpenTile()
     {
-        StartNewWorld();
+        Player.StartNewWorld();
         CityMapNode node = FirstNodeWithMission();
         Assert.True( World.Instance.GenerateNewMission( node.PrimaryKeyID, 1234 ) );
         List<string> first = MissionLayout();
@@ -67,7 +53,7 @@ public class WorldTests
     [Fact]
     public void MissionWithEveryRobotDestroyedIsAVictory()
     {
-        StartNewWorld();
+        Player.StartNewWorld();
         CityMapNode node = FirstNodeWithMission();
         node.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.HomeCommandDefense];
         Assert.True( World.Instance.GenerateNewMission( node.PrimaryKeyID, 99 ) );
@@ -80,7 +66,7 @@ public class WorldTests
     [Fact]
     public void SavedWorldLoadsBackTheSameAndIdsDoNotRepeat()
     {
-        StartNewWorld();
+        Player.StartNewWorld();
         World.Instance.Credits = 321;
         string Describe() => string.Join( ";", World.Instance.AllCityMapNodes.Select( n => n.PrimaryKeyID + ":" + n.TypeData.Type + ":" + n.State ) )
             + "|" + string.Join( ";", World.Instance.AllExoPods.Select( p => p.PrimaryKeyID + ":" + p.ChassisTypeData.Type + ":" + p.Systems.Count ) )
