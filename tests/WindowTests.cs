@@ -1,0 +1,36 @@
+using System.Linq;
+using Xunit;
+
+public class WindowTests
+{
+    /// <summary>
+    /// Clicks the middle of the first text that the screen shows with this content.
+    /// </summary>
+    private static void ClickText( string Screen, string Text )
+    {
+        string line = Screen.Split( '\n' ).First( l => l.TrimEnd().EndsWith( ": " + Text ) );
+        string[] xy = line.Substring( 0, line.IndexOf( ':' ) ).Split( ',' );
+        Player.Run( "click " + ( int.Parse( xy[0] ) + 4 ) + " " + ( int.Parse( xy[1] ) + 6 ) + "\nframes 3" );
+    }
+
+    [Fact]
+    public void ConfirmPopupRunsTheClickedButtonsDelegateOnceAndCloses()
+    {
+        Player.Run( "frames 1" );
+        int confirmed = 0, cancelled = 0;
+        ConfirmPopup.Instance.Show( "TestHeader", "TestBody", b => confirmed++, b => cancelled++ );
+        string screen = Player.Run( "frames 3\nscreen" );
+        Assert.Contains( "TestHeader", screen );
+        Assert.Contains( "TestBody", screen );
+        ClickText( screen, "OK" );
+        Assert.Equal( 1, confirmed );
+        Assert.Equal( 0, cancelled );
+        Assert.False( ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame );
+
+        ConfirmPopup.Instance.Show( "TestHeader", "TestBody", b => confirmed++, b => cancelled++ );
+        ClickText( Player.Run( "frames 3\nscreen" ), "Cancel" );
+        Assert.Equal( 1, confirmed );
+        Assert.Equal( 1, cancelled );
+        Assert.False( ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame );
+    }
+}
