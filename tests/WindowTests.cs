@@ -6,7 +6,7 @@ public class WindowTests
     /// <summary>
     /// Clicks the middle of the first text that the screen shows with this content.
     /// </summary>
-    private static void ClickText( string Screen, string Text )
+    public static void ClickText( string Screen, string Text )
     {
         string line = Screen.Split( '\n' ).First( l => l.TrimEnd().EndsWith( ": " + Text ) );
         string[] xy = line.Substring( 0, line.IndexOf( ':' ) ).Split( ',' );
@@ -32,5 +32,30 @@ public class WindowTests
         Assert.Equal( 1, confirmed );
         Assert.Equal( 1, cancelled );
         Assert.False( ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame );
+    }
+}
+
+public class SettingsTests
+{
+    [Fact]
+    public void AToggleClickedInTheSettingsIsSavedToDiskAndReadBack()
+    {
+        Player.Run( "frames 1" );
+        bool before = Game.Instance.GameSettings.AllowMouseMovement;
+        try
+        {
+            SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            string screen = Player.Run( "frames 3\nscreen" );
+            WindowTests.ClickText( screen, "allowMouseMovementToggle" );
+            WindowTests.ClickText( Player.Run( "frames 1\nscreen" ), "Save" );
+            Assert.False( SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame );
+            Assert.Equal( !before, Game.Instance.GameSettings.AllowMouseMovement );
+            Assert.Equal( !before, GameSettings.LoadFromDisk().AllowMouseMovement );
+        }
+        finally
+        {
+            Game.Instance.GameSettings.AllowMouseMovement = before;
+            Game.Instance.GameSettings.SaveToDisk();
+        }
     }
 }
