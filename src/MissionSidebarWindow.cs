@@ -333,6 +333,7 @@ public class MissionSidebarWindow : AbstractZenmevelWindow {
             case CityMapNodeType.Blockade:
             case CityMapNodeType.TrainingGround:
             case CityMapNodeType.HomeCommandDefense:
+            case CityMapNodeType.LastStandHQ:
                 // "#,##0" adds group separators and always shows at least one digit, so 1234
                 // becomes "1,234" under an English culture and 0 becomes "0".
                 btnMission.SetText(World.Instance.RobotPopulation.ToString("#,##0"));
