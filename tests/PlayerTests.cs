@@ -13,23 +13,42 @@ public static class Player
 {
     private static bool started = false;
     /// <summary>
-    /// What the screen showed after the first 300 frames.
+    /// What the screen showed after the first 300 frames, and after a profile was made there.
     /// </summary>
-    public static string FirstScreen;
+    public static string FirstScreen, ScreenAfterProfile;
+    public static string UserFolder;
 
     public static string Run( string Script )
     {
         if ( !started )
         {
             started = true;
+            // Settings, profiles and error files go to a folder of this run's own.
+            UserFolder = Path.Combine( Path.GetTempPath(), "gametests-" + System.Guid.NewGuid().ToString( "N" ) );
+            Directory.CreateDirectory( UserFolder );
+            System.Environment.SetEnvironmentVariable( "XDG_DATA_HOME", UserFolder );
             GameObject mainCamera = new GameObject( "Main Camera" );
             mainCamera.AddComponent<Camera>();
             mainCamera.AddComponent<MainCameraLogic>();
             FirstScreen = Run( "frames 300\nscreen" );
+            ClickText( FirstScreen, "EnterNewProfileName", 110, 33 );
+            Run( "type tester" );
+            ScreenAfterProfile = ClickText( FirstScreen, "CreateProfile", 4, 6, "frames 30\nscreen" );
         }
         StringWriter output = new StringWriter();
         EngineLoop.Run( new StringReader( Script ), output );
         return output.ToString();
+    }
+
+    /// <summary>
+    /// Clicks at an offset from the first text that the screen shows with this content, then runs
+    /// the script that follows.
+    /// </summary>
+    public static string ClickText( string Screen, string Text, int OffsetX = 4, int OffsetY = 6, string Then = "frames 3" )
+    {
+        string line = System.Linq.Enumerable.First( Screen.Split( '\n' ), l => l.TrimEnd().EndsWith( ": " + Text ) );
+        string[] xy = line.Substring( 0, line.IndexOf( ':' ) ).Split( ',' );
+        return Run( "click " + ( int.Parse( xy[0] ) + OffsetX ) + " " + ( int.Parse( xy[1] ) + OffsetY ) + "\n" + Then );
     }
 
     public static readonly GameEntityType[] Exos = { GameEntityType.PlayerChassis_Assault1, GameEntityType.PlayerChassis_Siege1,
@@ -50,10 +69,14 @@ public static class Player
 public class PlayerTests
 {
     [Fact]
-    public void StartShowsTheMainMenu()
+    public void FirstStartAsksForAProfileThenShowsTheMainMenu()
     {
         Player.Run( "frames 1" );
-        string screen = Player.FirstScreen;
+        Assert.Contains( "WindowHeader_LoadProfile", Player.FirstScreen );
+        Assert.DoesNotContain( "MainMen_btnStartNewGame", Player.FirstScreen );
+        Assert.Equal( "tester", GameSettings.LoadFromDisk().LastProfileNameSelected );
+        Assert.NotNull( PlayerProfile.LoadFromDisk( "tester" ) );
+        string screen = Player.ScreenAfterProfile;
         Assert.Contains( "MainMen_btnStartNewGame", screen );
         Assert.Contains( "MainMen_btnSetting", screen );
         Assert.Contains( "MainMen_btnLoadSavegame", screen );

@@ -3,16 +3,6 @@ using Xunit;
 
 public class WindowTests
 {
-    /// <summary>
-    /// Clicks the middle of the first text that the screen shows with this content.
-    /// </summary>
-    public static void ClickText( string Screen, string Text )
-    {
-        string line = Screen.Split( '\n' ).First( l => l.TrimEnd().EndsWith( ": " + Text ) );
-        string[] xy = line.Substring( 0, line.IndexOf( ':' ) ).Split( ',' );
-        Player.Run( "click " + ( int.Parse( xy[0] ) + 4 ) + " " + ( int.Parse( xy[1] ) + 6 ) + "\nframes 3" );
-    }
-
     [Fact]
     public void ConfirmPopupRunsTheClickedButtonsDelegateOnceAndCloses()
     {
@@ -22,13 +12,13 @@ public class WindowTests
         string screen = Player.Run( "frames 3\nscreen" );
         Assert.Contains( "TestHeader", screen );
         Assert.Contains( "TestBody", screen );
-        ClickText( screen, "OK" );
+        Player.ClickText( screen, "OK" );
         Assert.Equal( 1, confirmed );
         Assert.Equal( 0, cancelled );
         Assert.False( ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame );
 
         ConfirmPopup.Instance.Show( "TestHeader", "TestBody", b => confirmed++, b => cancelled++ );
-        ClickText( Player.Run( "frames 3\nscreen" ), "Cancel" );
+        Player.ClickText( Player.Run( "frames 3\nscreen" ), "Cancel" );
         Assert.Equal( 1, confirmed );
         Assert.Equal( 1, cancelled );
         Assert.False( ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame );
@@ -46,8 +36,8 @@ public class SettingsTests
         {
             SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
             string screen = Player.Run( "frames 3\nscreen" );
-            WindowTests.ClickText( screen, "allowMouseMovementToggle" );
-            WindowTests.ClickText( Player.Run( "frames 1\nscreen" ), "Save" );
+            Player.ClickText( screen, "allowMouseMovementToggle" );
+            Player.ClickText( Player.Run( "frames 1\nscreen" ), "Save" );
             Assert.False( SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame );
             Assert.Equal( !before, Game.Instance.GameSettings.AllowMouseMovement );
             Assert.Equal( !before, GameSettings.LoadFromDisk().AllowMouseMovement );
