@@ -82,3 +82,40 @@ public class WorldTests
         Assert.True( World.Instance.GetNextCityMapNodePrimaryKeyID() > maxNodeId );
     }
 }
+
+public class CityMapTests
+{
+    [Fact]
+    public void ClickingANodeInRangeEntersItsMissionWhereTheExoMovesByKey()
+    {
+        Player.StartNewWorld();
+        Player.Run( "frames 30" );
+        bool clicked = false;
+        for ( int y = 60; y < 720 && !clicked; y += 30 )
+        {
+            for ( int x = 30; x < 1250 && !clicked; x += 30 )
+            {
+                Player.Run( "move " + x + " " + y );
+                CityMapNode node = WorldMapTile.CityMapNodeBeingHoveredOver;
+                if ( node != null && node.TypeData.MissionMapType != MissionMapType.None && !node.TypeData.IsHQNode &&
+                     node.GetFogOfWarDistance() <= World.Instance.CommanderData.CityMapDeploymentRange )
+                {
+                    Player.Run( "click " + x + " " + y + "\nframes 30" );
+                    clicked = true;
+                }
+            }
+        }
+        Assert.True( clicked );
+        Assert.True( World.Instance.GetIsInMission() );
+
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        WorldMapTile start = exo.GetMutable( false ).CurrentMapTile;
+        foreach ( string key in new[] { "W", "A", "S", "D" } )
+        {
+            Player.Run( "key " + key + "\nframes 90" );
+            if ( exo.GetMutable( false ).CurrentMapTile != start )
+                break;
+        }
+        Assert.NotSame( start, exo.GetMutable( false ).CurrentMapTile );
+    }
+}
