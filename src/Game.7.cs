@@ -462,9 +462,8 @@ public partial class Game {
           break;
 
         case KeyBind.Ingame_ConfirmOrAction2_UKB1:
-          // In a running game this helper returns true, so the press is marked handled in the
-          // per-bind slot and no other handling runs. Only on the game start page does the window
-          // chain below run.
+          // A text interjection that takes the press marks it handled in the per-bind slot, and no
+          // other handling runs; otherwise the window chain below runs.
           if ( CheckForAdvancingTextInterjection( true ) ) {
             //if we do have one then consume it, and then don't trigger anything else
             Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[(int)Bind] = InputSource.None;
@@ -920,7 +919,7 @@ public partial class Game {
     if ( Game.Instance.RunStatus == RunStatus.GameStart )
       return false;
 
-    return true;
+    return false;
   }
 
   /// <summary>

@@ -253,7 +253,7 @@ public partial class Game
         {
             if ( this.ProcessMode == ProcessMode.MultiplayerClient )
             {
-                NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.C_ChatMessage, Buffer.ToString() );
+                NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ChatMessage, Buffer.ToString() );
             }
         }
     }

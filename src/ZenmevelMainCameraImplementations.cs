@@ -136,7 +136,7 @@ public static class ZenmevelMainCameraImplementations
 					{
 						Game.Instance.SecondsSinceThisHasSentHeartbeatMessage = 0;
 						if ( Game.Instance.ProcessMode == ProcessMode.MultiplayerClient )
-							NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.C_Heartbeat, "" );
+							NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_Heartbeat, "" );
 						else
 							NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_Heartbeat, "" );
 					}
