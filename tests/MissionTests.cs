@@ -1,0 +1,243 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MissionTests
+{
+    /// <summary>
+    /// A new world, then a click on the first node in deployment range: its mission starts.
+    /// </summary>
+    private static CityMapNode EnterMissionByClick()
+    {
+        Player.StartNewWorld();
+        Player.Run( "frames 30" );
+        for ( int y = 60; y < 720; y += 30 )
+        {
+            for ( int x = 30; x < 1250; x += 30 )
+            {
+                Player.Run( "move " + x + " " + y );
+                CityMapNode node = WorldMapTile.CityMapNodeBeingHoveredOver;
+                if ( node != null && node.TypeData.MissionMapType != MissionMapType.None && !node.TypeData.IsHQNode &&
+                     node.GetFogOfWarDistance() <= World.Instance.CommanderData.CityMapDeploymentRange )
+                {
+                    Player.Run( "click " + x + " " + y + "\nframes 30" );
+                    Assert.True( World.Instance.GetIsInMission() );
+                    return node;
+                }
+            }
+        }
+        Assert.Fail( "no node in range" );
+        return null;
+    }
+
+    /// <summary>
+    /// Puts the entity on the tile in both the official and the AI copy of the mission.
+    /// </summary>
+    private static void Place( GameEntity Entity, WorldMapTile Tile )
+    {
+        Tile.GetMutable( false ).AddEntityToTile( Entity, new MersenneTwister( 1 ) );
+        Tile.GetMutable( true ).AddEntityToTile( Entity, new MersenneTwister( 1 ) );
+    }
+
+    private static WorldMapTile OpenNeighbor( WorldMapTile Tile )
+    {
+        for ( int d = 0; d < 4; d++ )
+        {
+            WorldMapTile step = Tile.GetNeighborByDirection( (FourDirection)d );
+            if ( step != null && step.MutableOfficial.EntityOnThisTile == null && step.GetMutable( true ).EntityOnThisTile == null &&
+                 step.MutableOfficial.TypeData.IsOpenTerrain )
+                return step;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void RightClickingARobotBesideTheExoShootsItAndThePlaybackCarriesItOut()
+    {
+        EnterMissionByClick();
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        Assert.Equal( exo.PrimaryKeyID, World.Instance.LocalSelectedEntityID );
+        GameEntity robot = World.Instance.AllGameEntities.Where( e => e.GetMutable( false ).FactionOwnership == FactionOwnership.RobotArmy )
+            .OrderBy( e => e.GetMutable( false ).CalculateCurrentHealth() ).First();
+        int health = robot.GetMutable( false ).CalculateCurrentHealth();
+        Place( robot, OpenNeighbor( exo.GetMutable( false ).CurrentMapTile ) );
+        World.Instance.CenterViewportOnCurrentExo();
+        Player.Run( "frames 5" );
+        string at = null;
+        for ( int y = 20; y < 780 && at == null; y += 8 )
+            for ( int x = 8; x < 1280 && at == null; x += 8 )
+            {
+                Player.Run( "move " + x + " " + y );
+                if ( WorldMapTile.EntityBeingHoveredOver == robot )
+                    at = x + " " + y;
+            }
+        Assert.NotNull( at );
+        EntitySystem gun = exo.LastRingMenuItemType.GetSystemFrom( exo, false );
+        int ammo = gun.GetMutable( false ).CalculateCurrentAmmo();
+
+        // The shotgun's cone covers the exo's own tile, so the game asks first.
+        string screen = Player.Run( "rclick " + at + "\nframes 2\nscreen" );
+        Assert.Contains( "WouldHitSelf_ConfirmHeader", screen );
+        Player.ClickText( screen, "OK", 4, 6, "frames 1" );
+        Player.Run( "frames 300" );
+        // The order was carried out on the AI's copy; the official copy follows by playing back the recording.
+        Assert.Empty( World.Instance.OfficialActionReplaysToPlay );
+        Assert.Null( World.Instance.PlaybackActionReplay );
+        Assert.Equal( ammo - 1, gun.GetMutable( false ).CalculateCurrentAmmo() );
+        Assert.True( robot.GetMutable( false ).CalculateCurrentHealth() < health );
+        Assert.Equal( robot.GetMutable( true ).CalculateCurrentHealth(), robot.GetMutable( false ).CalculateCurrentHealth() );
+    }
+
+    [Fact]
+    public void AMissionWonShowsTheResultWindowAndItsCloseButtonReturnsToTheCityMapWithTheNodeWonAndADayGone()
+    {
+        CityMapNode node = EnterMissionByClick();
+        int days = World.Instance.DaysLeft;
+        int parts = World.Instance.InventoryParts.Count;
+        node.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.Firefight];
+        foreach ( GameEntity robot in World.Instance.AllGameEntities.Where( e => e.GetMutable( false ).FactionOwnership != FactionOwnership.PlayerSquad ).ToList() )
+            World.Instance.RemoveEntityFromGame( robot );
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        WorldMapTile exit = World.Instance.GetFirstMapTileThatMeets( t => t.MutableOfficial.TypeData.TileType == WorldMapTileType.MissionExit &&
+                                                                         t.MutableOfficial.EntityOnThisTile == null );
+        if ( exit != null )
+            Place( exo, exit );
+
+        string screen = Player.Run( "frames 10\nscreen" );
+        Assert.True( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.Contains( "MissionResult_Success", screen );
+        Assert.Contains( "MissionWon", screen );
+        Assert.Equal( CityMapNodeState.Won, node.State );
+        Assert.Equal( days - node.TypeData.DaysToElapseOnEnd, World.Instance.DaysLeft );
+        // The loot: parts for each surviving exo, the one on the map and the three waiting in their pods.
+        Assert.Contains( "LootObtainedHeader_FromSurvivingExos", screen );
+        Assert.Equal( parts + World.Instance.AllExoPods.Count * node.TypeData.PartsRewardMagnitude, World.Instance.InventoryParts.Count );
+
+        Player.ClickText( screen, "Close", 4, 6, "frames 10" );
+        Assert.False( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.False( World.Instance.GetIsInMission() );
+        Assert.Equal( GameEndType.None, World.Instance.DetectedMissionEnd );
+    }
+
+    [Fact]
+    public void AMissionAbandonedFromTheEscapeMenuIsLostTheNodeMarkedLostAndTheHQHurt()
+    {
+        CityMapNode node = EnterMissionByClick();
+        int health = World.Instance.HQHealth;
+        int days = World.Instance.DaysLeft;
+        string screen = Player.Run( "key Escape\nframes 5\nscreen" );
+        screen = Player.ClickText( screen, "btnAbandonMission", 4, 6, "frames 3\nscreen" );
+        Assert.Contains( "AbandonMission_ConfirmHeader", screen );
+        screen = Player.ClickText( screen, "OK", 4, 6, "frames 10\nscreen" );
+        Assert.True( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.Contains( "MissionResult_Defeat", screen );
+        Assert.Contains( "HQHealthReduced", screen );
+        Assert.Equal( health - 1, World.Instance.HQHealth );
+        Assert.Equal( node.TypeData.NeverMarkLost ? CityMapNodeState.NotAttempted : CityMapNodeState.Lost, node.State );
+        Assert.Equal( days - node.TypeData.DaysToElapseOnEnd, World.Instance.DaysLeft );
+        Assert.Equal( GameEndType.None, World.Instance.DetectedCampaignEnd );
+
+        Player.ClickText( screen, "Close", 4, 6, "frames 10" );
+        Assert.False( World.Instance.GetIsInMission() );
+        Assert.False( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
+    }
+
+    [Fact]
+    public void LosingAMissionWithTheHQAtItsLastHealthLosesTheCampaign()
+    {
+        EnterMissionByClick();
+        World.Instance.HQHealth = 1;
+        foreach ( GameEntity exo in World.Instance.AllExosOnMap.ToList() )
+            World.Instance.RemoveEntityFromGame( exo );
+        Player.Run( "frames 10" );
+        Assert.Equal( 0, World.Instance.HQHealth );
+        Assert.Equal( GameEndType.Loss, World.Instance.DetectedCampaignEnd );
+        Assert.False( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
+
+        // With the campaign over, the escape menu's abandon button only leaves the mission.
+        string screen = Player.Run( "key Escape\nframes 5\nscreen" );
+        Player.ClickText( screen, "btnAbandonMission", 4, 6, "frames 5" );
+        Assert.False( World.Instance.GetIsInMission() );
+        Assert.Equal( 0, World.Instance.HQHealth );
+        if ( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame )
+            Player.Run( "key Escape\nframes 5" );
+    }
+
+    [Fact]
+    public void WhenTheExoWaitsARobotInSightTakesItsTurn()
+    {
+        EnterMissionByClick();
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        WorldMapTile exoTile = exo.GetMutable( false ).CurrentMapTile;
+        GameEntity robot = World.Instance.AllGameEntities.FirstOrDefault( e => e.TypeData.Type == GameEntityType.BotMortarL1 ) ??
+            World.Instance.AllGameEntities.First( e => e.GetMutable( false ).FactionOwnership == FactionOwnership.RobotArmy && !e.TypeData.DoesNotHaveAI &&
+                                                       e.GetMutable( false ).GetBiggestGunICanFire() != null );
+        WorldMapTile near = OpenNeighbor( exoTile );
+        WorldMapTile twoAway = OpenNeighbor( near );
+        if ( twoAway == exoTile || twoAway == null )
+            twoAway = near;
+        Place( robot, twoAway );
+        WorldMapTile robotStart = robot.GetMutable( false ).CurrentMapTile;
+        EntitySystem gun = robot.GetMutable( false ).GetBiggestGunICanFire();
+        int ammo = gun.GetMutable( false ).CalculateCurrentAmmo();
+        Assert.False( robot.HasEverBeenAlerted );
+        Player.Run( "key Space\nframes 300" );
+        Assert.True( robot.HasEverBeenAlerted );
+        // It fired at the exo or closed in, first in the simulation and then, played back, on the official copy.
+        Assert.True( gun.GetMutable( false ).CalculateCurrentAmmo() < ammo || robot.GetMutable( false ).CurrentMapTile != robotStart );
+        Assert.Equal( gun.GetMutable( true ).CalculateCurrentAmmo(), gun.GetMutable( false ).CalculateCurrentAmmo() );
+        Assert.Same( robot.GetMutable( true ).CurrentMapTile, robot.GetMutable( false ).CurrentMapTile );
+        Assert.Equal( exo.GetMutable( true ).CalculateCurrentHealth(), exo.GetMutable( false ).CalculateCurrentHealth() );
+        Assert.Empty( World.Instance.OfficialActionReplaysToPlay );
+    }
+
+    [Fact]
+    public void ARecordedMoveSentByTheHostIsPlayedBackOnAClientWithTheMissionLoadedFromASave()
+    {
+        EnterMissionByClick();
+        World.Instance.SaveEverythingRightNow( "MissionReplayTest" );
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        WorldMapTile from = exo.GetMutable( false ).CurrentMapTile;
+        WorldMapTile to = OpenNeighbor( from );
+
+        // What the host sends after the exo stepped: the recording, in a SendActionReplays ability use.
+        ActionReplay move = ActionReplay.Create_MoveSingle( exo, to, 77 );
+        Assert.True( move.IsValidToExecute( true ) );
+        QueuedAbilityUse use = QueuedAbilityUse.Create( AbilityType.SendActionReplays );
+        use.ActionReplays = new List<ActionReplay> { move };
+        use.Result = AbilityUseResult.CreateNew();
+        ZenmevelSerializationBuffer buffer = new ZenmevelSerializationBuffer();
+        Game.Instance.IsInAbilityDeserializationOrProcessing = use;
+        try
+        {
+            Assert.Equal( AbilityUseResultType.Success, Ability.TryExecute( use, use.Result ) );
+            use.SerializeTo( buffer );
+        }
+        finally
+        {
+            Game.Instance.IsInAbilityDeserializationOrProcessing = null;
+        }
+        string message = Compressor.CompressStringGZip( buffer.ToString(), true );
+
+        Assert.True( World.Instance.LoadWorldFromDisk( "MissionReplayTest" ) );
+        Player.Run( "frames 5" );
+        Assert.True( World.Instance.GetIsInMission() );
+        GameEntity loadedExo = World.Instance.FindGameEntityByID( exo.PrimaryKeyID );
+        Assert.NotSame( exo, loadedExo );
+        Assert.Equal( from.MapTilePrimaryKeyID, loadedExo.GetMutable( false ).CurrentMapTile.MapTilePrimaryKeyID );
+        try
+        {
+            Game.Instance.ProcessMode = ProcessMode.MultiplayerClient;
+            Game.Instance.ClientReceivingData( NetworkMessageType.C_NotifyOfAbilityUse, message );
+            Player.Run( "frames 120" );
+        }
+        finally
+        {
+            Game.Instance.ProcessMode = ProcessMode.SinglePlayerOrMultiplayerHost;
+        }
+        Assert.Equal( to.MapTilePrimaryKeyID, loadedExo.GetMutable( false ).CurrentMapTile.MapTilePrimaryKeyID );
+        Assert.Empty( World.Instance.OfficialActionReplaysToPlay );
+        System.IO.File.Delete( Configuration.CurrentDirectory + "Save/MissionReplayTest.save" );
+    }
+}
