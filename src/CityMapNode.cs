@@ -250,7 +250,6 @@ public class CityMapNode
             case CityMapNodeType.HomeCommand:
             case CityMapNodeType.HomeCommandDefense:
             case CityMapNodeType.H7:
-            case CityMapNodeType.LastStandHQ:
             {
                 // Home command nodes are kept permanently NotAttempted so they can be chosen
                 // again. This runs every sim tick and undoes any Won or Lost result.

@@ -11,6 +11,11 @@ public class MissionTests
     private static CityMapNode EnterMissionByClick()
     {
         Player.StartNewWorld();
+        return EnterMissionByClick( n => n.TypeData.MissionMapType != MissionMapType.None && !n.TypeData.IsHQNode );
+    }
+
+    private static CityMapNode EnterMissionByClick( System.Func<CityMapNode, bool> Wanted )
+    {
         Player.Run( "frames 30" );
         for ( int y = 60; y < 720; y += 30 )
         {
@@ -18,8 +23,7 @@ public class MissionTests
             {
                 Player.Run( "move " + x + " " + y );
                 CityMapNode node = WorldMapTile.CityMapNodeBeingHoveredOver;
-                if ( node != null && node.TypeData.MissionMapType != MissionMapType.None && !node.TypeData.IsHQNode &&
-                     node.GetFogOfWarDistance() <= World.Instance.CommanderData.CityMapDeploymentRange )
+                if ( node != null && Wanted( node ) && node.GetFogOfWarDistance() <= World.Instance.CommanderData.CityMapDeploymentRange )
                 {
                     Player.Run( "click " + x + " " + y + "\nframes 30" );
                     Assert.True( World.Instance.GetIsInMission() );
@@ -40,6 +44,20 @@ public class MissionTests
         Tile.GetMutable( true ).AddEntityToTile( Entity, new MersenneTwister( 1 ) );
     }
 
+    /// <summary>
+    /// What a won mission leaves: no robot left and the exo on the exit, if the map has one.
+    /// </summary>
+    private static void RemoveTheRobotsAndTakeTheExit()
+    {
+        foreach ( GameEntity robot in World.Instance.AllGameEntities.Where( e => e.GetMutable( false ).FactionOwnership != FactionOwnership.PlayerSquad ).ToList() )
+            World.Instance.RemoveEntityFromGame( robot );
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        WorldMapTile exit = World.Instance.GetFirstMapTileThatMeets( t => t.MutableOfficial.TypeData.TileType == WorldMapTileType.MissionExit &&
+                                                                         t.MutableOfficial.EntityOnThisTile == null );
+        if ( exit != null )
+            Place( exo, exit );
+    }
+
     private static WorldMapTile OpenNeighbor( WorldMapTile Tile )
     {
         for ( int d = 0; d < 4; d++ )
@@ -50,6 +68,12 @@ public class MissionTests
                 return step;
         }
         return null;
+    }
+
+    private static void WaitForPlayback()
+    {
+        for ( int i = 0; i < 30 && World.Instance.OfficialActionReplaysToPlay.Count > 0; i++ )
+            Player.Run( "frames 60" );
     }
 
     [Fact]
@@ -79,8 +103,8 @@ public class MissionTests
         // The shotgun's cone covers the exo's own tile, so the game asks first.
         string screen = Player.Run( "rclick " + at + "\nframes 2\nscreen" );
         Assert.Contains( "WouldHitSelf_ConfirmHeader", screen );
-        Player.ClickText( screen, "OK", 4, 6, "frames 1" );
-        Player.Run( "frames 300" );
+        Player.ClickText( screen, "OK", 4, 6, "frames 300" );
+        WaitForPlayback();
         // The order was carried out on the AI's copy; the official copy follows by playing back the recording.
         Assert.Empty( World.Instance.OfficialActionReplaysToPlay );
         Assert.Null( World.Instance.PlaybackActionReplay );
@@ -96,13 +120,7 @@ public class MissionTests
         int days = World.Instance.DaysLeft;
         int parts = World.Instance.InventoryParts.Count;
         node.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.Firefight];
-        foreach ( GameEntity robot in World.Instance.AllGameEntities.Where( e => e.GetMutable( false ).FactionOwnership != FactionOwnership.PlayerSquad ).ToList() )
-            World.Instance.RemoveEntityFromGame( robot );
-        GameEntity exo = World.Instance.GetLocalExoEntity();
-        WorldMapTile exit = World.Instance.GetFirstMapTileThatMeets( t => t.MutableOfficial.TypeData.TileType == WorldMapTileType.MissionExit &&
-                                                                         t.MutableOfficial.EntityOnThisTile == null );
-        if ( exit != null )
-            Place( exo, exit );
+        RemoveTheRobotsAndTakeTheExit();
 
         string screen = Player.Run( "frames 10\nscreen" );
         Assert.True( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
@@ -183,6 +201,7 @@ public class MissionTests
         int ammo = gun.GetMutable( false ).CalculateCurrentAmmo();
         Assert.False( robot.HasEverBeenAlerted );
         Player.Run( "key Space\nframes 300" );
+        WaitForPlayback();
         Assert.True( robot.HasEverBeenAlerted );
         // It fired at the exo or closed in, first in the simulation and then, played back, on the official copy.
         Assert.True( gun.GetMutable( false ).CalculateCurrentAmmo() < ammo || robot.GetMutable( false ).CurrentMapTile != robotStart );
@@ -240,4 +259,69 @@ public class MissionTests
         Assert.Empty( World.Instance.OfficialActionReplaysToPlay );
         System.IO.File.Delete( Configuration.CurrentDirectory + "Save/MissionReplayTest.save" );
     }
+
+    [Fact]
+    public void TheScienceExoTakesOverByKeyAndHacksALockedDoorOrComputer()
+    {
+        EnterMissionByClick();
+        Player.Run( "key F6\nframes 120" );
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        Assert.Equal( GameEntityType.PlayerChassis_Science1, exo.TypeData.Type );
+        Assert.Single( World.Instance.AllExosOnMap );
+        int capacity = exo.GetMutable( false ).GetEffectiveHackingRemainingCapacity();
+
+        WorldMapTile door = null, stand = null;
+        int direction = -1;
+        foreach ( WorldMapTile tile in World.Instance.AllMapTilesInPlay )
+        {
+            if ( !( tile.GetIsDoor() || tile.MutableOfficial.TypeData.IsHackableComputer ) || tile.GetIsDoorThatCanBeOpenedBy( exo ) ||
+                 tile.GetHackingCost() > capacity )
+                continue;
+            for ( int d = 0; d < 4 && stand == null; d++ )
+            {
+                WorldMapTile next = tile.GetNeighborByDirection( (FourDirection)d );
+                if ( next != null && next.MutableOfficial.EntityOnThisTile == null && next.GetCanBeEnteredBy( exo ) && !next.GetIsDoor() )
+                {
+                    stand = next;
+                    direction = ( d + 2 ) % 4;
+                    door = tile;
+                }
+            }
+            if ( stand != null )
+                break;
+        }
+        Assert.NotNull( door );
+        Place( exo, stand );
+
+        // Stepping into it asks to hack it.
+        string screen = Player.Run( "key " + new[] { "W", "D", "S", "A" }[direction] + "\nframes 3\nscreen" );
+        Assert.Contains( "Hack_ConfirmHeader", screen );
+        int cost = door.GetHackingCost();
+        bool wasDoor = door.GetIsDoor();
+        Player.ClickText( screen, "OK", 4, 6, "frames 120" );
+        // Any robots woken by it take their turns; the playback catches up with the simulation.
+        WaitForPlayback();
+        Assert.Empty( World.Instance.OfficialActionReplaysToPlay );
+        Assert.False( wasDoor && door.GetIsDoor() );
+        Assert.Equal( door.GetMutable( true ).TypeData.TileType, door.MutableOfficial.TypeData.TileType );
+        Assert.Equal( capacity - cost, exo.GetMutable( false ).GetEffectiveHackingRemainingCapacity() );
+    }
+
+    [Fact]
+    public void WinningTheLastStandAtTheHQWinsTheCampaign()
+    {
+        // Trial mode ends a game before its last days, so the HQ is made the last stand here rather than reached.
+        Player.StartNewWorld();
+        CityMapNode hq = World.Instance.AllCityMapNodes.Single( n => n.TypeData.IsHQNode );
+        hq.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.LastStandHQ];
+        Assert.Same( hq, EnterMissionByClick( n => n == hq ) );
+        RemoveTheRobotsAndTakeTheExit();
+        Player.Run( "frames 10" );
+        Assert.False( World.Instance.GetIsInMission() );
+        Player.Run( "frames 10" );
+        Assert.Equal( CityMapNodeState.Won, hq.State );
+        Assert.Equal( GameEndType.Win, World.Instance.DetectedCampaignEnd );
+        Assert.False( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
+    }
 }
+
