@@ -91,21 +91,12 @@ public class ChatPopup : AbstractZenmevelWindow
             focusPending = false;
             this.SetFocus();
         }
+        // The game's key binds are off while the chat is open, so it reads Enter and Escape itself.
+        if ( UnityEngine.Input.GetKeyDown( UnityEngine.KeyCode.Return ) || UnityEngine.Input.GetKeyDown( UnityEngine.KeyCode.KeypadEnter ) )
+            SendAndClose();
+        else if ( UnityEngine.Input.GetKeyDown( UnityEngine.KeyCode.Escape ) )
+            Close();
         this.CenterWindow();
         return true;
-    }
-
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        switch ( Bind )
-        {
-            case KeyBind.Ingame_ConfirmOrAction2_UKB1:
-                SendAndClose();
-                return true;
-            case KeyBind.OpenMenuSlashCancel:
-                Close();
-                return true;
-        }
-        return false;
     }
 }

@@ -410,6 +410,7 @@ public class GameSettings
         Builder.AppendLine("FullscreenWidth:" + FullscreenWidth.ToString());
         Builder.AppendLine("FullscreenHeight:" + FullscreenHeight.ToString());
         Builder.AppendLine("FogOfWarDimness:" + FogOfWarDimness.ToString());
+        Builder.AppendLine("PlaybackSpeed:" + PlaybackSpeed.ToString());
         Builder.AppendLine("FullscreenPreferredRefreshRate:" + FullscreenPreferredRefreshRate.ToString());
         Builder.AppendLine("TargetFramerate2:" + TargetFramerate.ToString());
 
@@ -650,6 +651,7 @@ public class GameSettings
                     case "FullscreenHeight": results.FullscreenHeight = Convert.ToInt32( second ); break;
                     case "FullscreenPreferredRefreshRate": results.FullscreenPreferredRefreshRate = Convert.ToInt32( second ); break;
                     case "FogOfWarDimness": results.FogOfWarDimness = Convert.ToInt32( second ); break;
+                    case "PlaybackSpeed": results.PlaybackSpeed = Convert.ToInt32( second ); break;
                     case "TargetFramerate2": results.TargetFramerate = Convert.ToInt32( second ); break;
 
                     case "DoubleTapMilliseconds": results.DoubleTapMilliseconds = Convert.ToInt32( second ); break;

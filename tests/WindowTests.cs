@@ -28,24 +28,50 @@ public class WindowTests
 public class SettingsTests
 {
     [Fact]
-    public void AToggleClickedInTheSettingsIsSavedToDiskAndReadBack()
+    public void AToggleAndTheSpeedSliderSetInTheSettingsAreSavedToDiskAndReadBack()
     {
         Player.Run( "frames 1" );
         bool before = Game.Instance.GameSettings.AllowMouseMovement;
+        int speedBefore = Game.Instance.GameSettings.PlaybackSpeed;
         try
         {
             SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
             string screen = Player.Run( "frames 3\nscreen" );
             Player.ClickText( screen, "allowMouseMovementToggle" );
+            // The slider's bar starts under its label; 14 of its 16 speeds sit here.
+            Player.ClickText( screen, "PlaybackSpeedSlider", 213, 37 );
             Player.ClickText( Player.Run( "frames 1\nscreen" ), "Save" );
             Assert.False( SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame );
             Assert.Equal( !before, Game.Instance.GameSettings.AllowMouseMovement );
             Assert.Equal( !before, GameSettings.LoadFromDisk().AllowMouseMovement );
+            Assert.Equal( 14, GameSettings.LoadFromDisk().PlaybackSpeed );
         }
         finally
         {
             Game.Instance.GameSettings.AllowMouseMovement = before;
+            Game.Instance.GameSettings.PlaybackSpeed = speedBefore;
             Game.Instance.GameSettings.SaveToDisk();
         }
+    }
+}
+
+public class ChatTests
+{
+    [Fact]
+    public void EnterSendsTheTypedLineToTheMessageLogAndEscapeClosesTheChatWithNothingSent()
+    {
+        Player.StartNewWorld();
+        Player.Run( "frames 30\nkey T\nframes 3\ntype hello chat" );
+        Assert.True( ChatPopup.Instance.ShouldBeDrawnNextGUIFrame );
+        string screen = Player.Run( "key Return\nframes 3\nscreen" );
+        Assert.False( ChatPopup.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.Contains( "): hello chat", screen );
+
+        Player.Run( "key T\nframes 3\ntype not sent" );
+        Assert.True( ChatPopup.Instance.ShouldBeDrawnNextGUIFrame );
+        screen = Player.Run( "key Escape\nframes 3\nscreen" );
+        Assert.False( ChatPopup.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.False( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.DoesNotContain( "not sent", screen );
     }
 }
