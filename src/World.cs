@@ -1763,10 +1763,11 @@ public class World
     }
 
     /// <summary>
-    /// Selects the local player's exo if nothing is selected, and centers the view on it.
+    /// Selects the local player's exo if nothing is selected, and centers the view on it; the view keeps to it for the next second.
     /// </summary>
     public void CenterViewportOnCurrentExo()
     {
+        Game.Instance.HasCenteredViewportAccumulatedTime = 0f;
         CheckForAutomaticUnitSelection();
         CenterOnCurrentSelectedUnit( false, true );
     }
@@ -2071,6 +2072,16 @@ public class World
             if ( replay.ActingEntity != null && !replay.Execute( false, Helper_GetShouldPlayBackInstantly( replay ) ) )
                 return;
             this.OfficialActionReplaysToPlay.RemoveAt( 0 );
+            // A switch or the replacement of a dead exo places the new exo on the official map only: the simulation takes it over.
+            for ( int i = 0; i < this.AllExosOnMap.Count; i++ )
+            {
+                GameEntity exo = this.AllExosOnMap[i];
+                AIMutableGameEntityData dataForAI = exo.GetMutable( true );
+                if ( dataForAI.CalculateCurrentHealth() <= 0 || ( dataForAI.CurrentMapTile != null && dataForAI.CurrentMapTile.GetMutable( true ).EntityOnThisTile == exo ) )
+                    continue;
+                exo.CopyAllMutableFromOfficialToForAI();
+                exo.GetMutable( false ).CurrentMapTile.GetMutable( true ).EntityOnThisTile = exo;
+            }
         }
         if ( this.OfficialActionReplaysToPlay.Count == 0 )
         {

@@ -261,13 +261,71 @@ public class MissionTests
     }
 
     [Fact]
+    public void RightAfterEnteringAMissionTheViewIsWhereCenteringOnTheExoPutsIt()
+    {
+        EnterMissionByClick();
+        int x = Game.Instance.ViewportCenterX, y = Game.Instance.ViewportCenterY;
+        Player.Run( "key C\nframes 3" );
+        Assert.Equal( x, Game.Instance.ViewportCenterX );
+        Assert.Equal( y, Game.Instance.ViewportCenterY );
+    }
+
+    [Fact]
+    public void AnExoSwitchedInByKeyMovesByKeyAndItsMoveGivesTheRobotsTheirTurn()
+    {
+        EnterMissionByClick();
+        GameEntity first = World.Instance.GetLocalExoEntity();
+        WorldMapTile start = first.GetMutable( false ).CurrentMapTile;
+        Player.Run( "key F6\nframes 120" );
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        Assert.NotSame( first, exo );
+        Assert.Same( start, exo.GetMutable( false ).CurrentMapTile );
+
+        StepByKeyAndSeeTheRobotsTakeTheirTurn( exo );
+    }
+
+    [Fact]
+    public void TheExoThatReplacesADeadOneMovesByKey()
+    {
+        EnterMissionByClick();
+        GameEntity dying = World.Instance.GetLocalExoEntity();
+        GameEntity robot = World.Instance.AllGameEntities.First( e => e.GetMutable( false ).FactionOwnership == FactionOwnership.RobotArmy && !e.TypeData.DoesNotHaveAI &&
+                                                                  e.TypeData.Type != GameEntityType.BotMortarL1 && e.GetMutable( false ).GetBiggestGunICanFire() != null );
+        Place( robot, OpenNeighbor( dying.GetMutable( false ).CurrentMapTile ) );
+        dying.GetMutable( false ).HealthLost = dying.GetMutable( true ).HealthLost = dying.GetMutable( false ).CalculateMaxHealth() - 1;
+        for ( int i = 0; i < 20 && World.Instance.GetLocalExoEntity() == dying; i++ )
+        {
+            Player.Run( "key Space\nframes 120" );
+            WaitForPlayback();
+        }
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        Assert.NotSame( dying, exo );
+        StepByKeyAndSeeTheRobotsTakeTheirTurn( exo );
+    }
+
+    /// <summary>
+    /// The exo steps by key onto an open neighbor: the step is carried out on both copies, and the robots' turn follows (frozen
+    /// robots spend it thawing, so none of them fires).
+    /// </summary>
+    private static void StepByKeyAndSeeTheRobotsTakeTheirTurn( GameEntity Exo )
+    {
+        WorldMapTile start = Exo.GetMutable( false ).CurrentMapTile;
+        WorldMapTile to = OpenNeighbor( start );
+        int direction = Enumerable.Range( 0, 4 ).First( d => start.GetNeighborByDirection( (FourDirection)d ) == to );
+        World.Instance.GetMutable( true ).AllRobotsFrozenTurnsLeft = World.Instance.MutableOfficial.AllRobotsFrozenTurnsLeft = 1;
+        Player.Run( "key " + new[] { "W", "D", "S", "A" }[direction] + "\nframes 120" );
+        WaitForPlayback();
+        Assert.Same( to, Exo.GetMutable( false ).CurrentMapTile );
+        Assert.Same( to, Exo.GetMutable( true ).CurrentMapTile );
+        Assert.Equal( 0, World.Instance.MutableOfficial.AllRobotsFrozenTurnsLeft );
+    }
+
+    [Fact]
     public void TheScienceExoTakesOverByKeyAndHacksALockedDoorOrComputer()
     {
         EnterMissionByClick();
-        Player.Run( "key F6\nframes 120" );
-        GameEntity exo = World.Instance.GetLocalExoEntity();
-        Assert.Equal( GameEntityType.PlayerChassis_Science1, exo.TypeData.Type );
-        Assert.Single( World.Instance.AllExosOnMap );
+        GameEntity exo = World.Instance.AllExoPods.Select( p => p.CurrentMissionIncarnationNotOnTheMap )
+            .Single( e => e != null && e.TypeData.Type == GameEntityType.PlayerChassis_Science1 );
         int capacity = exo.GetMutable( false ).GetEffectiveHackingRemainingCapacity();
 
         WorldMapTile door = null, stand = null;
@@ -291,7 +349,12 @@ public class MissionTests
                 break;
         }
         Assert.NotNull( door );
-        Place( exo, stand );
+        // The exo in the mission goes beside it; the science exo warps in there while the robots are frozen.
+        Place( World.Instance.GetLocalExoEntity(), stand );
+        World.Instance.GetMutable( true ).AllRobotsFrozenTurnsLeft = World.Instance.MutableOfficial.AllRobotsFrozenTurnsLeft = 1;
+        Player.Run( "key F6\nframes 120" );
+        Assert.Same( exo, World.Instance.GetLocalExoEntity() );
+        Assert.Single( World.Instance.AllExosOnMap );
 
         // Stepping into it asks to hack it.
         string screen = Player.Run( "key " + new[] { "W", "D", "S", "A" }[direction] + "\nframes 3\nscreen" );
