@@ -1195,6 +1195,8 @@ public class World
     /// </summary>
     public void HandleLocalWorldStart()
     {
+        if ( !Game.Instance.CurrentLocalPlayerProfile.UniqueGameIdentifiersPlayed.Contains( this.UniqueGameIdentifier ) )
+            Game.Instance.CurrentLocalPlayerProfile.UniqueGameIdentifiersPlayed.Add( this.UniqueGameIdentifier );
         Game.Instance.HasCenteredViewportAccumulatedTime = 0f;
         this.lastFollowedTile = null;
         AssignFirstAvailableExoToPlayerIfHasNone( Game.Instance.LocalPlayerAccount );
@@ -1796,12 +1798,22 @@ public class World
     }
 
     /// <summary>
-    /// Every step on every machine: the time played, the robot counts, and a selection whose unit is gone.
+    /// Every step on every machine: the time played (each whole second also goes to the profile and the all-time statistics),
+    /// the robot counts, and a selection whose unit is gone.
     /// </summary>
     public void GeneralPerLoopCleanupOnAllMachines()
     {
         if ( Game.Instance.RunStatus == RunStatus.Running )
+        {
+            int wholeSecondsBefore = (int)this.WorldSecondActuallyPlayed;
             this.WorldSecondActuallyPlayed += Game.Instance.GameDeltaTime;
+            int newSeconds = (int)this.WorldSecondActuallyPlayed - wholeSecondsBefore;
+            if ( newSeconds > 0 )
+            {
+                Game.Instance.CurrentLocalPlayerProfile.TotalGameSecondsPlayed += newSeconds;
+                StatisticSet.RecordSecondPlayed( newSeconds );
+            }
+        }
         if ( !GetIsInMission() )
             return;
         RecountRobotPopulation();
@@ -2200,6 +2212,12 @@ public class World
             return;
         this.DetectedCampaignEnd = EndType;
         ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( MessageKey ), ColorMath.White );
+        PlayerProfile profile = Game.Instance.CurrentLocalPlayerProfile;
+        ( EndType == GameEndType.Win ? profile.UniqueGameIdentifiersWon : profile.UniqueGameIdentifiersLost ).Add( this.UniqueGameIdentifier );
+        profile.TopScore = Math.Max( profile.TopScore, this.TotalScore );
+        profile.SaveToDisk();
+        if ( EndType == GameEndType.Win )
+            this.CampaignAchievementData.CheckForAchievementsFromThisCampaign();
         if ( Game.Instance.ProcessMode != ProcessMode.MultiplayerClient && this.IsIronman )
             SaveGameWindow.Instance.DoSave( this.AutosaveName, true, false );
     }

@@ -165,6 +165,9 @@ public class MissionTests
     public void LosingAMissionWithTheHQAtItsLastHealthLosesTheCampaign()
     {
         EnterMissionByClick();
+        PlayerProfile profile = Game.Instance.CurrentLocalPlayerProfile;
+        int won = profile.UniqueGameIdentifiersWon.Count, lost = profile.UniqueGameIdentifiersLost.Count;
+        World.Instance.TotalScore = profile.TopScore + 100000;
         World.Instance.HQHealth = 1;
         foreach ( GameEntity exo in World.Instance.AllExosOnMap.ToList() )
             World.Instance.RemoveEntityFromGame( exo );
@@ -172,6 +175,10 @@ public class MissionTests
         Assert.Equal( 0, World.Instance.HQHealth );
         Assert.Equal( GameEndType.Loss, World.Instance.DetectedCampaignEnd );
         Assert.False( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        // The game counts as lost, and its score is the profile's top score, on disk too.
+        Assert.Equal( won, profile.UniqueGameIdentifiersWon.Count );
+        Assert.Equal( World.Instance.UniqueGameIdentifier, profile.UniqueGameIdentifiersLost.Skip( lost ).Single() );
+        Assert.Equal( World.Instance.TotalScore, PlayerProfile.LoadFromDisk( "tester" ).TopScore );
 
         // With the campaign over, the escape menu's abandon button only leaves the mission.
         string screen = Player.Run( "key Escape\nframes 5\nscreen" );
@@ -378,12 +385,18 @@ public class MissionTests
         CityMapNode hq = World.Instance.AllCityMapNodes.Single( n => n.TypeData.IsHQNode );
         hq.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.LastStandHQ];
         Assert.Same( hq, EnterMissionByClick( n => n == hq ) );
+        PlayerProfile profile = Game.Instance.CurrentLocalPlayerProfile;
+        int won = profile.UniqueGameIdentifiersWon.Count, lost = profile.UniqueGameIdentifiersLost.Count, topScore = profile.TopScore;
         RemoveTheRobotsAndTakeTheExit();
         Player.Run( "frames 10" );
         Assert.False( World.Instance.GetIsInMission() );
         Player.Run( "frames 10" );
         Assert.Equal( CityMapNodeState.Won, hq.State );
         Assert.Equal( GameEndType.Win, World.Instance.DetectedCampaignEnd );
+        // The game counts as won; a score below the top score leaves it.
+        Assert.Equal( World.Instance.UniqueGameIdentifier, profile.UniqueGameIdentifiersWon.Skip( won ).Single() );
+        Assert.Equal( lost, profile.UniqueGameIdentifiersLost.Count );
+        Assert.Equal( System.Math.Max( topScore, World.Instance.TotalScore ), profile.TopScore );
         Assert.False( MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame );
     }
 }

@@ -74,6 +74,30 @@ public class ReadingTests
     }
 
     [Fact]
+    public void EachNewWorldCountsAsPlayedAndItsSecondsAddToTheProfilesTimePlayed()
+    {
+        Player.Run( "frames 1" );
+        PlayerProfile profile = Game.Instance.CurrentLocalPlayerProfile;
+        int played = profile.UniqueGameIdentifiersPlayed.Count;
+        long seconds = profile.TotalGameSecondsPlayed;
+        int allTimeSeconds = Game.Instance.GameSettings.AllTimeStatistics.SecondsPlayed;
+        Player.StartNewWorld();
+        Player.Run( "frames 150" );
+        Player.StartNewWorld();
+        Player.Run( "frames 150" );
+        Assert.Equal( played + 2, profile.UniqueGameIdentifiersPlayed.Count );
+        Assert.InRange( profile.TotalGameSecondsPlayed, seconds + 4, seconds + 6 );
+        Assert.Equal( profile.TotalGameSecondsPlayed - seconds, Game.Instance.GameSettings.AllTimeStatistics.SecondsPlayed - allTimeSeconds );
+
+        // The escape menu writes the profile.
+        Player.Run( "key Escape\nframes 5" );
+        PlayerProfile saved = PlayerProfile.LoadFromDisk( "tester" );
+        Assert.Equal( played + 2, saved.UniqueGameIdentifiersPlayed.Count );
+        Assert.Equal( profile.TotalGameSecondsPlayed, saved.TotalGameSecondsPlayed );
+        Player.Run( "key Escape\nframes 5" );
+    }
+
+    [Fact]
     public void AchievementsWindowFromTheEscapeMenuListsTheAchievementsAndShowsTheClickedOnesDescription()
     {
         Player.StartNewWorld();

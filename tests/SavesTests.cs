@@ -25,11 +25,14 @@ public class SavesTests
         int credits = World.Instance.Credits;
 
         World.Instance.Credits += 777;
+        int played = Game.Instance.CurrentLocalPlayerProfile.UniqueGameIdentifiersPlayed.Count;
         screen = Player.ClickText( screen, "MainMen_btnLoadSavegame", 4, 6, "frames 5\nscreen" );
         screen = Player.ClickText( screen, "TestSaves1", 4, 6, "frames 3\nscreen" );
         Player.ClickText( screen, "Load", 4, 6, "frames 200" );
         Assert.Equal( credits, World.Instance.Credits );
         Assert.Equal( gameID, World.Instance.UniqueGameIdentifier );
+        // A game loaded again is not counted again as played.
+        Assert.Equal( played, Game.Instance.CurrentLocalPlayerProfile.UniqueGameIdentifiersPlayed.Count );
         Assert.Equal( RunStatus.Running, Game.Instance.RunStatus );
         Assert.False( LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame );
 
