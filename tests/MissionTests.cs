@@ -330,30 +330,35 @@ public class MissionTests
     [Fact]
     public void TheScienceExoTakesOverByKeyAndHacksALockedDoorOrComputer()
     {
-        EnterMissionByClick();
-        GameEntity exo = World.Instance.AllExoPods.Select( p => p.CurrentMissionIncarnationNotOnTheMap )
-            .Single( e => e != null && e.TypeData.Type == GameEntityType.PlayerChassis_Science1 );
-        int capacity = exo.GetMutable( false ).GetEffectiveHackingRemainingCapacity();
-
+        // A potion terminal's hack has a consequence of its own, drawn for each world (some give back or drain the hacking
+        // points), so only doors and other computers count. A map may have none with an open side: then a new world's mission.
+        GameEntity exo = null;
         WorldMapTile door = null, stand = null;
-        int direction = -1;
-        foreach ( WorldMapTile tile in World.Instance.AllMapTilesInPlay )
+        int capacity = 0, direction = -1;
+        for ( int mission = 0; mission < 10 && door == null; mission++ )
         {
-            if ( !( tile.GetIsDoor() || tile.MutableOfficial.TypeData.IsHackableComputer ) || tile.GetIsDoorThatCanBeOpenedBy( exo ) ||
-                 tile.GetHackingCost() > capacity )
-                continue;
-            for ( int d = 0; d < 4 && stand == null; d++ )
+            EnterMissionByClick();
+            exo = World.Instance.AllExoPods.Select( p => p.CurrentMissionIncarnationNotOnTheMap )
+                .Single( e => e != null && e.TypeData.Type == GameEntityType.PlayerChassis_Science1 );
+            capacity = exo.GetMutable( false ).GetEffectiveHackingRemainingCapacity();
+            foreach ( WorldMapTile tile in World.Instance.AllMapTilesInPlay )
             {
-                WorldMapTile next = tile.GetNeighborByDirection( (FourDirection)d );
-                if ( next != null && next.MutableOfficial.EntityOnThisTile == null && next.GetCanBeEnteredBy( exo ) && !next.GetIsDoor() )
+                if ( !( tile.GetIsDoor() || tile.MutableOfficial.TypeData.IsHackableComputer ) || tile.GetIsDoorThatCanBeOpenedBy( exo ) ||
+                     tile.GetHackingCost() > capacity || tile.MutableOfficial.TypeData.OnHackingCausesPotionConsequenceIndex >= 0 )
+                    continue;
+                for ( int d = 0; d < 4 && stand == null; d++ )
                 {
-                    stand = next;
-                    direction = ( d + 2 ) % 4;
-                    door = tile;
+                    WorldMapTile next = tile.GetNeighborByDirection( (FourDirection)d );
+                    if ( next != null && next.MutableOfficial.EntityOnThisTile == null && next.GetCanBeEnteredBy( exo ) && !next.GetIsDoor() )
+                    {
+                        stand = next;
+                        direction = ( d + 2 ) % 4;
+                        door = tile;
+                    }
                 }
+                if ( stand != null )
+                    break;
             }
-            if ( stand != null )
-                break;
         }
         Assert.NotNull( door );
         // The exo in the mission goes beside it; the science exo warps in there while the robots are frozen.

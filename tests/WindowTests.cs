@@ -30,13 +30,12 @@ public class SettingsTests
     [Fact]
     public void AToggleAndTheSpeedSliderSetInTheSettingsAreSavedToDiskAndReadBack()
     {
-        Player.Run( "frames 1" );
+        Player.StartNewWorld();
         bool before = Game.Instance.GameSettings.AllowMouseMovement;
         int speedBefore = Game.Instance.GameSettings.PlaybackSpeed;
         try
         {
-            SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-            string screen = Player.Run( "frames 3\nscreen" );
+            string screen = Player.ClickText( Player.Run( "frames 30\nkey Escape\nframes 5\nscreen" ), "MainMen_btnSetting", 4, 6, "frames 3\nscreen" );
             Player.ClickText( screen, "allowMouseMovementToggle" );
             // The slider's bar starts under its label; 14 of its 16 speeds sit here.
             Player.ClickText( screen, "PlaybackSpeedSlider", 213, 37 );
