@@ -203,6 +203,8 @@ public class AIMutableGameEntityData {
 		if ( FromSystem.GetEffectiveAttackRange() <= 0 )
 			return 0;
 		AIMutableGameEntityData Victim = TargetEntity.GetMutable( IsForAI );
+		if ( this.FactionOwnership == Victim.FactionOwnership && !CanDamageFriends )
+			return 0;
 		if ( Victim.CalculateCurrentHealth() <= 0 )
 			return 0;
 
@@ -260,7 +262,7 @@ public class AIMutableGameEntityData {
 		if ( FinalDamage <= 0 )
 			return 0;
         AIMutableGameEntityData Victim = TargetEntity.GetMutable( IsForAI );
-        // Unlike the system-based version, this one checks factions, and same-faction hits return
+        // Like the system-based version, this one checks factions, and same-faction hits return
         // 0 unless CanDamageFriends is set.
         if ( this.FactionOwnership == Victim.FactionOwnership && !CanDamageFriends )
 			return 0;
