@@ -909,11 +909,11 @@ public static class Ability {
             //on this one, we're generating the result, so we have to generate the one about whether the player account
             //is connected and send it along, too.  That additional result in the result is all that we need; the caller
             //will manage writing it out to a serialization buffer as appropriate.  
-            if ( Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost ) Result.CurrentIsConnectedForRelatedPlayerAccount = actualPlayerAccount.DoNotReferenceOnClient_IsConnected;
+            if ( Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost ) Result.CurrentIsConnectedForRelatedPlayerAccount = actualPlayerAccount != null && actualPlayerAccount.DoNotReferenceOnClient_IsConnected;
             else Result.CurrentIsConnectedForRelatedPlayerAccount = true;//ideally we want to ignore this on other instances, but it shouldn't matter here anyway
         } else {
             //on this one, we specify that it is true or false, and then mark ourselves correspondingly
-            actualPlayerAccount.ServerSaysThisPlayerAccountIsActiveNonSim = Result.CurrentIsConnectedForRelatedPlayerAccount;
+            if ( actualPlayerAccount != null ) actualPlayerAccount.ServerSaysThisPlayerAccountIsActiveNonSim = Result.CurrentIsConnectedForRelatedPlayerAccount;
         }
 
         return AbilityUseResultType.Success;
