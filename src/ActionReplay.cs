@@ -2063,7 +2063,8 @@ public class ActionReplay
             if ( Proceed )
             {
                 // The death blast runs with empty mirror queues so it is isolated from any
-                // surrounding attack.
+                // surrounding attack; the pending queue is restored afterwards.
+                List<WorldMapTile> savedFreeAttackTiles = new List<WorldMapTile>(freeAttackTiles);
                 freeAttackTiles.Clear();
 
                 DoAttackTile_NonSystemBased(IsForAI,
@@ -2075,6 +2076,7 @@ public class ActionReplay
                     );
 
                 freeAttackTiles.Clear();
+                freeAttackTiles.AddRange(savedFreeAttackTiles);
             }
         }
 
