@@ -325,9 +325,9 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow {
         int xOffsetToUse = 0;
         if ( customPositioning_inRow ) xOffsetToUse = customPositioning_xToPutNextControlAtDuringCurrentRow;
 
-        int yOffsetToUse = 0;
-        // Inside a vertical group, yOffsetToUse is computed here, but the switch always uses
-        // customPositioning_currentY for y.
+        int yOffsetToUse = customPositioning_currentY;
+        // Inside a vertical group, y comes from the group's running y instead of
+        // customPositioning_currentY.
         if ( customPositioning_inVerticalGroupWithinRow ) yOffsetToUse = customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow;
 
         //By "using a 2DRect" it means we're using: http://docs.unity3d.com/ScriptReference/Rect.html
@@ -337,16 +337,16 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow {
                 // Centres within the space to the right of the row offset. For example, width 400,
                 // offset 100 and control width 50 give 100 + 150 - 25 = 225.
                 Control.childBounds.x = xOffsetToUse + ( Bounds.width - xOffsetToUse ) / 2f - Control.childBounds.width / 2f;
-                Control.childBounds.y = customPositioning_currentY;
+                Control.childBounds.y = yOffsetToUse;
                 break;
             case CustomPositioning_Justification.Left:
                 Control.childBounds.x = xOffsetToUse;
-                Control.childBounds.y = customPositioning_currentY;
+                Control.childBounds.y = yOffsetToUse;
                 break;
             case CustomPositioning_Justification.Right:
                 // Right justification ignores the row offset.
                 Control.childBounds.x = Bounds.width - Control.childBounds.width;
-                Control.childBounds.y = customPositioning_currentY;
+                Control.childBounds.y = yOffsetToUse;
                 break;
             case CustomPositioning_Justification.LeftJustifiedAgainstLastControlAlignVertically:
                 // The 4 pixels are the gap after the previous control.
@@ -513,7 +513,7 @@ Recall:
 
     public void CustomPositioning_BeginVerticalGroupWithinRow() {
         customPositioning_inVerticalGroupWithinRow = true;
-        customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow = 0;
+        customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow = customPositioning_currentY;
         // Keeps the row x at the group start, so the group's widest control decides where the row
         // continues.
         customPositioning_xToPutNextControlAtAfterEndingCurrentVerticalGroupWithinRow = customPositioning_xToPutNextControlAtDuringCurrentRow;
@@ -523,6 +523,7 @@ Recall:
         customPositioning_inVerticalGroupWithinRow = false;
         // The row continues to the right of the widest control in the group.
         customPositioning_xToPutNextControlAtDuringCurrentRow = customPositioning_xToPutNextControlAtAfterEndingCurrentVerticalGroupWithinRow;
+        if ( customPositioning_yToPutNextControlAtAfterEndingCurrentRow < customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow ) customPositioning_yToPutNextControlAtAfterEndingCurrentRow = customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow;
         customPositioning_xToPutNextControlAtAfterEndingCurrentVerticalGroupWithinRow = 0;
         customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow = 0;
     }
