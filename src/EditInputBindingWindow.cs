@@ -282,9 +282,8 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
     this.BeginRow();
     AddButton(150, 26, Language.Current.GetValue("Cancel"), delegate(bool a)
     {
-      // Capture is ended first because FinishMappingSelection calls SubclassPreShow, which copies
-      // the binding's current values into the temporary fields. Those fields are read only after
-      // that, in the lines below.
+      // Capture is ended first so no further key is routed to this binding while the values saved
+      // at show time are put back in the lines below.
       this.FinishMappingSelection();
       bindingToEdit.KeyboardKey1 = temporaryPrimaryKey;
       bindingToEdit.KeyboardKey2 = temporaryAlternateKey;
@@ -324,9 +323,8 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
   }
 
   /// <summary>
-  /// Runs on every show and also after every finished capture through FinishMappingSelection. The
-  /// temporary fields are therefore overwritten with the in-progress values each time a capture
-  /// ends.
+  /// Runs on every show. The temporary fields therefore hold the binding's values from when the
+  /// dialog was shown; a finished capture does not overwrite them.
   /// </summary>
   protected override void SubclassPreShow()
   {
@@ -399,6 +397,9 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
     LastMappingEnded = DateTime.Now;
     Game.Instance.GameSettings.Bindings.CurrentMapping = null;
     Game.Instance.GameSettings.Bindings.CurrentMappingType = KeyBindMappingType.None;
-    this.SubclassPreShow();
+    this.SetUpControls();
+    KeyBindData data = KeyBindData.GetDataForBind(bindingToEdit.Bind);
+    bindingNameLabel.SetText(data.Name);
+    bindingDescriptionLabel.SetText(data.Description);
   }
 }
