@@ -305,10 +305,10 @@ public class EntitySystem
             proposedStatValue = valueDelegate(this.MutableOfficial);
 
             //now set it back!
-            if (OldModule != null)
-                OldModule.SetParentSystem(this);
             if (ProposedModule != null)
                 ProposedModule.SetParentSystem(null);
+            if (OldModule != null)
+                OldModule.SetParentSystem(this);
             this.Modules[ProposedModuleSlotIndex] = OldModule;
         }
         else
@@ -607,7 +607,12 @@ public class AIMutableSystemData
         if (System.ParentEntity != null)
             return System.ParentEntity.GetMutable(IsForAI).GetUnitScopeStatFloat(StatType);
         else
-            return System.GetParentExo().GetUnitScopeStat(StatType, 0);
+        {
+            ExoPod pod = System.GetParentExo();
+            if (pod == null)
+                return 0;
+            return pod.GetUnitScopeStat(StatType, 0);
+        }
     }
 
     public int CalculateCurrentAmmo()
