@@ -953,7 +953,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow
                         system.Modules[i].RarityData.defNormal : Game.defButtonClear;// Empty slot background
         }
         // A hidden group skips its label text.
-        if (!visibilityForNonPresentSlots) return;
+        if (!visibilityForNonPresentSlots || system == null) return;
         SetTextForSystemFirstSlotButton(system, buttonArray[0]);
     }
 
