@@ -143,14 +143,14 @@ public class ExoPod {
 
     /// <summary>
     /// WeaponIndex counts weapons only. With slots [Shield, Weapon, Engine, Weapon], WeaponIndex 1
-    /// gives slot index 3. Returns -1 when there are too few weapons. Null slots are not skipped
-    /// here.
+    /// gives slot index 3. Returns -1 when there are too few weapons. Null slots are skipped when
+    /// counting weapons but still count as slot positions.
     /// </summary>
     public int GetSystemIndexFromWeaponIndex( int WeaponIndex ) {
         List<EntitySystem> effectiveList = GetEffectiveSystemList();
         int num = -1;
         for ( int index = 0; index < effectiveList.Count; ++index ) {
-            if ( effectiveList[index].TypeData.Category == EntitySystemCategory.Weapon ) {
+            if ( effectiveList[index] != null && effectiveList[index].TypeData.Category == EntitySystemCategory.Weapon ) {
                 ++num;
                 if ( num == WeaponIndex )
                     return index;
@@ -162,7 +162,7 @@ public class ExoPod {
     public int GetSystemIndexForCategory( EntitySystemCategory Category ) {
         List<EntitySystem> effectiveList = GetEffectiveSystemList();
         for ( int index = 0; index < effectiveList.Count; ++index ) {
-            if ( effectiveList[index].TypeData.Category == Category )
+            if ( effectiveList[index] != null && effectiveList[index].TypeData.Category == Category )
                 return index;
         }
         return -1;
@@ -171,7 +171,7 @@ public class ExoPod {
     internal EntitySystem GetSystemOfCategory( EntitySystemCategory Category ) {
         List<EntitySystem> effectiveList = GetEffectiveSystemList();
         for ( int index = 0; index < effectiveList.Count; ++index ) {
-            if ( effectiveList[index].TypeData.Category == Category )
+            if ( effectiveList[index] != null && effectiveList[index].TypeData.Category == Category )
                 return effectiveList[index];
         }
         return null;
@@ -180,7 +180,7 @@ public class ExoPod {
     public EntitySystem FindSystemByID( int ID ) {
         List<EntitySystem> effectiveList = GetEffectiveSystemList();
         for ( int index = 0; index < effectiveList.Count; ++index ) {
-            if ( effectiveList[index].PrimaryKeyID == ID )
+            if ( effectiveList[index] != null && effectiveList[index].PrimaryKeyID == ID )
                 return effectiveList[index];
         }
         return null;
@@ -196,6 +196,8 @@ public class ExoPod {
         int val1 = 0;
         for ( int index1 = 0; index1 < effectiveList.Count; ++index1 ) {
             EntitySystem entitySystem = effectiveList[index1];
+            if ( entitySystem == null )
+                continue;
             val1 += entitySystem.TypeData.BasePowerBalance;
             for ( int index2 = 0; index2 < entitySystem.Modules.Count; ++index2 ) {
                 SystemModule module = entitySystem.Modules[index2];
@@ -216,6 +218,8 @@ public class ExoPod {
         int num = 0;
         for ( int index1 = 0; index1 < effectiveList.Count; ++index1 ) {
             EntitySystem entitySystem = effectiveList[index1];
+            if ( entitySystem == null )
+                continue;
             for ( int index2 = 0; index2 < entitySystem.Modules.Count; ++index2 ) {
                 SystemModule module = entitySystem.Modules[index2];
                 if ( module != null && module.PowerBalanceImpact < 0 ) {
@@ -249,7 +253,8 @@ public class ExoPod {
             ZenmevelDebugging.ZenmevelDebugLog( "Warning! GetUnitScopeStat called on system-scope stat " + (object)moduleEffectTypeData.Type );
         float num = 0.0f;
         for ( int index = 0; index < this.Systems.Count; ++index )
-            num += this.Systems[index].GetMutable( false ).GetSumOfAllEffectsOfType( StatType );
+            if ( this.Systems[index] != null )
+                num += this.Systems[index].GetMutable( false ).GetSumOfAllEffectsOfType( StatType );
         float all = num + this.ChassisTypeData.GetSumOfInherentEffectsOfType( StatType );
         if ( moduleEffectTypeData.IsEnhancedByThisExoScopeStat != ModuleEffectType.None ) {
             float enhancingStat = this.GetUnitScopeStat( moduleEffectTypeData.IsEnhancedByThisExoScopeStat, 0.0f );
