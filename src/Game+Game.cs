@@ -331,7 +331,8 @@ public partial class Game {
             case 8:
                 try {
                     // Update check failures are logged and never stop start-up.
-                    Instance.CheckForUpdates( MainCameraLogic.Instance );
+                    if ( Instance.GameSettings.AutomaticallyCheckForUpdates )
+                        Instance.CheckForUpdates( MainCameraLogic.Instance );
                 } catch ( Exception e ) {
                     ZenmevelDebugging.ZenmevelDebugLogSingleLine( e.ToString(), Verbosity.Displayed );
                 }
@@ -448,7 +449,7 @@ public partial class Game {
 
             SetRunStatus( global::RunStatus.GameStart );
 
-            if (Instance.GameSettings.AutomaticallyCheckForUpdates)
+            if (Instance.GameSettings.AutomaticallyCheckForUpdates && this.CurrentMultiStageProcess != MultiStageProcessType.GameInit)
                 CheckForUpdates( MainCameraLogic.Instance );
         }
     }
