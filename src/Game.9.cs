@@ -197,7 +197,7 @@ public partial class Game
                                     int victimAccountPrimaryKeyID;
                                     if ( !int.TryParse( daSplitList[1], out victimAccountPrimaryKeyID ) )
                                         IfServerThenSendStringAsChatMessageToPlayer( senderAcct, Language.Current.GetValue( "CmdResponse_" + type + "_Failure_TargetParameterNotInteger" ) );
-                                    else if ( type == AdminCommandType.kick_player && Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost )
+                                    else if ( type == AdminCommandType.kick_player && !World.Instance.IsMultiplayer )
                                     {
                                         IfServerThenSendStringAsChatMessageToPlayer( senderAcct, Language.Current.GetValue( "CmdResponse_" + type + "_Failure_ProcessModeIsSinglePlayer" ) );
                                     }
