@@ -270,11 +270,11 @@ public partial class Game {
                     if ( Image.CheckLoad() ) {
                         GameImage.LoadingGameImages.RemoveAt( i );
                         i--;
+                        continue;
                     }
                 }
-                // Runs after a removal that may already have happened in the branch above; in that
-                // case i points at the previous element, so a failed image could remove a
-                // neighbour. Index order here matters when editing.
+                // Skipped when the branch above already removed the image, since i would then
+                // point at the previous element. Index order here matters when editing.
                 if ( Image.FailedToLoad || Image.Data.IsNullFile ) {
                     GameImage.LoadingGameImages.RemoveAt( i );
                     i--;
