@@ -174,9 +174,10 @@ public class GameEntity
         }
       }
 
-    returnThis.MutableOfficial.NumberOfAttacksMade = returnThis.TypeData.StartingNumberOfAttacksMade;
-    returnThis.MutableOfficial.NumberOfActionsTaken = 0;
-    returnThis.MutableOfficial.CopyTo( returnThis.MutableForAI );
+    mutable.NumberOfAttacksMade = returnThis.TypeData.StartingNumberOfAttacksMade;
+    mutable.NumberOfActionsTaken = 0;
+    if ( !IsForAI )
+      returnThis.MutableOfficial.CopyTo( returnThis.MutableForAI );
 
     return returnThis;
     }
