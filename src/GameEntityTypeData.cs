@@ -1389,9 +1389,8 @@ public class GameEntityTypeData {
         if ( HasUniqueSensorAsset )
             this.ImageSensor = Game.Instance.LoadImage( "Units/" + this.StringForImagesAndNames + "_Sensor", 128, CompressionType.None, TextureWrapMode.Clamp );
 
-        // Underglow images are loaded only for exos, even though most robots also set
-        // HasUnderglow.
-        if ( HasUnderglow && this.Category == GameEntityCategory.Exo )
+        // Underglow images are loaded for every type that sets HasUnderglow.
+        if ( HasUnderglow )
             this.ImageUnderglow = Game.Instance.LoadImage( "Units/" + this.StringForImagesAndNames + "_Underglow", 256, CompressionType.None, TextureWrapMode.Clamp );
 
 
