@@ -574,9 +574,9 @@ public class GameSettings
             for ( int i = 0; i < Lines.Length; i++ )
             {
                 string line = Lines[ i ];
-                // Each line is "Key:Value" and only the first two colon-separated pieces are used.
-                // Lines with no colon, such as blank lines, are skipped.
-                string[] components = line.Split(new char[] { ':' } );
+                // Each line is "Key:Value", split at the first colon only, so the value may itself
+                // contain colons. Lines with no colon, such as blank lines, are skipped.
+                string[] components = line.Split(new char[] { ':' }, 2 );
                 if ( components.Length < 2 )
                     continue;
                 string first = components[ 0 ];
