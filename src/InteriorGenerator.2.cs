@@ -447,7 +447,7 @@ public partial class InteriorGenerator {
         workingCells2.Clear();
         if (Cell.X - 1 >= MinX && TileMatches(Cell.CellToLeft, DataTypes)) workingCells2.Add(Cell.CellToLeft);
         if (Cell.X + 1 <= MaxX && TileMatches(Cell.CellToRight, DataTypes)) workingCells2.Add(Cell.CellToRight);
-        if (Cell.Y - 1 > MinY && TileMatches(Cell.CellAbove, DataTypes)) workingCells2.Add(Cell.CellAbove);
+        if (Cell.Y - 1 >= MinY && TileMatches(Cell.CellAbove, DataTypes)) workingCells2.Add(Cell.CellAbove);
         if (TileMatches(Cell.CellBelow, DataTypes)) workingCells2.Add(Cell.CellBelow);
     }
 
