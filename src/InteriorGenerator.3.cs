@@ -401,6 +401,7 @@ public partial class InteriorGenerator {
 		int currentDistance = 1;
 
 		workingCells.Clear();
+		StartingCell.WorkingInt = 0;
 		workingCells.Add(StartingCell);
 
 		int foundTiles = 1;
