@@ -105,7 +105,7 @@ public partial class InteriorGenerator
 	}
 
 	/// <summary>
-	/// Collects solid wall tiles that touch solid wall, then keeps only those within 3 rows of the
+	/// Collects solid wall tiles that do not touch solid wall, then keeps only those within 3 rows of the
 	/// largest Y found. If the largest Y is 20, rows 17 to 20 stay. With no match, workingCells
 	/// ends up empty.
 	/// </summary>
@@ -116,7 +116,7 @@ public partial class InteriorGenerator
 		for (int i = 0; i < MapGrid.Count; i++)
 		{
 			ChunkScriptStampCell chunkScriptStampCell = MapGrid[i];
-			if (TileMatches(chunkScriptStampCell, SolidWall) && TileAdjacentTo(chunkScriptStampCell, SolidWall) && TileAdjacentTo(chunkScriptStampCell, SolidWall))
+			if (TileMatches(chunkScriptStampCell, SolidWall) && !TileAdjacentTo(chunkScriptStampCell, SolidWall))
 			{
 				workingCells.Add(chunkScriptStampCell);
 				if (chunkScriptStampCell.Y > num)
