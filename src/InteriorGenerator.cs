@@ -145,8 +145,8 @@ public partial class InteriorGenerator //not a STUB, because it just gets given 
         }
         // A seed of -1 means no forced seed was given, so a random one is drawn below.
         int Seed = -1;
-        if (DeveloperHijinksWindow.Instance.forceMapSeedTextbox != null)
-            int.TryParse( DeveloperHijinksWindow.Instance.forceMapSeedTextbox.GetText(), out Seed );
+        if (DeveloperHijinksWindow.Instance.forceMapSeedTextbox != null && !int.TryParse( DeveloperHijinksWindow.Instance.forceMapSeedTextbox.GetText(), out Seed ))
+            Seed = -1;
         if (Seed == -1)
             Seed = Random.Next(0, 1000000000);
         int timesTried = 1000;
