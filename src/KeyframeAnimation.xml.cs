@@ -87,11 +87,12 @@ public class KeyframeAnimation
 					if ( Index > LargestFrameIndex )
 						LargestFrameIndex = Index;
 
-					// This read sits outside the try, so a numeric line with no ':' after the
-					// index throws out of the constructor instead of being logged.
-					singleCommand = Commands[1];
+					// The command is read inside the try, so a numeric line with no ':' after the
+					// index is logged instead of throwing out of the constructor.
+					singleCommand = "";
 					try
 					{
+						singleCommand = Commands[1];
 						// A missing third part throws here and is logged as an invalid value;
 						// FlipX and FlipY still need a placeholder value to reach the switch.
 						singleValue = Commands[2];
