@@ -147,7 +147,7 @@ public class MainCameraLogic : MonoBehaviour
             Game.Instance.sn1280x1280 = new SpriteObjectList(1280, 640, 1280, 640);
             Game.Instance.sn2048x2048 = new SpriteObjectList(2048, 1024, 2048, 1024);
             Game.Instance.sn768x512 = new SpriteObjectList(768, 384, 512, 256);
-            Game.Instance.sn768x384 = new SpriteObjectList(768, 384, 384, 174);
+            Game.Instance.sn768x384 = new SpriteObjectList(768, 384, 384, 192);
             Game.Instance.sn768x768 = new SpriteObjectList(768, 384, 768, 384);
             Game.Instance.sn512x768 = new SpriteObjectList(512, 256, 768, 384);
             Game.Instance.sn256x768 = new SpriteObjectList(256, 128, 768, 384);
