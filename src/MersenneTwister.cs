@@ -126,7 +126,7 @@ public class MersenneTwister
     }
     // Divides the 32-bit value by 10000 and wraps into the range. MaxValue 0 gives NaN. The result
     // steps in units of 0.0001, so it is not uniform for large MaxValue.
-    return (float) ( GenerateUInt() / BaseFloatDivisor % MaxValue );
+    return (float) ( GenerateUInt() / (double) BaseFloatDivisor % MaxValue );
   }
 
   public float NextFloat( float MinValue, float MaxValue )
@@ -144,7 +144,7 @@ public class MersenneTwister
     {
       throw new ArgumentOutOfRangeException();
     }
-    return (double) ( GenerateUInt() / BaseFloatDivisor % MaxValue );
+    return (double) ( GenerateUInt() / (double) BaseFloatDivisor % MaxValue );
   }
 
   public double NextDouble( double MinValue, double MaxValue )
