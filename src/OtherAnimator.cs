@@ -207,7 +207,8 @@ public class OtherAnimator
 
         // Uses the final array length, so a dictionary animator counts over MaxAnimationIndex
         // frames even if the sheets filled fewer slots. Those slots stay null.
-        Counter = new Counter(AnimationSpeed, 0, Images.Length, !IsAnimationLooping);
+        if (Images != null)
+            Counter = new Counter(AnimationSpeed, 0, Images.Length, !IsAnimationLooping);
 
         // An empty array leaves Image null.
         if (Images != null && Images.Length > 0)
