@@ -327,7 +327,7 @@ public class NonSimEffect
                 IsFadingIn = false;
             }
         }
-        else if ( AlphaFadeOutSpeed > 0f && !IsFadingIn )
+        else if ( AlphaFadeOutSpeed > 0f )
         {
             CurrentAlpha -= AlphaFadeOutSpeed * Game.Instance.GameDeltaTime;
             if ( CurrentAlpha <= MinimumFadeOutAlpha )
