@@ -116,6 +116,7 @@ public class PlayerProfile
 			// Appends, so the earlier move of the old file is what stops records from stacking up
 			// in one file.
 			Configuration.AppendTextToFile( NewFile, Buffer.ToString() );
+			this.OriginalProfileName = this.ProfileName;
 		}
 		catch ( Exception e )
 		{
