@@ -723,6 +723,7 @@ public class SettingsMenu : AbstractZenmevelWindow
         this.chkShowRobotEndDayForcesWindowDuringMissions.SetIsOn( settings.ShowRobotEndDayForcesWindowDuringMissions );
         this.chkDoNotRecenterViewportUnnecessarily.SetIsOn( settings.DoNotRecenterViewportUnnecessarily );
         this.chkShowBattlePopups.SetIsOn( settings.ShowBattlePopups );
+        this.chkSuppressOneLineBootstrappingHints.SetIsOn( settings.SuppressOneLineBootstrappingHints );
         // This must come after the sliders are set from the settings so the snapshot matches what
         // is shown.
         RememberStartingVolume();
