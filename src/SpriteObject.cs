@@ -296,10 +296,10 @@ public class SpriteObject
                 this.colors[index4] = Diffuse;
                 break;
             case FadeType.Top:
-                this.colors[index1] = ColorMath.Transparent;
-                this.colors[index2] = Diffuse;
-                this.colors[index3] = Diffuse;
-                this.colors[index4] = ColorMath.Transparent;
+                this.colors[0] = ColorMath.Transparent;
+                this.colors[1] = Diffuse;
+                this.colors[2] = Diffuse;
+                this.colors[3] = ColorMath.Transparent;
                 break;
         }
         this.MeshExtended.colors = this.colors;
