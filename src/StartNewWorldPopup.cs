@@ -160,6 +160,7 @@ public class StartNewWorldPopup : AbstractZenmevelWindow {
       ConfirmPopup.Instance.Show(Language.Current.GetValue("StartGameWithIronman_ConfirmHeader"),
           Language.Current.GetValue("StartGameWithIronman_ConfirmBody"),
           delegate ( bool wasRightClick ) {
+            ShouldBeDrawnNextGUIFrame = true;
             InnerDoStartNewWorldOKLogic();
           },
           delegate ( bool wasRightClick ) {
