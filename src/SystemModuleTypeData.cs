@@ -130,6 +130,7 @@ public class SystemModuleTypeData
                 // secondary effect, so each variant still sums to 1f for the validation below.
                 Category = SystemModuleCategory.Weapons;                
                 TypeForVarietyComparisons = SystemModuleType.AuxiliaryMultiStorage;
+                actualType = SystemModuleType.AuxiliaryMultiStorage;
                 switch (Type)
                 {
                     case SystemModuleType.AuxiliaryMultiStorage:
