@@ -30,9 +30,16 @@ public class ZenmevelAngledGroundSkews : IZenmevelSkews
     }
     public override int GetHashCode()
     {
-        // Uses the base hash, so equal instances can hash differently and may not match as
-        // dictionary keys.
-        return base.GetHashCode();
+        // Combines all four skews, so equal instances hash alike.
+        unchecked
+        {
+            int hash = 17;
+            hash = hash * 31 + NWYSkew;
+            hash = hash * 31 + SWYSkew;
+            hash = hash * 31 + NEYSkew;
+            hash = hash * 31 + SEYSkew;
+            return hash;
+        }
     }
     public void CalculateSkews()
     {
