@@ -15,11 +15,11 @@ public static class ZenmevelArrayMethods
 	}
 	public static Boolean Contains<T>( T[] Array, T Item )
 	{
-		// A null array counts as not containing the item. Elements are compared with Equals, so a
-		// null element throws.
+		// A null array counts as not containing the item. Elements are compared with Equals; a
+		// null element matches only a null item.
 		if ( Array == null ) return false;
 		for ( int i = 0; i < Array.Length; i++ )
-			if ( Array[i].Equals( Item ) )
+			if ( object.Equals( Array[i], Item ) )
 				return true;
 		return false;
 	}
