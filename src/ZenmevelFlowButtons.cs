@@ -250,7 +250,7 @@ public class ZenmevelFlowButtons : AbstractZenmevelControl
                     if (line.SecondaryText.Length > 0)
                     {
                         ZenmevelGUIManager.Instance.DrawSpriteTextViaRenderer(new Rect(itemBounds.x, itemBounds.y + 0 + this.SecondaryTextOffsetY, itemBounds.width - 2, itemBounds.height + 0), line.SecondaryText, line.DrawnFontType, line.DrawnFontCharacterSize,
-                            this.CenterTextHorizontally, this.CenterTextVertically, line.InnerColor * DrawColor * itemColorAlphaAdjust, DrawLayer);
+                            this.CenterSecondaryTextHorizontally, this.CenterSecondaryTextVertically, line.InnerColor * DrawColor * itemColorAlphaAdjust, DrawLayer);
                     }
 
                     float theX,theY;
