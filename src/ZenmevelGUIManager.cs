@@ -126,7 +126,7 @@ public class ZenmevelGUIManager
                     //continue
                 }
                 else
-                    return result;
+                    continue;
             }
         }
 
