@@ -479,6 +479,6 @@ public class ZenmevelGridColumnDefinition
     // the total. For example, content 40, minimum 50, padding 10 and maximum 55 gives 55.
     if (this.effectiveWidth < this.minimumWidth) this.effectiveWidth = this.minimumWidth;
     this.effectiveWidth += this.paddingWidth;
-    if (this.effectiveWidth > this.maximumWidth) this.effectiveWidth = this.maximumWidth;
+    if (this.maximumWidth > 0 && this.effectiveWidth > this.maximumWidth) this.effectiveWidth = this.maximumWidth;
   }
 }
