@@ -144,6 +144,8 @@ public abstract class ZenmevelPathfinder<N> where N : class
 
 
         //OK, save the path
+        if ( Destination != null && this.GetDoesNodeHaveOldDataFromPreviousPathfindingCall( Destination ) )
+            this.ClearParentsAndCumulativeCosts( Destination );
         N pathingNode = Destination;
         // Walks parent links back from the destination. When Origin equals Destination the result
         // is just that one node.
