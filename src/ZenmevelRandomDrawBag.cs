@@ -62,14 +62,14 @@ public class ZenmevelRandomDrawBag<T> {
 		if (this.internalList.Count == 0) 
       return default(T); //returns the CLR default for the type being used
 
-		// The draw runs from 0 to totalCount inclusive. With counts 2 and 3, draws 0 to 2 give the
+		// The draw runs from 1 to totalCount inclusive. With counts 2 and 3, draws 1 to 2 give the
 		// first item and 3 to 5 give the second.
-		int randomNum = RandomToUse.NextWithInclusiveUpperBound(0, this.totalCount);
+		int randomNum = RandomToUse.NextWithInclusiveUpperBound(1, this.totalCount);
     RefPair<T,int> refPair;
     for (int i = 0; i < this.internalList.Count; i++) {
       refPair = this.internalList[i];
       randomNum -= refPair.RightItem;
-			// The first item whose running count reaches the draw wins, so a draw of 0 always
+			// The first item whose running count reaches the draw wins, so a draw of 1 always
 			// lands on the first entry.
 			if (randomNum <= 0)
         return refPair.LeftItem;
@@ -87,7 +87,7 @@ public class ZenmevelRandomDrawBag<T> {
 		if (this.internalList.Count == 0) 
       return default(T); //returns the CLR default for the type being used
 
-		int randomNum = RandomToUse.NextWithInclusiveUpperBound(0, this.totalCount);
+		int randomNum = RandomToUse.NextWithInclusiveUpperBound(1, this.totalCount);
     T toReturn;
     RefPair<T,int> refPair;
     for (int i = 0; i < this.internalList.Count; i++) {
