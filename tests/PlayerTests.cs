@@ -118,4 +118,21 @@ public class KeyBindingTests
             Game.Instance.GameSettings.SaveToDisk();
         }
     }
+
+    [Fact]
+    public void AKeyCapturedInTheEditWindowIsPutBackByCancel()
+    {
+        Player.StartNewWorld();
+        InputBindings.InputKeyBinding binding = Game.Instance.GameSettings.Bindings.Bindings[KeyBind.CenterOnExo];
+        string screen = Player.ClickText( Player.Run( "frames 30\nkey Escape\nframes 5\nscreen" ), "MainMen_btnSetting", 4, 6, "frames 3\nscreen" );
+        screen = Player.ClickText( screen, "ViewControls", 4, 6, "frames 3\nscreen" );
+        screen = Player.ClickText( screen, "KeyBind_CenterOnExo_Name:  C", 4, 6, "frames 3\nscreen" );
+        screen = Player.ClickText( screen, "C", 4, 6, "frames 3\nkey P\nframes 3\nscreen" );
+        Assert.Equal( KeyCode.P, binding.KeyboardKey1 );
+        screen = Player.ClickText( screen, "Cancel", 4, 6, "frames 3\nscreen" );
+        Assert.Equal( KeyCode.C, binding.KeyboardKey1 );
+        Assert.False( EditInputBindingWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Player.ClickText( Player.ClickText( screen, "Back", 4, 6, "frames 3\nscreen" ), "Cancel" );
+        Assert.False( SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame );
+    }
 }

@@ -33,6 +33,9 @@ public class SettingsTests
         Player.StartNewWorld();
         bool before = Game.Instance.GameSettings.AllowMouseMovement;
         int speedBefore = Game.Instance.GameSettings.PlaybackSpeed;
+        bool hintsBefore = Game.Instance.GameSettings.SuppressOneLineBootstrappingHints;
+        // As read from a settings file where the player turned the hints off earlier.
+        Game.Instance.GameSettings.SuppressOneLineBootstrappingHints = true;
         try
         {
             string screen = Player.ClickText( Player.Run( "frames 30\nkey Escape\nframes 5\nscreen" ), "MainMen_btnSetting", 4, 6, "frames 3\nscreen" );
@@ -44,9 +47,11 @@ public class SettingsTests
             Assert.Equal( !before, Game.Instance.GameSettings.AllowMouseMovement );
             Assert.Equal( !before, GameSettings.LoadFromDisk().AllowMouseMovement );
             Assert.Equal( 14, GameSettings.LoadFromDisk().PlaybackSpeed );
+            Assert.True( GameSettings.LoadFromDisk().SuppressOneLineBootstrappingHints );
         }
         finally
         {
+            Game.Instance.GameSettings.SuppressOneLineBootstrappingHints = hintsBefore;
             Game.Instance.GameSettings.AllowMouseMovement = before;
             Game.Instance.GameSettings.PlaybackSpeed = speedBefore;
             Game.Instance.GameSettings.SaveToDisk();
