@@ -1,144 +1,114 @@
-public enum AOEType
-{
-	None,
-	Radial,
-	Line,
-	Diagonal,
-	Conical,
-    Ring
-}
-public enum AbilityUseResultType
-{
-    Unknown,
-	Success,
-	ExceptionOccurredDoNotEchoUnderAnyCircumstances,
-	/// <summary>
-	/// Only the client returns this, for an ability that cannot run yet but may run after something
-	/// else has happened.
-	/// </summary>
-	DeferExecution, //this is only used on the client when processing an ability that cannot currently happen, but can actually happen after something has happened
-	NotSupposedToFinishExecution,
-	UnspecifiedErrorTypeThatShouldBeReplacedWithSomethingReal,
-	EntityNotFound,
-    EntityAlreadyMoved,
-	EntityAlreadyActed,
-	EntityCannotPathThere,
-	EntityHasNoLineOfSight,
-	EntityActionPointsInsufficient,
-	EntityHasNoTile,
-    EntityCannotEnterTile,
-	SecondEntityNotFound,
-	SystemNotFound,
-	SystemAttackPowerZero,
-	SystemAttackRangeZero,
-	SystemAmmoInsufficient,
-    ModuleNotFound,
-    ModuleTooExpensive,
-    ExoNotFound,
-    ExoAlreadyControlled,
-    ExoAlreadyUpgraded,
-    ExoNotPowerBalanced,
-    SecondExoNotFound,
-    ModuleSlotNotFound,
-    WorldMapTileNotFound,
-    WorldMapTileIsNotDoor,
-    WorldMapTileCannotBePlacedThere,
-    TrialExceeded,
-    CityMapNodeNotFound,
-    CityMapNodeHasNoMission,
-    CityMapNodeCompleted,
-    CiityMapNodeInFog,
-    MissionInProgress,
-    CampaignOver,
-    ProcessLacksDevPermissions,
-    PlayerCannotAddActionReplay,
-    ActionIsNotValidToExecute,
-    StoreIndexInvalid,
-    StoreIndexIsOnLayaway
-}
 /// <summary>
-/// AbilityType values are implicit, counted up from None = 0. Inserting or reordering members
-/// changes every later value.
+/// Sent on the wire as one byte with explicit values. A value must never change or be reused, and
+/// new types must fit within 255.
 /// </summary>
-public enum AbilityType : int
-{
-	None,
-    PlayExitCrossChunkEffectFromMainMenu,
-    QuitGame,
-    QuitGameAndExitToOS,
-    ProcessDisconnectionOfPlayer,
-    EchoAdminCommand,
-    StartTextInterjection,
-    EndTextInterjection,    
-    SendActionReplays,
-    BlindlyCreateEntityForFactionOnTile,
-    DeclareMissionDefeat,
-    DeclareMissionVictory,
-    SpawnEntityAtRandomLocation,
-    RemoveGameEntityFromAI,
-    RenamePlayer,
-    DirectMovementOrderFromPlayer,
+public enum NetworkMessageType : byte {
+    None = 0,
+
     /// <summary>
-    /// This deprecated member stays so that every later value keeps its number.
+    /// The C_ or S_ prefix marks which side receives the message, per the trailing direction notes
+    /// (C is client, S is server).
     /// </summary>
-    KeyDirectionalMovementOrderFromPlayer_Deprecated,
-    KeySingleTileMovementOrderFromPlayer,
-    WaitOrderFromPlayer,
-    DirectAttackOrderFromPlayer_GroundShot,
-    DirectAttackOrderFromPlayer_DirectShot,
-    DirectHackOrderFromPlayer,
-    StartSwitchToExo,
-    StartMissionAtCityMapNode,
-    DeclareCampaignDefeat,
-    DeclareCampaignVictory,
-    GrantRandomSystemPart,
-    InstallSystemModule,
-    TransformExoIntoEpicVersion,
-    ArchivePart,
-    UnarchivePart,
-    Whistle,
-    ToggleStealth,
-    PutItemInLayaway,
-    RemoveItemFromLayaway,
-    PopulateBuyableItem,
-    BuyItem,
-    SellItem,
-    DoHacking,
-    Virus,
-    SelfDestruct,
-    DeploySentryTurret,
-    DeployMine,
-    ElapseDays,
+    C_LobbyPlayerNameCheck = 1, //C -> S
+    S_LobbyPlayerConnecting = 2, //S -> C
+    C_LobbyPlayerNumberAssigned = 3,
+    C_LobbyGameIsFull = 4,
+    S_LobbyPlayerInit = 5,
+    C_LobbyPlayerUpdate = 6,
+    S_LobbyPlayerUpdate = 7,
+    C_LobbyMapUpdate = 8,
+    S_LobbyChatMessage = 9,
+    C_LobbyChatMessage = 10, //C -> S
+    C_LobbyVersionCheck = 11, //C -> S
+    S_LobbyQueryAllPlanetControl = 12,
+    C_BeginGameFromLobby = 13,
+    C_LobbyPlanetControlChange = 14, //C -> S
+    S_PlanetControlChangeRequest = 15,
+
     /// <summary>
-    /// Length is one past the last real ability, so it can size arrays indexed by AbilityType.
+    /// When the client is going through the disconnection process, this sends a final message, which is honored on the host.
     /// </summary>
-    Length
+    C_ForceDisconnect = 16,
+    
+    C_ReconnectPlayer = 17, //C -> S
+    S_RequestFullSync = 18,
+
+    C_ClearEntireGame = 19,
+    C_SyncPlanet = 20,
+    C_SyncForegroundObjects = 21,
+    C_SyncPlayer = 22,
+    C_SyncComplete = 23,
+
+    S_RememberPlayerConnection = 24,
+
+    C_TurnTimer = 25,
+    S_TurnStarting = 26,
+    
+    C_LobbyReadinessUpdate = 27, //C -> S
+    S_LobbyReadinessUpdate = 28,
+    S_ReportPause = 29,
+
+    C_ReportPause = 30, //C -> S
+                        
+    S_ChatMessage = 31,
+    C_ChatMessage = 32, //C -> S
+
+    C_LobbyGameOptionsUpdate = 33, //C -> S
+
+    C_FullSync = 34,
+
+    S_RequestSpeedChange = 35, //S -> C
+    /// <summary>
+    /// Kept in place so the values around it stay fixed.
+    /// </summary>
+    C_Unused = 36,
+    C_PingResponse = 37,
+    C_PreSync = 38,
+    /// <summary>
+    /// 39 is skipped: no member uses that value.
+    /// </summary>
+    C_GameBeingGeneratedByHost = 40, //C -> S
+    S_LoadProgress = 41, //S -> C
+    C_LoadProgress = 42, //C -> S
+
+    C_SyncLegacyJournalEntry = 43,
+
+    C_SyncOptions = 44,
+
+    S_LobbyQueryAllData = 45,
+
+    C_SyncJournalEntry = 46,
+    C_SyncGalaxyWideStateVariables = 47,
+    /// <summary>
+    /// Kept only to hold values 48 and 49.
+    /// </summary>
+    Unused = 48,
+    Unused1 = 49,
+
+    C_SendWorldData = 50,
+
+    S_RequestAbilityUse = 51,
+    C_NotifyOfAbilityUse = 52,
+    C_NotifyOfNewPlayerAccount = 53,
+    C_NotifyOfRefusedLoginDueToPlayerAccountAlreadyInUse = 54,
+    C_NotifyOfRefusedLoginDueToVersionMismatch = 55,
+    C_NotifyOfRefusedLoginDueToLackOfRoom = 56,
+    C_NotifyOfAdminKick = 57,
+    C_NotifyOfRefusedLoginDueToBan = 58,
+    C_NotifyOfRefusedLoginDueToTrialPlayer = 59,
+    C_NotifyOfServerHadFatalError = 60,
+    C_ReceiveRequestForCustomerID = 61,
+    S_ReceiveCustomerID = 62,
+    C_NotifyOfRefusedLoginDueToSameProfileNameAsHost = 63,
+    C_NotifyOfAdminKickDueToSomeoneElseConnectingWithSameName = 64,
+    /// <summary>
+    /// Heartbeat messages exist for both directions.
+    /// </summary>
+    C_Heartbeat = 65,
+    S_Heartbeat = 66,
+    S_ReconnectPlayer = 67, //C -> S
+    /// <summary>
+    /// Another name for S_RequestAbilityUse: a client asks the server to run an ability.
+    /// </summary>
+    S_NotifyOfAbilityUse = S_RequestAbilityUse,
 }
-///<summary>The multiplayer model for an ability that lasts longer than one frame.  Do not change the numbers here, they need to coincide with previously-checked-in-values.</summary>
-public enum AbilityMultiplayerModelType : int
-{
-    ///<summary>If this index comes up for some reason in an AbilityObject, we have a problem!</summary>
-    NotSet,
-    ///<summary>Send from server. Won't work for players, so only use with setting MustBeSetByServerProcess to true!  Will play back exactly on the server, and play back the server-defined start time elsewhere.</summary>
-    MustBeRequestedByServerProcessOnServerPlaybackOnClients,
-    ///<summary>May be used either by the server or clients, to make the call.  Will play back exactly on server, and play back the server-defined start time elsewhere.</summary>
-    MayBeRequestedByClientOrServerProcessOnServerPlaybackOnClients,
-    ///<summary>Send from client. Will play back exactly on the server, and play back the server-defined start time elsewhere.</summary>
-    MustBeRequestedByClientProcessOnServerPlaybackOnClients,
-    ///<summary>Do some checking before asking the server, and no checking to do whatsoever allow on the server itself.  Useful for the type of AOE calls that the player only wants to do if it's doable -- since the server shouldn't do anything other than copy the results, it shouldn't be doing checks on their behalf. Will play back exactly on the server, and play back the server-defined start time elsewhere.</summary>
-    PreprocessOnClientPlaybackOnServerAndRemoteClients,
-    ///<summary>Doesn't go to the server at all.  Will play back exactly on whatever process this is created on.</summary>
-    ProcessOnClientOnly,
-    ///<summary>Either a client or the server could initiate this, and either a client or the server could validate it.  But only one client gets to initiate it.  If it gets initiated by a client, the server then handles the validation.  Will play back exactly on the server, and play back the server-defined start time elsewhere.</summary>
-    PreprocessOnClientOrServerPlaybackOnServerAndRemoteClients, //Like a combination of MayBeRequestedByClientOrServerProcessOnServerPlaybackOnClients and MustBeRequestedByClientProcessOnServerPlaybackOnClients
-    ///<summary>Use only for things with NO start frame or duration!  Will play back exactly on whatever machine this creates it.</summary>
-    NotApplicable
-}
-/// <summary>
-/// The values are implicit. Adding new members at the end keeps the existing numbers.
-/// </summary>
-public enum AchievementBaseType { None, WinMissionWithOnlyExo, WinMissionWithoutUsingStealth, WinMissionWithoutUsingStandardWeapon, WinCampaignWithoutEpicExos, WinCampaignWithOnlyExoType, WinCampaignWithoutTakingHQDamage, WinCampaignWithoutLosingAnyExos, WinCampaign, WinCampaignWithCommander, DoAllAssassinationsInMissionWithPistol, WinHostageMissionWithoutLosingACryopod, Destroy20BotsInOneAction, Destroy50BotsInOneAction, Destroy100BotsInOneAction, WinCampaignOnIronman }
-/// <summary>
-/// The order gives Bronze 0, Silver 1 and Gold 2.
-/// </summary>
-public enum AchievementLevel { Bronze, Silver, Gold }
