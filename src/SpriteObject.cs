@@ -88,22 +88,22 @@ public class SpriteObject
 
     public void SetUVsMeshNone()
     {
-        int index1 = 0;
-        int index2 = 1;
-        int index3 = 2;
-        int index4 = 3;
-        int index5 = 0;
-        int index6 = 1;
-        int index7 = 2;
-        int index8 = 3;
-        this.uvs[index1].x = 0.0f;
-        this.uvs[index5].y = 1f;
-        this.uvs[index2].x = 0.0f;
-        this.uvs[index6].y = 0.0f;
-        this.uvs[index3].x = 1f;
-        this.uvs[index7].y = 0.0f;
-        this.uvs[index4].x = 1f;
-        this.uvs[index8].y = 1f;
+        int leftUVertexA = 0;
+        int leftUVertexB = 1;
+        int rightUVertexA = 2;
+        int rightUVertexB = 3;
+        int topVVertexA = 0;
+        int bottomVVertexA = 1;
+        int bottomVVertexB = 2;
+        int topVVertexB = 3;
+        this.uvs[leftUVertexA].x = 0.0f;
+        this.uvs[topVVertexA].y = 1f;
+        this.uvs[leftUVertexB].x = 0.0f;
+        this.uvs[bottomVVertexA].y = 0.0f;
+        this.uvs[rightUVertexA].x = 1f;
+        this.uvs[bottomVVertexB].y = 0.0f;
+        this.uvs[rightUVertexB].x = 1f;
+        this.uvs[topVVertexB].y = 1f;
         this.MeshNone.uv = this.uvs;
     }
 
@@ -140,47 +140,47 @@ public class SpriteObject
     {
         if (this.BasicIndexer == null)
         {
-            int index1 = !this.BasicFlipX ? 0 : 2;
-            int index2 = !this.BasicFlipX ? 1 : 3;
-            int index3 = !this.BasicFlipX ? 2 : 0;
-            int index4 = !this.BasicFlipX ? 3 : 1;
-            int index5 = !this.BasicFlipY ? 0 : 2;
-            int index6 = !this.BasicFlipY ? 1 : 3;
-            int index7 = !this.BasicFlipY ? 2 : 0;
-            int index8 = !this.BasicFlipY ? 3 : 1;
-            this.uvs[index1].x = 0.0f;
-            this.uvs[index5].y = 1f;
-            this.uvs[index2].x = 0.0f;
-            this.uvs[index6].y = 0.0f;
-            this.uvs[index3].x = 1f;
-            this.uvs[index7].y = 0.0f;
-            this.uvs[index4].x = 1f;
-            this.uvs[index8].y = 1f;
+            int leftUVertexA = !this.BasicFlipX ? 0 : 2;
+            int leftUVertexB = !this.BasicFlipX ? 1 : 3;
+            int rightUVertexA = !this.BasicFlipX ? 2 : 0;
+            int rightUVertexB = !this.BasicFlipX ? 3 : 1;
+            int topVVertexA = !this.BasicFlipY ? 0 : 2;
+            int bottomVVertexA = !this.BasicFlipY ? 1 : 3;
+            int bottomVVertexB = !this.BasicFlipY ? 2 : 0;
+            int topVVertexB = !this.BasicFlipY ? 3 : 1;
+            this.uvs[leftUVertexA].x = 0.0f;
+            this.uvs[topVVertexA].y = 1f;
+            this.uvs[leftUVertexB].x = 0.0f;
+            this.uvs[bottomVVertexA].y = 0.0f;
+            this.uvs[rightUVertexA].x = 1f;
+            this.uvs[bottomVVertexB].y = 0.0f;
+            this.uvs[rightUVertexB].x = 1f;
+            this.uvs[topVVertexB].y = 1f;
         }
         else
         {
-            int index1 = !this.BasicFlipX ? 0 : 2;
-            int index2 = !this.BasicFlipX ? 1 : 3;
-            int index3 = !this.BasicFlipX ? 2 : 0;
-            int index4 = !this.BasicFlipX ? 3 : 1;
-            int index5 = !this.BasicFlipY ? 0 : 2;
-            int index6 = !this.BasicFlipY ? 1 : 3;
-            int index7 = !this.BasicFlipY ? 2 : 0;
-            int index8 = !this.BasicFlipY ? 3 : 1;
+            int leftUVertexA = !this.BasicFlipX ? 0 : 2;
+            int leftUVertexB = !this.BasicFlipX ? 1 : 3;
+            int rightUVertexA = !this.BasicFlipX ? 2 : 0;
+            int rightUVertexB = !this.BasicFlipX ? 3 : 1;
+            int topVVertexA = !this.BasicFlipY ? 0 : 2;
+            int bottomVVertexA = !this.BasicFlipY ? 1 : 3;
+            int bottomVVertexB = !this.BasicFlipY ? 2 : 0;
+            int topVVertexB = !this.BasicFlipY ? 3 : 1;
             float drawWidthPercentage = this.BasicIndexer.Draw_WidthPercentage;
             float drawHeightPercentage = this.BasicIndexer.Draw_HeightPercentage;
-            float num1 = (float)this.BasicIndexer.Draw_IndexX * drawWidthPercentage;
-            float num2 = (float)this.BasicIndexer.Draw_IndexY * drawHeightPercentage;
-            float num3 = num1 + drawWidthPercentage;
-            float num4 = num2 + drawHeightPercentage;
-            this.uvs[index1].x = num1;
-            this.uvs[index5].y = num4;
-            this.uvs[index2].x = num1;
-            this.uvs[index6].y = num2;
-            this.uvs[index3].x = num3;
-            this.uvs[index7].y = num2;
-            this.uvs[index4].x = num3;
-            this.uvs[index8].y = num4;
+            float uLeft = (float)this.BasicIndexer.Draw_IndexX * drawWidthPercentage;
+            float vBottom = (float)this.BasicIndexer.Draw_IndexY * drawHeightPercentage;
+            float uRight = uLeft + drawWidthPercentage;
+            float vTop = vBottom + drawHeightPercentage;
+            this.uvs[leftUVertexA].x = uLeft;
+            this.uvs[topVVertexA].y = vTop;
+            this.uvs[leftUVertexB].x = uLeft;
+            this.uvs[bottomVVertexA].y = vBottom;
+            this.uvs[rightUVertexA].x = uRight;
+            this.uvs[bottomVVertexB].y = vBottom;
+            this.uvs[rightUVertexB].x = uRight;
+            this.uvs[topVVertexB].y = vTop;
         }
         this.MeshBasic.uv = this.uvs;
     }
@@ -223,16 +223,16 @@ public class SpriteObject
 
     public void SetUVsMeshExtended(Color Diffuse)
     {
-        float num1 = 1f;
-        float num2 = 1f;
+        float tilesX = 1f;
+        float tilesY = 1f;
         switch (this.ExtendedTileType)
         {
             case TileType.XY:
                 if ((double)this.ExtendedDrawWidth != (double)this.fixedWidth)
-                    num1 = this.ExtendedDrawWidth / (float)this.fixedWidth;
+                    tilesX = this.ExtendedDrawWidth / (float)this.fixedWidth;
                 if ((double)this.ExtendedDrawHeight != (double)this.fixedHeight)
                 {
-                    num2 = this.ExtendedDrawHeight / (float)this.fixedHeight;
+                    tilesY = this.ExtendedDrawHeight / (float)this.fixedHeight;
                     break;
                 }
                 else
@@ -240,7 +240,7 @@ public class SpriteObject
             case TileType.X:
                 if ((double)this.ExtendedDrawWidth != (double)this.fixedWidth)
                 {
-                    num1 = this.ExtendedDrawWidth / (float)this.fixedWidth;
+                    tilesX = this.ExtendedDrawWidth / (float)this.fixedWidth;
                     break;
                 }
                 else
@@ -248,7 +248,7 @@ public class SpriteObject
             case TileType.Y:
                 if ((double)this.ExtendedDrawHeight != (double)this.fixedHeight)
                 {
-                    num2 = this.ExtendedDrawHeight / (float)this.fixedHeight;
+                    tilesY = this.ExtendedDrawHeight / (float)this.fixedHeight;
                     break;
                 }
                 else
@@ -258,42 +258,42 @@ public class SpriteObject
             this.ExtendedUVX -= (float)this.fixedWidth;
         while ((double)this.ExtendedUVY > (double)this.fixedHeight)
             this.ExtendedUVY -= (float)this.fixedHeight;
-        float num3 = 0.0f;
-        float num4 = 0.0f;
+        float uStart = 0.0f;
+        float vStart = 0.0f;
         if ((double)this.ExtendedUVX != 0.0)
         {
-            num3 = (double)this.ExtendedUVX != (double)this.fixedWidth ? ((float)this.fixedWidth - this.ExtendedUVX) / (float)this.fixedWidth : 1f;
+            uStart = (double)this.ExtendedUVX != (double)this.fixedWidth ? ((float)this.fixedWidth - this.ExtendedUVX) / (float)this.fixedWidth : 1f;
         }
         if ((double)this.ExtendedUVY != 0.0)
         {
-            num4 = (double)this.ExtendedUVY != (double)this.fixedHeight ? this.ExtendedUVY / (float)this.fixedHeight : 1f;
+            vStart = (double)this.ExtendedUVY != (double)this.fixedHeight ? this.ExtendedUVY / (float)this.fixedHeight : 1f;
         }
-        float num5 = num1 + num3;
-        float num6 = num2 + num4;
-        int index1 = !this.ExtendedFlipX ? 0 : 2;
-        int index2 = !this.ExtendedFlipX ? 1 : 3;
-        int index3 = !this.ExtendedFlipX ? 2 : 0;
-        int index4 = !this.ExtendedFlipX ? 3 : 1;
-        int index5 = !this.ExtendedFlipY ? 0 : 2;
-        int index6 = !this.ExtendedFlipY ? 1 : 3;
-        int index7 = !this.ExtendedFlipY ? 2 : 0;
-        int index8 = !this.ExtendedFlipY ? 3 : 1;
-        this.uvs[index1].x = num3;
-        this.uvs[index5].y = num6;
-        this.uvs[index2].x = num3;
-        this.uvs[index6].y = num4;
-        this.uvs[index3].x = num5;
-        this.uvs[index7].y = num4;
-        this.uvs[index4].x = num5;
-        this.uvs[index8].y = num6;
+        float uEnd = tilesX + uStart;
+        float vEnd = tilesY + vStart;
+        int leftUVertexA = !this.ExtendedFlipX ? 0 : 2;
+        int leftUVertexB = !this.ExtendedFlipX ? 1 : 3;
+        int rightUVertexA = !this.ExtendedFlipX ? 2 : 0;
+        int rightUVertexB = !this.ExtendedFlipX ? 3 : 1;
+        int topVVertexA = !this.ExtendedFlipY ? 0 : 2;
+        int bottomVVertexA = !this.ExtendedFlipY ? 1 : 3;
+        int bottomVVertexB = !this.ExtendedFlipY ? 2 : 0;
+        int topVVertexB = !this.ExtendedFlipY ? 3 : 1;
+        this.uvs[leftUVertexA].x = uStart;
+        this.uvs[topVVertexA].y = vEnd;
+        this.uvs[leftUVertexB].x = uStart;
+        this.uvs[bottomVVertexA].y = vStart;
+        this.uvs[rightUVertexA].x = uEnd;
+        this.uvs[bottomVVertexB].y = vStart;
+        this.uvs[rightUVertexB].x = uEnd;
+        this.uvs[topVVertexB].y = vEnd;
         this.MeshExtended.uv = this.uvs;
         switch (this.ExtendedFadeType)
         {
             case FadeType.None:
-                this.colors[index1] = Diffuse;
-                this.colors[index2] = Diffuse;
-                this.colors[index3] = Diffuse;
-                this.colors[index4] = Diffuse;
+                this.colors[leftUVertexA] = Diffuse;
+                this.colors[leftUVertexB] = Diffuse;
+                this.colors[rightUVertexA] = Diffuse;
+                this.colors[rightUVertexB] = Diffuse;
                 break;
             case FadeType.Top:
                 this.colors[0] = ColorMath.Transparent;
