@@ -43,33 +43,32 @@ public class MersenneTwister
   /// </summary>
   protected long GenerateUInt()
   {
-    long num1;
-    if ( mti >= (short) 624 )
+    long upperAndLowerBits;
+    if ( mti >= 624 )
     {
         for (short i = 0; i < 227; i++)
         {
-          num1 = ( this.mt[(int)i] & (long) int.MinValue | this.mt[(int)i+1] & (long) int.MaxValue);
-          this.mt[(int)i] = this.mt[(int)i + 397] ^ num1 >> 1 ^ MersenneTwister.mag01[(int)(num1 & 1L)];
+          upperAndLowerBits = ( this.mt[(int)i] & (long) int.MinValue | this.mt[(int)i+1] & (long) int.MaxValue);
+          this.mt[(int)i] = this.mt[(int)i + 397] ^ upperAndLowerBits >> 1 ^ MersenneTwister.mag01[(int)(upperAndLowerBits & 1L)];
         }
         for (short i = 227; i < 623; i++)
         {  
-          num1 = ( this.mt[(int)i] & (long) int.MinValue | this.mt[(int)i+1] & (long) int.MaxValue);
-          this.mt[(int)i] = this.mt[(int)i - 227] ^ num1 >> 1 ^ MersenneTwister.mag01[(int)(num1 & 1L)];
+          upperAndLowerBits = ( this.mt[(int)i] & (long) int.MinValue | this.mt[(int)i+1] & (long) int.MaxValue);
+          this.mt[(int)i] = this.mt[(int)i - 227] ^ upperAndLowerBits >> 1 ^ MersenneTwister.mag01[(int)(upperAndLowerBits & 1L)];
         }
-        num1 = ( this.mt[(int)623] & (long) int.MinValue | this.mt[0] & (long) int.MaxValue);
-        this.mt[(int)623] = this.mt[(int)396] ^ num1 >> 1 ^ MersenneTwister.mag01[(int)(num1 & 1L)];
-      this.mti = (short) 0;
+        upperAndLowerBits = ( this.mt[623] & (long) int.MinValue | this.mt[0] & (long) int.MaxValue);
+        this.mt[623] = this.mt[396] ^ upperAndLowerBits >> 1 ^ MersenneTwister.mag01[(int)(upperAndLowerBits & 1L)];
+      this.mti = 0;
     }
-    long[] mt = this.mt;
-    short num2;
-    this.mti = (short) ((int) (num2 = this.mti) + 1);
-    long num3 = mt[(int) num2];
-    long num4 = num3 ^ MersenneTwister.TEMPERING_SHIFT_U( num3 );
-    long num5 = num4 ^ MersenneTwister.TEMPERING_SHIFT_S( num4 ) & 2636928640L;
-    long num6 = num5 ^ MersenneTwister.TEMPERING_SHIFT_T( num5 ) & 4022730752L;
-    long num7 = num6 ^ MersenneTwister.TEMPERING_SHIFT_L( num6 );
+    short index;
+    this.mti = (short) ((index = this.mti) + 1);
+    long word = mt[index];
+    long temperedU = word ^ MersenneTwister.TEMPERING_SHIFT_U( word );
+    long temperedS = temperedU ^ MersenneTwister.TEMPERING_SHIFT_S( temperedU ) & 2636928640L;
+    long temperedT = temperedS ^ MersenneTwister.TEMPERING_SHIFT_T( temperedS ) & 4022730752L;
+    long tempered = temperedT ^ MersenneTwister.TEMPERING_SHIFT_L( temperedT );
     ++this.GenerationCount;
-    return num7;
+    return tempered;
   }
 
   public int Next()
@@ -120,7 +119,7 @@ public class MersenneTwister
 
   public float NextFloat( float MaxValue )
   {
-    if ( (double) MaxValue < 0.0 )
+    if ( MaxValue < 0f )
     {
       throw new ArgumentOutOfRangeException();
     }
@@ -131,7 +130,7 @@ public class MersenneTwister
 
   public float NextFloat( float MinValue, float MaxValue )
   {
-    if ( (double) MaxValue <= (double) MinValue )
+    if ( MaxValue <= MinValue )
     {
       return MinValue;
     }
