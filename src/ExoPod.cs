@@ -193,20 +193,20 @@ public class ExoPod {
     /// </summary>
     public int GetPowerGenerated() {
         List<EntitySystem> effectiveList = GetEffectiveSystemList();
-        int val1 = 0;
-        for ( int index1 = 0; index1 < effectiveList.Count; ++index1 ) {
-            EntitySystem entitySystem = effectiveList[index1];
+        int powerGenerated = 0;
+        for ( int systemIndex = 0; systemIndex < effectiveList.Count; ++systemIndex ) {
+            EntitySystem entitySystem = effectiveList[systemIndex];
             if ( entitySystem == null )
                 continue;
-            val1 += entitySystem.TypeData.BasePowerBalance;
-            for ( int index2 = 0; index2 < entitySystem.Modules.Count; ++index2 ) {
-                SystemModule module = entitySystem.Modules[index2];
+            powerGenerated += entitySystem.TypeData.BasePowerBalance;
+            for ( int moduleIndex = 0; moduleIndex < entitySystem.Modules.Count; ++moduleIndex ) {
+                SystemModule module = entitySystem.Modules[moduleIndex];
                 if ( module != null && module.PowerBalanceImpact > 0 )
-                    val1 += module.GetEffectivePowerGeneration( false );
+                    powerGenerated += module.GetEffectivePowerGeneration( false );
             }
         }
         float unitScopeStat = GetUnitScopeStat( ModuleEffectType.IncreasePowerGeneration, 0.0f );
-        return Mathf.RoundToInt( (float)val1 + (float)val1 * unitScopeStat );
+        return Mathf.RoundToInt( powerGenerated + powerGenerated * unitScopeStat );
     }
 
     /// <summary>
@@ -215,21 +215,21 @@ public class ExoPod {
     /// </summary>
     public int GetPowerConsumed() {
         List<EntitySystem> effectiveList = GetEffectiveSystemList();
-        int num = 0;
-        for ( int index1 = 0; index1 < effectiveList.Count; ++index1 ) {
-            EntitySystem entitySystem = effectiveList[index1];
+        int powerConsumed = 0;
+        for ( int systemIndex = 0; systemIndex < effectiveList.Count; ++systemIndex ) {
+            EntitySystem entitySystem = effectiveList[systemIndex];
             if ( entitySystem == null )
                 continue;
-            for ( int index2 = 0; index2 < entitySystem.Modules.Count; ++index2 ) {
-                SystemModule module = entitySystem.Modules[index2];
+            for ( int moduleIndex = 0; moduleIndex < entitySystem.Modules.Count; ++moduleIndex ) {
+                SystemModule module = entitySystem.Modules[moduleIndex];
                 if ( module != null && module.PowerBalanceImpact < 0 ) {
                     int consumption = module.GetEffectivePowerConsumption( false );
                     if ( consumption > 0 )
-                        num += consumption;
+                        powerConsumed += consumption;
                 }
             }
         }
-        return num;
+        return powerConsumed;
     }
 
     /// <summary>
@@ -237,9 +237,8 @@ public class ExoPod {
     /// enhancement can apply to it.
     /// </summary>
     public int GetEffectiveMaxHealth() {
-        int val1 = this.ChassisTypeData.MaxHealth;
-        int num = val1 + Mathf.RoundToInt( this.GetUnitScopeStat( ModuleEffectType.IncreaseMaxHealth, (float)val1 ) );
-        return num;
+        int chassisMaxHealth = this.ChassisTypeData.MaxHealth;
+        return chassisMaxHealth + Mathf.RoundToInt( this.GetUnitScopeStat( ModuleEffectType.IncreaseMaxHealth, chassisMaxHealth ) );
     }
 
     /// <summary>
@@ -250,20 +249,20 @@ public class ExoPod {
     public float GetUnitScopeStat( ModuleEffectType StatType, float BaseValue = 0f ) {
         ModuleEffectTypeData moduleEffectTypeData = ModuleEffectTypeData.Lookup[( int )StatType];
         if ( moduleEffectTypeData.IsSystemScopeStat )
-            ZenmevelDebugging.ZenmevelDebugLog( "Warning! GetUnitScopeStat called on system-scope stat " + (object)moduleEffectTypeData.Type );
-        float num = 0.0f;
+            ZenmevelDebugging.ZenmevelDebugLog( "Warning! GetUnitScopeStat called on system-scope stat " + moduleEffectTypeData.Type );
+        float systemsTotal = 0.0f;
         for ( int index = 0; index < this.Systems.Count; ++index )
             if ( this.Systems[index] != null )
-                num += this.Systems[index].GetMutable( false ).GetSumOfAllEffectsOfType( StatType );
-        float all = num + this.ChassisTypeData.GetSumOfInherentEffectsOfType( StatType );
+                systemsTotal += this.Systems[index].GetMutable( false ).GetSumOfAllEffectsOfType( StatType );
+        float all = systemsTotal + this.ChassisTypeData.GetSumOfInherentEffectsOfType( StatType );
         if ( moduleEffectTypeData.IsEnhancedByThisExoScopeStat != ModuleEffectType.None ) {
             float enhancingStat = this.GetUnitScopeStat( moduleEffectTypeData.IsEnhancedByThisExoScopeStat, 0.0f );
             // With a total of 0.2 and an enhancer of 0.5, this gives 0.3. When the flag is set,
             // BaseValue times 0.5 is also added.
-            float val1 = all * ( 1f + enhancingStat );
+            float enhanced = all * ( 1f + enhancingStat );
             if ( moduleEffectTypeData.ExoScopeEnhancementAppliesToBaseValueToo )
-                val1 += BaseValue * enhancingStat;
-            return val1;
+                enhanced += BaseValue * enhancingStat;
+            return enhanced;
         }
         return all;
     }
