@@ -248,14 +248,16 @@ public class InventoryWindow : AbstractZenmevelWindow
                 return World.Instance.InventoryParts;
             case InventoryWindow.ListType.Equipped:
                 InventoryWindow.stored_EquippedModules.Clear();
-                // Walks every pod's systems and their modules; empty module slots are null and are
-                // skipped.
+                // Walks every pod's systems and their modules; empty system and module slots are
+                // null and are skipped.
                 for ( int index1 = 0; index1 < World.Instance.AllExoPods.Count; ++index1 )
                 {
                     ExoPod allExoPod = World.Instance.AllExoPods[index1];
                     for ( int index2 = 0; index2 < allExoPod.Systems.Count; ++index2 )
                     {
                         EntitySystem system = allExoPod.Systems[index2];
+                        if ( system == null )
+                            continue;
                         for ( int index3 = 0; index3 < system.Modules.Count; ++index3 )
                         {
                             SystemModule module = system.Modules[index3];
