@@ -250,17 +250,17 @@ public class InventoryWindow : AbstractZenmevelWindow
                 InventoryWindow.stored_EquippedModules.Clear();
                 // Walks every pod's systems and their modules; empty system and module slots are
                 // null and are skipped.
-                for ( int index1 = 0; index1 < World.Instance.AllExoPods.Count; ++index1 )
+                for ( int podIndex = 0; podIndex < World.Instance.AllExoPods.Count; ++podIndex )
                 {
-                    ExoPod allExoPod = World.Instance.AllExoPods[index1];
-                    for ( int index2 = 0; index2 < allExoPod.Systems.Count; ++index2 )
+                    ExoPod pod = World.Instance.AllExoPods[podIndex];
+                    for ( int systemIndex = 0; systemIndex < pod.Systems.Count; ++systemIndex )
                     {
-                        EntitySystem system = allExoPod.Systems[index2];
+                        EntitySystem system = pod.Systems[systemIndex];
                         if ( system == null )
                             continue;
-                        for ( int index3 = 0; index3 < system.Modules.Count; ++index3 )
+                        for ( int moduleIndex = 0; moduleIndex < system.Modules.Count; ++moduleIndex )
                         {
-                            SystemModule module = system.Modules[index3];
+                            SystemModule module = system.Modules[moduleIndex];
                             if ( module != null )
                                 InventoryWindow.stored_EquippedModules.Add( module );
                         }
