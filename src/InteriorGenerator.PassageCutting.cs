@@ -187,59 +187,59 @@ public partial class InteriorGenerator
 			CellsByGroup = new List<List<ChunkScriptStampCell>>();
 		}
 		CellsByGroup.Clear();
-		int num = 0;
-		int num2 = 0;
-		bool flag = false;
-		bool flag2;
+		int roundCount = 0;
+		int roundsWithoutCut = 0;
+		bool doubleWide = false;
+		bool keepCutting;
 		do
 		{
-			num++;
+			roundCount++;
 			SetContiguousTilesIntoGroups(EmptyFloor);
-			FourDirection fourDirection = FourDirection.North;
-			FourDirection fourDirection2 = FourDirection.North;
-			bool flag3 = false;
+			FourDirection startDirection = FourDirection.North;
+			FourDirection direction = FourDirection.North;
+			bool didCut = false;
 			for (int i = 0; i < CellsByGroup.Count; i++)
 			{
-				List<ChunkScriptStampCell> list = CellsByGroup[i];
-				if (list == null)
+				List<ChunkScriptStampCell> group = CellsByGroup[i];
+				if (group == null)
 				{
 					continue;
 				}
 				// Each group starts at a random direction and tries all four in turn. It moves to
 				// the next group only after every direction has failed for every cell.
-				fourDirection2 = (fourDirection = (FourDirection)MapRandom.Next(0, 4));
-				flag3 = false;
-				while (!flag3)
+				direction = (startDirection = (FourDirection)MapRandom.Next(0, 4));
+				didCut = false;
+				while (!didCut)
 				{
 					// WorkingBool marks cells already tried in this direction, so it is reset for
 					// each new direction.
-					for (int j = 0; j < list.Count; j++)
+					for (int j = 0; j < group.Count; j++)
 					{
-						list[j].WorkingBool = false;
+						group[j].WorkingBool = false;
 					}
-					ChunkScriptStampCell chunkScriptStampCell = FindNextUnusedCellInGroup(list, MapRandom.Next(0, list.Count));
-					while (chunkScriptStampCell != null)
+					ChunkScriptStampCell cell = FindNextUnusedCellInGroup(group, MapRandom.Next(0, group.Count));
+					while (cell != null)
 					{
-						switch (fourDirection2)
+						switch (direction)
 						{
 						case FourDirection.North:
 						{
 							// A north cut needs a same-group floor tile beside the cell on the
 							// left or right, so the passage leaves from a side at least two wide.
 							// The line of wall above must also reach another group.
-							if ((!DoesTileMatchGroupNumber(chunkScriptStampCell, 1, 0, chunkScriptStampCell.GroupNumber) && !DoesTileMatchGroupNumber(chunkScriptStampCell, -1, 0, chunkScriptStampCell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 0, -1, 0, -1, chunkScriptStampCell.GroupNumber, SolidWall))
+							if ((!DoesTileMatchGroupNumber(cell, 1, 0, cell.GroupNumber) && !DoesTileMatchGroupNumber(cell, -1, 0, cell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(cell, 0, -1, 0, -1, cell.GroupNumber, SolidWall))
 							{
 								break;
 							}
-							flag3 = true;
-							ChunkScriptStampCell cellAbove = chunkScriptStampCell.CellAbove;
+							didCut = true;
+							ChunkScriptStampCell cellAbove = cell.CellAbove;
 							// Double-wide halls clear one side tile per step, left if it is wall,
 							// else right.
-							flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+							doubleWide = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
 							while (cellAbove != null && TileMatches(cellAbove, SolidWall))
 							{
 								cellAbove.Variable = EmptyFloor;
-								if (flag)
+								if (doubleWide)
 								{
 									if (cellAbove.CellToLeft != null && TileMatches(cellAbove.CellToLeft, SolidWall))
 									{
@@ -259,17 +259,17 @@ public partial class InteriorGenerator
 							// those directions. No flag is checked for North or West.
 							if (!DisallowSouthWallCuts)
 							{
-								if ((!DoesTileMatchGroupNumber(chunkScriptStampCell, 1, 0, chunkScriptStampCell.GroupNumber) && !DoesTileMatchGroupNumber(chunkScriptStampCell, -1, 0, chunkScriptStampCell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 0, 1, 0, 1, chunkScriptStampCell.GroupNumber, SolidWall))
+								if ((!DoesTileMatchGroupNumber(cell, 1, 0, cell.GroupNumber) && !DoesTileMatchGroupNumber(cell, -1, 0, cell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(cell, 0, 1, 0, 1, cell.GroupNumber, SolidWall))
 								{
 									break;
 								}
-								flag3 = true;
-								ChunkScriptStampCell cellBelow = chunkScriptStampCell.CellBelow;
-								flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+								didCut = true;
+								ChunkScriptStampCell cellBelow = cell.CellBelow;
+								doubleWide = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
 								while (cellBelow != null && TileMatches(cellBelow, SolidWall))
 								{
 									cellBelow.Variable = EmptyFloor;
-									if (flag)
+									if (doubleWide)
 									{
 										if (cellBelow.CellToLeft != null && TileMatches(cellBelow.CellToLeft, SolidWall))
 										{
@@ -287,19 +287,19 @@ public partial class InteriorGenerator
 						case FourDirection.East:
 							if (!DisallowEastWallCuts)
 							{
-								if ((!DoesTileMatchGroupNumber(chunkScriptStampCell, 0, 1, chunkScriptStampCell.GroupNumber) && !DoesTileMatchGroupNumber(chunkScriptStampCell, 0, -1, chunkScriptStampCell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 1, 0, 1, 0, chunkScriptStampCell.GroupNumber, SolidWall) || !TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, 1, 1, 1, 0, chunkScriptStampCell.GroupNumber, SolidWall))
+								if ((!DoesTileMatchGroupNumber(cell, 0, 1, cell.GroupNumber) && !DoesTileMatchGroupNumber(cell, 0, -1, cell.GroupNumber)) || !TileInLineMatchesUntilGroupNumberChanges(cell, 1, 0, 1, 0, cell.GroupNumber, SolidWall) || !TileInLineMatchesUntilGroupNumberChanges(cell, 1, 1, 1, 0, cell.GroupNumber, SolidWall))
 								{
 									break;
 								}
-								flag3 = true;
-								ChunkScriptStampCell cellToRight = chunkScriptStampCell.CellToRight;
-								flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+								didCut = true;
+								ChunkScriptStampCell cellToRight = cell.CellToRight;
+								doubleWide = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
 								// Horizontal cuts also require the tile one row below to be wall,
 								// so the double-wide cut always clears that lower tile.
 								while (cellToRight != null && TileMatches(cellToRight, SolidWall) && TileMatches(cellToRight, 0, 1, SolidWall))
 								{
 									cellToRight.Variable = EmptyFloor;
-									if (flag)
+									if (doubleWide)
 									{
 										GetTile(cellToRight, 0, 1).Variable = EmptyFloor;
 									}
@@ -308,15 +308,15 @@ public partial class InteriorGenerator
 							}
 							break;
 						case FourDirection.West:
-							if ((DoesTileMatchGroupNumber(chunkScriptStampCell, 0, 1, chunkScriptStampCell.GroupNumber) || DoesTileMatchGroupNumber(chunkScriptStampCell, 0, -1, chunkScriptStampCell.GroupNumber)) && TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, -1, 0, -1, 0, chunkScriptStampCell.GroupNumber, SolidWall) && TileInLineMatchesUntilGroupNumberChanges(chunkScriptStampCell, -1, 1, -1, 0, chunkScriptStampCell.GroupNumber, SolidWall))
+							if ((DoesTileMatchGroupNumber(cell, 0, 1, cell.GroupNumber) || DoesTileMatchGroupNumber(cell, 0, -1, cell.GroupNumber)) && TileInLineMatchesUntilGroupNumberChanges(cell, -1, 0, -1, 0, cell.GroupNumber, SolidWall) && TileInLineMatchesUntilGroupNumberChanges(cell, -1, 1, -1, 0, cell.GroupNumber, SolidWall))
 							{
-								flag3 = true;
-								ChunkScriptStampCell cellToLeft = chunkScriptStampCell.CellToLeft;
-								flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+								didCut = true;
+								ChunkScriptStampCell cellToLeft = cell.CellToLeft;
+								doubleWide = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
 								while (cellToLeft != null && TileMatches(cellToLeft, SolidWall) && TileMatches(cellToLeft, 0, 1, SolidWall))
 								{
 									cellToLeft.Variable = EmptyFloor;
-									if (flag)
+									if (doubleWide)
 									{
 										GetTile(cellToLeft, 0, 1).Variable = EmptyFloor;
 									}
@@ -325,45 +325,45 @@ public partial class InteriorGenerator
 							}
 							break;
 						}
-						if (flag3)
+						if (didCut)
 						{
 							break;
 						}
-						chunkScriptStampCell.WorkingBool = true;
-						chunkScriptStampCell = FindNextUnusedCellInGroup(list, MapRandom.Next(0, list.Count));
+						cell.WorkingBool = true;
+						cell = FindNextUnusedCellInGroup(group, MapRandom.Next(0, group.Count));
 					}
-					if (flag3)
+					if (didCut)
 					{
 						break;
 					}
-					fourDirection2++;
-					if (fourDirection2 == FourDirection.Length)
+					direction++;
+					if (direction == FourDirection.Length)
 					{
-						fourDirection2 = FourDirection.North;
+						direction = FourDirection.North;
 					}
-					if (fourDirection2 == fourDirection)
+					if (direction == startDirection)
 					{
 						break;
 					}
 				}
-				if (flag3)
+				if (didCut)
 				{
 					break;
 				}
 			}
-			if (flag3)
+			if (didCut)
 			{
-				num2 = 0;
+				roundsWithoutCut = 0;
 			}
 			else
 			{
-				num2++;
+				roundsWithoutCut++;
 			}
 			SetContiguousTilesIntoGroups(EmptyFloor);
 			// The grouping is redone after the cut so the count reflects the join just made.
-			flag2 = CellsByGroup.Count > 1 && num < 400 && num2 < 5;
+			keepCutting = CellsByGroup.Count > 1 && roundCount < 400 && roundsWithoutCut < 5;
 		}
-		while (flag2);
+		while (keepCutting);
 		ClearAllTileGroups();
 	}
 
@@ -379,124 +379,124 @@ public partial class InteriorGenerator
 			CellsByGroup = new List<List<ChunkScriptStampCell>>();
 		}
 		CellsByGroup.Clear();
-		int num = 0;
-		int num2 = 0;
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3;
+		int roundCount = 0;
+		int roundsWithoutCut = 0;
+		bool doubleWide = false;
+		bool didCut = false;
+		bool keepCutting;
 		do
 		{
-			num++;
+			roundCount++;
 			SetContiguousTilesIntoGroups(EmptyFloor);
-			List<ChunkScriptStampCell> list = null;
-			List<ChunkScriptStampCell> list2 = null;
-			flag2 = false;
+			List<ChunkScriptStampCell> firstGroup = null;
+			List<ChunkScriptStampCell> secondGroup = null;
+			didCut = false;
 			for (int i = 0; i < CellsByGroup.Count; i++)
 			{
 				if (CellsByGroup[i] == null)
 				{
 					continue;
 				}
-				if (list == null)
+				if (firstGroup == null)
 				{
-					list = CellsByGroup[i];
+					firstGroup = CellsByGroup[i];
 				}
 				else
 				{
-					list2 = CellsByGroup[i];
+					secondGroup = CellsByGroup[i];
 				}
-				// Nothing is cut until a second group has been found. Later groups replace list2,
+				// Nothing is cut until a second group has been found. Later groups replace secondGroup,
 				// but the loop breaks after the first cut.
-				if (list == null || list2 == null)
+				if (firstGroup == null || secondGroup == null)
 				{
 					continue;
 				}
-				flag = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
-				ChunkScriptStampCell chunkScriptStampCell = list[MapRandom.Next(0, list.Count)];
-				ChunkScriptStampCell chunkScriptStampCell2 = list2[MapRandom.Next(0, list2.Count)];
-				flag2 = false;
-				ChunkScriptStampCell chunkScriptStampCell3 = chunkScriptStampCell;
+				doubleWide = MapRandom.Next(0, 100) < ChanceOfDoubleWideHalls;
+				ChunkScriptStampCell fromCell = firstGroup[MapRandom.Next(0, firstGroup.Count)];
+				ChunkScriptStampCell toCell = secondGroup[MapRandom.Next(0, secondGroup.Count)];
+				didCut = false;
+				ChunkScriptStampCell cell = fromCell;
 				// The walk follows neighbour links and assumes they run unbroken between the two
 				// cells. A null link on the way would throw.
-				while (chunkScriptStampCell3 != chunkScriptStampCell2)
+				while (cell != toCell)
 				{
-					if (chunkScriptStampCell3.Y > chunkScriptStampCell2.Y)
+					if (cell.Y > toCell.Y)
 					{
-						chunkScriptStampCell3.Variable = EmptyFloor;
-						if (flag)
+						cell.Variable = EmptyFloor;
+						if (doubleWide)
 						{
-							if (chunkScriptStampCell3.CellToLeft != null && TileMatches(chunkScriptStampCell3.CellToLeft, SolidWall))
+							if (cell.CellToLeft != null && TileMatches(cell.CellToLeft, SolidWall))
 							{
-								chunkScriptStampCell3.CellToLeft.Variable = EmptyFloor;
+								cell.CellToLeft.Variable = EmptyFloor;
 							}
-							else if (chunkScriptStampCell3.CellToRight != null && TileMatches(chunkScriptStampCell3.CellToRight, SolidWall))
+							else if (cell.CellToRight != null && TileMatches(cell.CellToRight, SolidWall))
 							{
-								chunkScriptStampCell3.CellToRight.Variable = EmptyFloor;
+								cell.CellToRight.Variable = EmptyFloor;
 							}
 						}
-						chunkScriptStampCell3 = chunkScriptStampCell3.CellAbove;
-						flag2 = true;
+						cell = cell.CellAbove;
+						didCut = true;
 					}
-					else if (chunkScriptStampCell3.Y < chunkScriptStampCell2.Y)
+					else if (cell.Y < toCell.Y)
 					{
-						chunkScriptStampCell3.Variable = EmptyFloor;
-						if (flag)
+						cell.Variable = EmptyFloor;
+						if (doubleWide)
 						{
-							if (chunkScriptStampCell3.CellToLeft != null && TileMatches(chunkScriptStampCell3.CellToLeft, SolidWall))
+							if (cell.CellToLeft != null && TileMatches(cell.CellToLeft, SolidWall))
 							{
-								chunkScriptStampCell3.CellToLeft.Variable = EmptyFloor;
+								cell.CellToLeft.Variable = EmptyFloor;
 							}
-							else if (chunkScriptStampCell3.CellToRight != null && TileMatches(chunkScriptStampCell3.CellToRight, SolidWall))
+							else if (cell.CellToRight != null && TileMatches(cell.CellToRight, SolidWall))
 							{
-								chunkScriptStampCell3.CellToRight.Variable = EmptyFloor;
+								cell.CellToRight.Variable = EmptyFloor;
 							}
 						}
-						chunkScriptStampCell3 = chunkScriptStampCell3.CellBelow;
-						flag2 = true;
+						cell = cell.CellBelow;
+						didCut = true;
 					}
-					else if (chunkScriptStampCell3.X < chunkScriptStampCell2.X)
+					else if (cell.X < toCell.X)
 					{
-						chunkScriptStampCell3.Variable = EmptyFloor;
-						if (flag)
+						cell.Variable = EmptyFloor;
+						if (doubleWide)
 						{
-							SetTile(chunkScriptStampCell3, 0, 1, EmptyFloor, true);
+							SetTile(cell, 0, 1, EmptyFloor, true);
 						}
-						chunkScriptStampCell3 = chunkScriptStampCell3.CellToRight;
-						flag2 = true;
+						cell = cell.CellToRight;
+						didCut = true;
 					}
 					else
 					{
 						// Only reached when X and Y both match, so the walk stops here.
-						if (chunkScriptStampCell3.X <= chunkScriptStampCell2.X)
+						if (cell.X <= toCell.X)
 						{
 							break;
 						}
-						chunkScriptStampCell3.Variable = EmptyFloor;
-						if (flag)
+						cell.Variable = EmptyFloor;
+						if (doubleWide)
 						{
-							SetTile(chunkScriptStampCell3, 0, 1, EmptyFloor, true);
+							SetTile(cell, 0, 1, EmptyFloor, true);
 						}
-						chunkScriptStampCell3 = chunkScriptStampCell3.CellToLeft;
-						flag2 = true;
+						cell = cell.CellToLeft;
+						didCut = true;
 					}
 				}
-				if (flag2)
+				if (didCut)
 				{
 					break;
 				}
 			}
-			if (flag2)
+			if (didCut)
 			{
-				num2 = 0;
+				roundsWithoutCut = 0;
 			}
 			else
 			{
-				num2++;
+				roundsWithoutCut++;
 			}
 			SetContiguousTilesIntoGroups(EmptyFloor);
-			flag3 = CellsByGroup.Count > 1 && num < 400 && num2 < 5;
+			keepCutting = CellsByGroup.Count > 1 && roundCount < 400 && roundsWithoutCut < 5;
 		}
-		while (flag3);
+		while (keepCutting);
 		ClearAllTileGroups();
 	}
 
@@ -509,18 +509,18 @@ public partial class InteriorGenerator
 	{
 		for (int i = Index; i < Cells.Count; i++)
 		{
-			ChunkScriptStampCell chunkScriptStampCell = Cells[i];
-			if (!chunkScriptStampCell.WorkingBool)
+			ChunkScriptStampCell cell = Cells[i];
+			if (!cell.WorkingBool)
 			{
-				return chunkScriptStampCell;
+				return cell;
 			}
 		}
 		for (int j = 0; j < Index; j++)
 		{
-			ChunkScriptStampCell chunkScriptStampCell2 = Cells[j];
-			if (!chunkScriptStampCell2.WorkingBool)
+			ChunkScriptStampCell cell = Cells[j];
+			if (!cell.WorkingBool)
 			{
-				return chunkScriptStampCell2;
+				return cell;
 			}
 		}
 		return null;
