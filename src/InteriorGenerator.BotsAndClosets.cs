@@ -13,22 +13,22 @@ public partial class InteriorGenerator {
     private void PlaceBots(MersenneTwister Random) {
         List <RoomTemplate> templates = this.GetBotPlacement(0);
         workingCells.Clear();
-        int num = 0;
+        int stampPasses = 0;
 
         // This loop depends on FindAllTilesOfTypes refilling workingCells with the current BotSpot
         // cells, so the count reflects every stamp made so far. The 300-pass cap ends the loop
         // when stamping keeps failing, so fewer spots than requested is a possible result.
-        while (workingCells.Count < this.NumberOfBotSpotsPriorToDistance && num < 300) {
+        while (workingCells.Count < this.NumberOfBotSpotsPriorToDistance && stampPasses < 300) {
             this.PlacePatternsOnTopOfEmptyFloor(1, 1, this.GetBotPlacement(0), false, false, false, false, false, false, false, Random);
             this.FindAllTilesOfTypes(new ChunkScriptVariable[] { BotSpot });
-            num++;
+            stampPasses++;
         }
-        int num2 = 1;
+        int extraSpotsAdded = 1;
 
         // The distance pass runs at least once, even when MaximumAddedBotSpotsForDistance is 1 or
         // less. It stops early once no empty floor is far enough from the existing spots.
-        while (this.PlaceBotsExtraBotInner(Random) && num2 < this.MaximumAddedBotSpotsForDistance) {
-            num2++;
+        while (this.PlaceBotsExtraBotInner(Random) && extraSpotsAdded < this.MaximumAddedBotSpotsForDistance) {
+            extraSpotsAdded++;
         }
         // Re-collect after the distance pass, because the inner method adds spots that the list
         // from the first loop does not contain.
@@ -41,8 +41,7 @@ public partial class InteriorGenerator {
             workingCells[index].Variable = ExplosiveRune;
             workingCells.RemoveAt(index);
         }
-        int num5 = workingCells.Count;
-        this.SetStatus(num5.ToString() + "/" + this.NumberOfBotSpotsPriorToDistance + " (" + this.NumberOfBotSpotsToReduceToAfterAllAdding + ")");
+        this.SetStatus(workingCells.Count.ToString() + "/" + this.NumberOfBotSpotsPriorToDistance + " (" + this.NumberOfBotSpotsToReduceToAfterAllAdding + ")");
     }
 
     /// <summary>
@@ -72,7 +71,7 @@ public partial class InteriorGenerator {
         // Shuffling workingCells2 means that, among cells that tie at the threshold, the one
         // chosen below is random instead of fixed by grid order.
         Configuration.Randomize(workingCells2, Random);
-        int num2 = 0;
+        int farthestDistance = 0;
 
         for (index = workingCells2.Count - 1; index >= 0; index--) {
             ChunkScriptStampCell cell = workingCells2[index];
@@ -82,26 +81,26 @@ public partial class InteriorGenerator {
             int workingInt = cell.WorkingInt;
             // Cells at 0 (the sources) and at -1 (unreached) are skipped, so only reachable floor
             // away from a spot counts.
-            if ((workingInt > 0) && (workingInt > num2)) {
-                num2 = workingInt;
+            if ((workingInt > 0) && (workingInt > farthestDistance)) {
+                farthestDistance = workingInt;
             }
         }
 
-        if (num2 < this.MinDistanceForBotSpots) {
+        if (farthestDistance < this.MinDistanceForBotSpots) {
             return false;
 
         }
         // The threshold is relaxed to five-sixths of the farthest distance, using integer
         // division. For example, 30 becomes 25 and 5 becomes 4, so any cell nearly as far as the
         // maximum qualifies and the shuffle decides which one.
-        num2 = (num2 * 5) / 6;
+        farthestDistance = (farthestDistance * 5) / 6;
 
         for (index = workingCells2.Count - 1; index >= 0; index--) {
             ChunkScriptStampCell cell2 = workingCells2[index];
 
             // Only the first qualifying empty floor cell is converted. Returning true even when
             // none qualifies lets the caller's cap end the loop.
-            if (cell2.WorkingInt >= num2) {
+            if (cell2.WorkingInt >= farthestDistance) {
                 if (cell2.Variable != EmptyFloor) {
                     continue;
                 }
@@ -124,9 +123,9 @@ public partial class InteriorGenerator {
     /// different contents.
     /// </summary>
     private void PlaceLootClosets(MersenneTwister Random) {
-        int num = Random.NextWithInclusiveUpperBound(this.LootClosetCountMin, this.LootClosetCountMax);
+        int closetsLeft = Random.NextWithInclusiveUpperBound(this.LootClosetCountMin, this.LootClosetCountMax);
 
-        if (num <= 0) {
+        if (closetsLeft <= 0) {
             return;
         }
         workingCells.Clear();
@@ -148,7 +147,7 @@ public partial class InteriorGenerator {
 
         // Ends when the requested count is placed or the candidates run out, so fewer closets than
         // rolled can appear.
-        while ((num > 0) && (workingCells.Count > 0)) {
+        while ((closetsLeft > 0) && (workingCells.Count > 0)) {
             index = Random.Next(0, workingCells.Count);
             ChunkScriptStampCell cell = workingCells[index];
             workingCells.RemoveAt(index);
@@ -165,34 +164,34 @@ public partial class InteriorGenerator {
                     // about 70 of 100 closets.
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellAbove.Variable = LootContainerLarge;
-                    num--;
+                    closetsLeft--;
 
                 }
                 else if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellBelow.Variable = LootContainerLarge;
-                    num--;
+                    closetsLeft--;
 
                 }
                 else if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToLeft.Variable = LootContainerLarge;
-                    num--;
+                    closetsLeft--;
 
                 }
                 else if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToRight.Variable = LootContainerLarge;
-                    num--;
+                    closetsLeft--;
                 }
             }
         }
     }
 
     private void PlaceAmmoClosets(MersenneTwister Random) {
-        int num = Random.NextWithInclusiveUpperBound(this.AmmoClosetCountMin, this.AmmoClosetCountMax);
+        int closetsLeft = Random.NextWithInclusiveUpperBound(this.AmmoClosetCountMin, this.AmmoClosetCountMax);
 
-        if (num <= 0) {
+        if (closetsLeft <= 0) {
             return;
         }
         workingCells.Clear();
@@ -206,7 +205,7 @@ public partial class InteriorGenerator {
             index++;
         }
 
-        while ((num > 0) && (workingCells.Count > 0)) {
+        while ((closetsLeft > 0) && (workingCells.Count > 0)) {
             index = Random.Next(0, workingCells.Count);
             ChunkScriptStampCell cell = workingCells[index];
             workingCells.RemoveAt(index);
@@ -216,34 +215,34 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellAbove.Variable = AmmoChest;
-                    num--;
+                    closetsLeft--;
 
                 }
                 else if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellBelow.Variable = AmmoChest;
-                    num--;
+                    closetsLeft--;
 
                 }
                 else if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToLeft.Variable = AmmoChest;
-                    num--;
+                    closetsLeft--;
 
                 }
                 else if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToRight.Variable = AmmoChest;
-                    num--;
+                    closetsLeft--;
                 }
             }
         }
     }
 
     private void PlaceHullRepairClosets(MersenneTwister Random) {
-        int num = Random.NextWithInclusiveUpperBound(this.HullRepairClosetCountMin, this.HullRepairClosetCountMax);
+        int closetsLeft = Random.NextWithInclusiveUpperBound(this.HullRepairClosetCountMin, this.HullRepairClosetCountMax);
 
-        if (num <= 0) {
+        if (closetsLeft <= 0) {
             return;
         }
         workingCells.Clear();
@@ -260,7 +259,7 @@ public partial class InteriorGenerator {
             index++;
         }
 
-        while ((num > 0) && (workingCells.Count > 0)) {
+        while ((closetsLeft > 0) && (workingCells.Count > 0)) {
             index = Random.Next(0, workingCells.Count);
             ChunkScriptStampCell cell = workingCells[index];
             workingCells.RemoveAt(index);
@@ -270,7 +269,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellAbove.Variable = HullRepairBay;
-                    num--;
+                    closetsLeft--;
 
                     continue;
                 }
@@ -279,7 +278,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellBelow.Variable = HullRepairBay;
-                    num--;
+                    closetsLeft--;
 
 
                     continue;
@@ -288,7 +287,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToLeft.Variable = HullRepairBay;
-                    num--;
+                    closetsLeft--;
 
 
                     continue;
@@ -296,7 +295,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToRight.Variable = HullRepairBay;
-                    num--;
+                    closetsLeft--;
                 }
             }
         }
@@ -304,9 +303,9 @@ public partial class InteriorGenerator {
 
 
     private void PlaceStealthClosets(MersenneTwister Random) {
-        int num = Random.NextWithInclusiveUpperBound(this.StealthRepairClosetCountMin, this.StealthRepairClosetCountMax);
+        int closetsLeft = Random.NextWithInclusiveUpperBound(this.StealthRepairClosetCountMin, this.StealthRepairClosetCountMax);
 
-        if (num <= 0) {
+        if (closetsLeft <= 0) {
             return;
         }
         workingCells.Clear();
@@ -323,7 +322,7 @@ public partial class InteriorGenerator {
             index++;
         }
 
-        while ((num > 0) && (workingCells.Count > 0)) {
+        while ((closetsLeft > 0) && (workingCells.Count > 0)) {
             index = Random.Next(0, workingCells.Count);
             ChunkScriptStampCell cell = workingCells[index];
             workingCells.RemoveAt(index);
@@ -333,7 +332,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellAbove, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellAbove.Variable = StealthGeneratorBay;
-                    num--;
+                    closetsLeft--;
 
                     continue;
                 }
@@ -341,7 +340,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellBelow, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellBelow.Variable = StealthGeneratorBay;
-                    num--;
+                    closetsLeft--;
 
 
                     continue;
@@ -349,7 +348,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellToLeft, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToLeft.Variable = StealthGeneratorBay;
-                    num--;
+                    closetsLeft--;
 
 
                     continue;
@@ -358,7 +357,7 @@ public partial class InteriorGenerator {
                 if (this.TileAdjacentToOnSixSides(cell.CellToRight, false, new ChunkScriptVariable[] { SolidWall })) {
                     cell.Variable = (Random.Next(0, 100) < PercentChanceOfLockedDoorsVersusBlast) ? DoorLocked : DoorBlast;
                     cell.CellToRight.Variable = StealthGeneratorBay;
-                    num--;
+                    closetsLeft--;
                 }
             }
         }
@@ -373,9 +372,9 @@ public partial class InteriorGenerator {
     /// optionally only against a wall.
     /// </summary>
     private void PlaceFlavorObjects(MersenneTwister Random) {
-        int num = Random.NextWithInclusiveUpperBound(this.FlavorObjectCountMin, this.FlavorObjectCountMax);
+        int objectsLeft = Random.NextWithInclusiveUpperBound(this.FlavorObjectCountMin, this.FlavorObjectCountMax);
 
-        if (num <= 0) {
+        if (objectsLeft <= 0) {
             return;
         }
         workingCells.Clear();
@@ -393,7 +392,7 @@ public partial class InteriorGenerator {
             index++;
         }
 
-        while ((num > 0) && (workingCells.Count > 0)) {
+        while ((objectsLeft > 0) && (workingCells.Count > 0)) {
             index = Random.Next(0, workingCells.Count);
             ChunkScriptStampCell cell = workingCells[index];
             workingCells.RemoveAt(index);
@@ -416,7 +415,7 @@ public partial class InteriorGenerator {
                     continue;
                 }
                 cell.Variable = FlavorObject;
-                num--;
+                objectsLeft--;
             }
         }
     }
@@ -492,12 +491,12 @@ public partial class InteriorGenerator {
             index++;
         }
         workingCells.Clear();
-        int num2 = 0;
+        int extraCallsMade = 0;
 
         // At most nine inner calls are made, since the counter starts at 0 and is checked after
         // each call. The loop also stops once no floor is far enough away.
-        while (this.SeedSmallLootChestPickupsAtVeryEndInner(Random) && (num2 < 8)) {
-            num2++;
+        while (this.SeedSmallLootChestPickupsAtVeryEndInner(Random) && (extraCallsMade < 8)) {
+            extraCallsMade++;
         }
     }
 
@@ -524,7 +523,7 @@ public partial class InteriorGenerator {
          });
 
         Configuration.Randomize(workingCells2, Random);
-        int num2 = 0;
+        int farthestDistance = 0;
 
         for (index = workingCells2.Count - 1; index >= 0; index--) {
             ChunkScriptStampCell cell = workingCells2[index];
@@ -533,25 +532,25 @@ public partial class InteriorGenerator {
             if ((cell.Variable == EmptyFloor) && !this.TileAdjacentTo(cell, new ChunkScriptVariable[] { DoorStub, DoorLocked, DoorGlass, DoorAuto, DoorBlast, DoorNormal })) {
                 int workingInt = cell.WorkingInt;
 
-                if ((workingInt > 0) && (workingInt > num2)) {
-                    num2 = workingInt;
+                if ((workingInt > 0) && (workingInt > farthestDistance)) {
+                    farthestDistance = workingInt;
                 }
             }
         }
 
         // Below MinDistanceForSmallLootChests the level counts as full, and no further chests are
         // added.
-        if (num2 < this.MinDistanceForSmallLootChests) {
+        if (farthestDistance < this.MinDistanceForSmallLootChests) {
             return false;
         }
         // As with bot spots, the threshold becomes five-sixths of the maximum distance using
         // integer division, for example 12 becomes 10.
-        num2 = (num2 * 5) / 6;
+        farthestDistance = (farthestDistance * 5) / 6;
 
         for (index = workingCells2.Count - 1; index >= 0; index--) {
             ChunkScriptStampCell cell2 = workingCells2[index];
 
-            if (cell2.WorkingInt >= num2) {
+            if (cell2.WorkingInt >= farthestDistance) {
                 if (cell2.Variable != EmptyFloor) {
                     continue;
                 }
@@ -589,10 +588,10 @@ public partial class InteriorGenerator {
             index++;
         }
         workingCells.Clear();
-        int num2 = 0;
+        int computersAdded = 0;
 
-        while (this.SeedComputersAtVeryEndInner(Random, Style) && (num2 < this.MaxComputersPerLevel)) {
-            num2++;
+        while (this.SeedComputersAtVeryEndInner(Random, Style) && (computersAdded < this.MaxComputersPerLevel)) {
+            computersAdded++;
         }
     }
 
