@@ -9,12 +9,12 @@ public partial class InteriorGenerator
 	/// </summary>
 	private void AddMissingDoors()
 	{
-		int num3 = 0;
+		int changedThisPass = 0;
 		ChunkScriptStampCell chunkScriptStampCell = null;
-		int num4 = 0;
+		int passCount = 0;
 		do
 		{
-			num3 = 0;
+			changedThisPass = 0;
 			for (int i = 0; i < this.MapGrid.Count; i++)
 			{
 				chunkScriptStampCell = this.MapGrid[i];
@@ -26,35 +26,34 @@ public partial class InteriorGenerator
 					// Setting the tile mid-scan means later tiles in the same pass already see
 					// this stub, not floor, so the result can depend on grid order.
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 				else if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, -1, 0, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 1, 0, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 0, -1, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, -1, -1, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, 1, -1, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 				else if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, -1, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 0, 1, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 1, 0, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, 1, -1, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, 1, 1, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 				else if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, -1, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 0, 1, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, -1, 0, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, -1, -1, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, -1, 1, false, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 			}
 			// The one-tile phase stops after 100 passes even if tiles are still changing, so a
 			// pattern that keeps matching cannot loop forever.
-			num4++;
+			passCount++;
 		}
-		while (num3 > 0 && num4 < 100);
+		while (changedThisPass > 0 && passCount < 100);
 		// Unlike the first phase, this loop has no pass limit and ends only when a whole pass
 		// places no stub.
-		int num5;
 		do
 		{
-			num3 = 0;
+			changedThisPass = 0;
 			for (int i = 0; i < this.MapGrid.Count; i++)
 			{
 				chunkScriptStampCell = this.MapGrid[i];
@@ -68,13 +67,13 @@ public partial class InteriorGenerator
 					// Both tiles of the opening become stubs so a two-wide gap gets a matched pair
 					// rather than a single stub beside open floor.
 					this.SetTile(chunkScriptStampCell, 1, 0, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 				else if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, -1, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, 1, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 1, 0, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, -1, 0, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 2, 0, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 0, -1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 1, -1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, -1, -1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, 2, -1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.DoorStub, true);
 					this.SetTile(chunkScriptStampCell, 1, 0, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 				else if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, -1, 0, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 1, 0, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, 1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, -1, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 0, 2, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 1, 0, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 1, 1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, 1, -1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, 1, 2, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }))
 				{
@@ -82,20 +81,19 @@ public partial class InteriorGenerator
 					// the pair, with walls at -1 and +2 on that column.
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.DoorStub, true);
 					this.SetTile(chunkScriptStampCell, 0, 1, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 				else if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, -1, 0, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 1, 0, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, 1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, 0, -1, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, 0, 2, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && this.TileMatches(chunkScriptStampCell, -1, 0, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && this.TileMatches(chunkScriptStampCell, -1, 1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, -1, -1, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }) && !this.TileMatches(chunkScriptStampCell, -1, 2, true, new ChunkScriptVariable[] { InteriorGenerator.EmptyFloor }))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.DoorStub, true);
 					this.SetTile(chunkScriptStampCell, 0, 1, InteriorGenerator.DoorStub, true);
-					num3++;
+					changedThisPass++;
 				}
 			}
 			// Once both tiles are stubs they no longer match as floor, so each opening is counted
 			// at most once and the loop can end.
-			num5 = num3;
 		}
-		while (num5 > 0);
+		while (changedThisPass > 0);
 	}
 	/// <summary>
 	/// Turns wall tiles that touch any walkable tile into electric floor, except walls beside
@@ -107,10 +105,10 @@ public partial class InteriorGenerator
 		// The grid is rescaled first so there is a buffer of tiles around the interior for the
 		// electric edge. This must run before the scan below.
 		this.ScaleUpInteriorToHaveBuffer();
-		int num = 0;
+		int changedThisPass = 0;
 		do
 		{
-			num = 0;
+			changedThisPass = 0;
 			foreach (ChunkScriptStampCell chunkScriptStampCell in this.MapGrid)
 			{
 				// Only the six-side adjacency check is used for walkable tiles, while the
@@ -154,11 +152,11 @@ public partial class InteriorGenerator
 					// A new electric tile is not in the walkable list, so it does not by itself
 					// make the next wall qualify. The loop ends once a pass converts nothing.
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.ElectricFloor, true);
-					num++;
+					changedThisPass++;
 				}
 			}
 		}
-		while (num > 0);
+		while (changedThisPass > 0);
 	}
 	/// <summary>
 	/// Electrifies walkable tiles that touch no wall on any of six sides and no door or blockade,
@@ -166,10 +164,10 @@ public partial class InteriorGenerator
 	/// </summary>
 	private void AddElectricityAwayFromWalls()
 	{
-		int num = 0;
+		int changedThisPass = 0;
 		do
 		{
-			num = 0;
+			changedThisPass = 0;
 			foreach (ChunkScriptStampCell chunkScriptStampCell in this.MapGrid)
 			{
 				// Door stubs are in the walkable list, so a stub with no wall and no door beside
@@ -206,11 +204,11 @@ public partial class InteriorGenerator
 				}))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.ElectricFloor, true);
-					num++;
+					changedThisPass++;
 				}
 			}
 		}
-		while (num > 0);
+		while (changedThisPass > 0);
 	}
 	/// <summary>
 	/// A floor or stub tile walled in on three sides is a dead end. It is filled with wall, and
@@ -219,10 +217,10 @@ public partial class InteriorGenerator
 	/// </summary>
 	private void ClearDeadEndSmallHalls()
 	{
-		int num = 0;
+		int changedThisPass = 0;
 		do
 		{
-			num = 0;
+			changedThisPass = 0;
 			foreach (ChunkScriptStampCell chunkScriptStampCell in this.MapGrid)
 			{
 				if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[]
@@ -232,11 +230,11 @@ public partial class InteriorGenerator
 				}) && this.TileAdjacentToOnThreeSides(chunkScriptStampCell, true, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.SolidWall, true);
-					num++;
+					changedThisPass++;
 				}
 			}
 		}
-		while (num > 0);
+		while (changedThisPass > 0);
 	}
 	/// <summary>
 	/// Reverts a stub to floor when it is open on three sides, or when it has a wall on only one
@@ -244,10 +242,10 @@ public partial class InteriorGenerator
 	/// </summary>
 	private void ClearOrphanDoors()
 	{
-		int num = 0;
+		int changedThisPass = 0;
 		do
 		{
-			num = 0;
+			changedThisPass = 0;
 			foreach (ChunkScriptStampCell stampCell in this.MapGrid)
 			{
 				// The left/right and above/below tests are one-sided: a wall on the right with
@@ -259,11 +257,11 @@ public partial class InteriorGenerator
 				}) || (this.TileMatches(stampCell.CellToLeft, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && !this.TileMatches(stampCell.CellToRight, new ChunkScriptVariable[] { InteriorGenerator.SolidWall })) || (this.TileMatches(stampCell.CellAbove, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }) && !this.TileMatches(stampCell.CellBelow, new ChunkScriptVariable[] { InteriorGenerator.SolidWall }))))
 				{
 					this.SetTile(stampCell, InteriorGenerator.EmptyFloor, true);
-					num++;
+					changedThisPass++;
 				}
 			}
 		}
-		while (num > 0);
+		while (changedThisPass > 0);
 	}
 	/// <summary>
 	/// A stub bounded on three sides by wall or other stubs sits in a run of stubs, and it is
@@ -272,10 +270,10 @@ public partial class InteriorGenerator
 	/// </summary>
 	private void ClearDoubleDoors()
 	{
-		int num = 0;
+		int changedThisPass = 0;
 		do
 		{
-			num = 0;
+			changedThisPass = 0;
 			foreach (ChunkScriptStampCell chunkScriptStampCell in this.MapGrid)
 			{
 				if (this.TileMatches(chunkScriptStampCell, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }) && this.TileAdjacentToOnThreeSides(chunkScriptStampCell, true, new ChunkScriptVariable[]
@@ -285,11 +283,11 @@ public partial class InteriorGenerator
 				}))
 				{
 					this.SetTile(chunkScriptStampCell, InteriorGenerator.EmptyFloor, true);
-					num++;
+					changedThisPass++;
 				}
 			}
 		}
-		while (num > 0);
+		while (changedThisPass > 0);
 	}
 	/// <summary>
 	/// Removes doors into one-tile rooms: floor tiles with no floor beside them get their
@@ -298,11 +296,11 @@ public partial class InteriorGenerator
 	/// </summary>
 	private void ClearTinyTinyRooms(MersenneTwister MapRandom)
 	{
-		int num = 0;
+		int changedThisPass = 0;
 		int i;
 		do
 		{
-			num = 0;
+			changedThisPass = 0;
 			// One random draw per outer pass chooses the direction, so the number of draws made
 			// depends on how many passes run.
 			if (MapRandom.NextBool())
@@ -318,27 +316,27 @@ public partial class InteriorGenerator
 						if (this.TileMatches(chunkScriptStampCell.CellAbove, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellAbove, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
 						if (this.TileMatches(chunkScriptStampCell.CellBelow, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellBelow, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
 						if (this.TileMatches(chunkScriptStampCell.CellToLeft, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellToLeft, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
 						if (this.TileMatches(chunkScriptStampCell.CellToRight, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellToRight, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
 						// The count is shared across the whole pass, so once more than 6 stubs
 						// have been cleared the scan stops early. The outer loop then rescans,
 						// possibly in the other direction.
-						if (num > 6)
+						if (changedThisPass > 6)
 						{
 							break;
 						}
@@ -357,24 +355,24 @@ public partial class InteriorGenerator
 						if (this.TileMatches(chunkScriptStampCell.CellAbove, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellAbove, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
 						if (this.TileMatches(chunkScriptStampCell.CellBelow, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellBelow, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
 						if (this.TileMatches(chunkScriptStampCell.CellToLeft, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellToLeft, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
 						if (this.TileMatches(chunkScriptStampCell.CellToRight, new ChunkScriptVariable[] { InteriorGenerator.DoorStub }))
 						{
 							this.SetTile(chunkScriptStampCell.CellToRight, InteriorGenerator.EmptyFloor, true);
-							num++;
+							changedThisPass++;
 						}
-						if (num > 6)
+						if (changedThisPass > 6)
 						{
 							break;
 						}
@@ -383,6 +381,6 @@ public partial class InteriorGenerator
 				}
 			}
 		}
-		while (num > 0);
+		while (changedThisPass > 0);
 	}
 }
