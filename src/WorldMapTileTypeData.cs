@@ -292,22 +292,20 @@ public class WorldMapTileTypeData
 		IsImmuneToSplashDamage = false;
 		CannotBeAttackedBeforeIsSeen = false;
 		this.TileType = TileType;
-		// flag: whether to load an image. tileType: the enum name the image path comes from. text:
-		// the suffix for localization keys. num: the multi-tile length. flag3: whether ObjectImage
-		// gets loaded.
-		bool flag = true;
+		// tileType: the enum name the image path comes from. text: the suffix for localization keys.
+		bool loadsImage = true;
 		WorldMapTileType tileType = this.TileType;
 		string text = this.TileType.ToString();
-		int num = 0;
-		bool flag2 = false;
-		bool flag3 = true;
+		int multiTileLength = 0;
+		bool scaleAlreadySet = false;
+		bool loadsObjectImage = true;
 		switch (this.TileType)
 		{
 		// None and Length are sentinels. They return right away, with no image and no texts, and
 		// are only marked invalid as map tiles.
 		case WorldMapTileType.None:
 		case WorldMapTileType.Length:
-			flag = false;
+			loadsImage = false;
 			IsNotValidForActualMapTile = true;
 			return;
 		case WorldMapTileType.FlavorObject1:
@@ -456,7 +454,7 @@ public class WorldMapTileTypeData
 		case WorldMapTileType.BotSpotSpecial:
 			SuppressTooltip = true;
 			// Open ground shows no tooltip and loads no image, so ObjectImage stays null.
-			flag3 = false;
+			loadsObjectImage = false;
 			ShouldNeverBeChainSwitchedByParentTile = true;
 			IsOpenTerrain = true;
 			break;
@@ -464,7 +462,7 @@ public class WorldMapTileTypeData
 			IsBlockingForAIPathing = true;
 			IsBlockingSensors = true;
 			SuppressTooltip = true;
-			flag3 = false;
+			loadsObjectImage = false;
 			RenderCeilingInsteadOfFloor = true;
 			SpecialFunction = WorldMapTileSpecialFunction.OutOfBounds;
 			BlocksLineOfSightMain = true;
@@ -513,34 +511,35 @@ public class WorldMapTileTypeData
 				// One-tile variants fall through here and keep the default 1×1 size with no
 				// offsets added.
 				AddChildTileOffsetsForRectangularMultiTile(2, 1);
-				// Setting num to a nonzero value stops the "_Scale" parse below from changing it.
-				num = 2;
+				// Setting multiTileLength to a nonzero value stops the "_Scale" parse below from
+				// changing it.
+				multiTileLength = 2;
 				break;
 			case WorldMapTileType.Blockade_FourTile_Rotation0:
 			case WorldMapTileType.Blockade_FourTile2_Rotation0:
 			case WorldMapTileType.Blockade_Six_TopLeft3Tiles:
 			case WorldMapTileType.Blockade_Six_TopLeft5Tiles:
 				AddChildTileOffsetsForRectangularMultiTile(4, 1);
-				num = 4;
+				multiTileLength = 4;
 				break;
 			case WorldMapTileType.Blockade_SixTile_Rotation0:
 				AddChildTileOffsetsForRectangularMultiTile(6, 1);
-				num = 6;
+				multiTileLength = 6;
 				break;
 			case WorldMapTileType.Blockade_TwoTile_Rotation90:
 				AddChildTileOffsetsForRectangularMultiTile(1, 2);
-				num = 2;
+				multiTileLength = 2;
 				break;
 			case WorldMapTileType.Blockade_FourTile_Rotation90:
 			case WorldMapTileType.Blockade_FourTile2_Rotation90:
 			case WorldMapTileType.Blockade_Six_TopLeft3Tiles_Rotate90:
 			case WorldMapTileType.Blockade_Six_TopLeft5Tiles_Rotate90:
 				AddChildTileOffsetsForRectangularMultiTile(1, 4);
-				num = 4;
+				multiTileLength = 4;
 				break;
 			case WorldMapTileType.Blockade_SixTile_Rotation90:
 				AddChildTileOffsetsForRectangularMultiTile(1, 6);
-				num = 6;
+				multiTileLength = 6;
 				break;
 			}
 			break;
@@ -585,7 +584,7 @@ public class WorldMapTileTypeData
 			case WorldMapTileType.Door_Locked_Rotation0:
 			case WorldMapTileType.Door_Blast_Rotation0:
 			case WorldMapTileType.Door_Glass_Rotation0:
-				num = 2;
+				multiTileLength = 2;
 				AddChildTileOffsetsForRectangularMultiTile(2, 1);
 				break;
 			case WorldMapTileType.Door_Normal_Rotation90:
@@ -593,7 +592,7 @@ public class WorldMapTileTypeData
 			case WorldMapTileType.Door_Locked_Rotation90:
 			case WorldMapTileType.Door_Blast_Rotation90:
 			case WorldMapTileType.Door_Glass_Rotation90:
-				num = 2;
+				multiTileLength = 2;
 				AddChildTileOffsetsForRectangularMultiTile(1, 2);
 				break;
 			// Half doors take up only their own cell.
@@ -1100,52 +1099,52 @@ public class WorldMapTileTypeData
 		}
 		if (NeverDraws)
 		{
-			flag = false;
+			loadsImage = false;
 		}
 		// The image name is the enum name with any "_RotationN" suffix removed, and N becomes
 		// StandardImageRotation. Example: Door_Blast_Rotation90 loads "Door_Blast" with rotation
 		// 90.
-		if (flag)
+		if (loadsImage)
 		{
-			string text2 = tileType.ToString();
-			string value = "_Rotation";
-			int num2 = text2.IndexOf(value);
-			if (num2 >= 0)
+			string imageName = tileType.ToString();
+			string rotationSuffix = "_Rotation";
+			int rotationSuffixIndex = imageName.IndexOf(rotationSuffix);
+			if (rotationSuffixIndex >= 0)
 			{
-				string s = text2.Substring(num2 + value.Length);
+				string rotationText = imageName.Substring(rotationSuffixIndex + rotationSuffix.Length);
 				// If the text after "_Rotation" is not an integer, the full name stays in use and
 				// TryParse sets the rotation to 0.
-				if (int.TryParse(s, out StandardImageRotation))
+				if (int.TryParse(rotationText, out StandardImageRotation))
 				{
-					text2 = text2.Substring(0, num2);
-					// "_Scale" is read only when num is still 0. Since flag2 is never set to true,
-					// the case setup alone decides whether it gets read.
-					if (!flag2 && num == 0)
+					imageName = imageName.Substring(0, rotationSuffixIndex);
+					// "_Scale" is read only when multiTileLength is still 0. Since scaleAlreadySet is
+					// never set to true, the case setup alone decides whether it gets read.
+					if (!scaleAlreadySet && multiTileLength == 0)
 					{
-						string value2 = "_Scale";
-						int num3 = text2.IndexOf(value2);
-						if (num3 >= 0)
+						string scaleSuffix = "_Scale";
+						int scaleSuffixIndex = imageName.IndexOf(scaleSuffix);
+						if (scaleSuffixIndex >= 0)
 						{
-							string s2 = text2.Substring(num3 + value2.Length);
-							if (!int.TryParse(s2, out num))
+							string scaleText = imageName.Substring(scaleSuffixIndex + scaleSuffix.Length);
+							if (!int.TryParse(scaleText, out multiTileLength))
 							{
-								num = 0;
+								multiTileLength = 0;
 							}
 						}
 					}
 				}
 			}
-			if (flag3)
+			if (loadsObjectImage)
 			{
 				if (FlavorObjectSet != FlavorObjectSet.Length)
 				{
 					// Flavor images come from a subfolder. Example: FlavorObject12 becomes
 					// "WorldMapTiles/FlavorObjects/12".
-					ObjectImage = Game.Instance.LoadImage("WorldMapTiles/" + text2.Replace("FlavorObject", "FlavorObjects/"), 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false);
+					ObjectImage = Game.Instance.LoadImage("WorldMapTiles/" + imageName.Replace("FlavorObject", "FlavorObjects/"), 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false);
 				}
 				else
 				{
-					ObjectImage = Game.Instance.LoadImage("WorldMapTiles/" + text2, 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false);
+					ObjectImage = Game.Instance.LoadImage("WorldMapTiles/" + imageName, 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false);
 				}
 			}
 		}
@@ -1289,7 +1288,7 @@ public class WorldMapTileTypeData
 		// The level is read once per call from WorldMapTile and applies to every tile type, so all
 		// traps scale by the same level.
 		int tileLevel = WorldMapTile.GetTileLevel();
-		float num = DamagesEntityByAmountWhenAnyUnitStandsOnIt;
+		float damage = DamagesEntityByAmountWhenAnyUnitStandsOnIt;
 		// ElectricFloor sets CannotBeAttackBoosted, so its damage is never multiplied by the
 		// Overdrive factor.
 		if (!CannotBeAttackBoosted)
@@ -1302,13 +1301,13 @@ public class WorldMapTileTypeData
 				CityMapNodeType type = cityMapNode.TypeData.Type;
 				if (type == CityMapNodeType.Overdrive)
 				{
-					num *= 10f;
+					damage *= 10f;
 				}
 			}
 		}
 		// For tile types that keep the constructor default of -1, this returns a negative number
 		// or zero, never a positive one. Callers should check that the tile deals damage before
 		// using the result.
-		return Mathf.RoundToInt((float)tileLevel * num * powerMultiplier);
+		return Mathf.RoundToInt(tileLevel * damage * powerMultiplier);
 	}
 }
