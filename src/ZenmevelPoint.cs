@@ -109,11 +109,11 @@ public struct ZenmevelPoint
     {
         // For width 5 the offset is 2, covering X-2..X+2. For an even width such as 4 the offset
         // is 1, so the extra cell falls on the right/bottom side.
-        int num = (Width - 1) / 2;
-        int num2 = (Height - 1) / 2;
+        int offsetX = (Width - 1) / 2;
+        int offsetY = (Height - 1) / 2;
         ZenmevelRectangle allZerosInstance = ZenmevelRectangle.AllZerosInstance;
-        allZerosInstance.X = X - num;
-        allZerosInstance.Y = Y - num2;
+        allZerosInstance.X = X - offsetX;
+        allZerosInstance.Y = Y - offsetY;
         allZerosInstance.Width = Width;
         allZerosInstance.Height = Height;
         return allZerosInstance;
@@ -121,11 +121,11 @@ public struct ZenmevelPoint
 
     public ZenmevelRectangle GetRectangleEncapsulatingThisAnd(ZenmevelPoint Other)
     {
-        int num = System.Math.Min(X, Other.X);
-        int num2 = System.Math.Min(Y, Other.Y);
-        int num3 = System.Math.Max(X, Other.X);
-        int num4 = System.Math.Max(Y, Other.Y);
+        int minX = System.Math.Min(X, Other.X);
+        int minY = System.Math.Min(Y, Other.Y);
+        int maxX = System.Math.Max(X, Other.X);
+        int maxY = System.Math.Max(Y, Other.Y);
         // Bounds are inclusive: (2,3) and (4,3) give width 3 and height 1.
-        return ZenmevelRectangle.Create(num, num2, num3 - num + 1, num4 - num2 + 1);
+        return ZenmevelRectangle.Create(minX, minY, maxX - minX + 1, maxY - minY + 1);
     }
 }
