@@ -40,13 +40,13 @@ public class SystemModuleComparison
             case SystemModuleComparisonType.EffectMagnitude:
                 // GetValueFor returns a boxed float for this type, so the cast holds. Fractions
                 // show as percents unless flagged, e.g. 0.15 shows as "15".
-                float num = (float)GetValueFor(Module, SystemCategoryContext);
+                float magnitude = (float)GetValueFor(Module, SystemCategoryContext);
                 if (!ModuleEffectTypeData.Lookup[(int)RelatedEffectType].DisplayAsWholeNumberInsteadOfPercent)
                 {
-                    num *= 100f;
+                    magnitude *= 100f;
                 }
 
-                return num.ToString("0");
+                return magnitude.ToString("0");
             default:
                 return Module.BaseItemLevel.ToString();
         }
@@ -84,7 +84,7 @@ public class SystemModuleComparison
                 return Module.PowerBalanceImpact;
             case SystemModuleComparisonType.EffectMagnitude:
                 {
-                    float num = 0f;
+                    float magnitude = 0f;
                     for (int i = 0; i < Module.Effects.Count; i++)
                     {
                         ModuleEffect moduleEffect = Module.Effects[i];
@@ -100,10 +100,10 @@ public class SystemModuleComparison
                             continue;
                         }
 
-                        num += moduleEffect.Magnitude;
+                        magnitude += moduleEffect.Magnitude;
                     }
 
-                    return num;
+                    return magnitude;
                 }
             default:
                 return 0;
@@ -151,13 +151,13 @@ public class SystemModuleComparison
             SystemModuleComparison systemModuleComparison = AllComparisonsList[i];
             if (systemModuleComparison.Type == SystemModuleComparisonType.EffectMagnitude)
             {
-                bool flag = false;
+                bool anyModuleHasTheEffect = false;
                 for (int j = 0; j < Modules.Count; j++)
                 {
                     SystemModule systemModule = Modules[j];
-                    for (int num = 0; num < systemModule.Effects.Count; num++)
+                    for (int effectIndex = 0; effectIndex < systemModule.Effects.Count; effectIndex++)
                     {
-                        ModuleEffect moduleEffect = systemModule.Effects[num];
+                        ModuleEffect moduleEffect = systemModule.Effects[effectIndex];
                         if (moduleEffect.TypeData.Type != systemModuleComparison.RelatedEffectType)
                         {
                             continue;
@@ -173,17 +173,17 @@ public class SystemModuleComparison
                             continue;
                         }
 
-                        flag = true;
+                        anyModuleHasTheEffect = true;
                         break;
                     }
 
-                    if (flag)
+                    if (anyModuleHasTheEffect)
                     {
                         break;
                     }
                 }
 
-                if (!flag)
+                if (!anyModuleHasTheEffect)
                 {
                     continue;
                 }
@@ -228,9 +228,9 @@ public class SystemModuleComparison
             return Left.CompareTo(Right);
         });
         // Records positions for the next sort's tie-break.
-        for (int num = 0; num < Modules.Count; num++)
+        for (int sortIndex = 0; sortIndex < Modules.Count; sortIndex++)
         {
-            Modules[num].LastSortIndex = num;
+            Modules[sortIndex].LastSortIndex = sortIndex;
         }
     }
 
