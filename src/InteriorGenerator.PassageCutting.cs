@@ -112,25 +112,25 @@ public partial class InteriorGenerator
 	private void FindLowestSolidWallTilesNotAdjacentToSolidWall()
 	{
 		workingCells.Clear();
-		int num = 0;
+		int lowestY = 0;
 		for (int i = 0; i < MapGrid.Count; i++)
 		{
 			ChunkScriptStampCell chunkScriptStampCell = MapGrid[i];
 			if (TileMatches(chunkScriptStampCell, SolidWall) && !TileAdjacentTo(chunkScriptStampCell, SolidWall))
 			{
 				workingCells.Add(chunkScriptStampCell);
-				if (chunkScriptStampCell.Y > num)
+				if (chunkScriptStampCell.Y > lowestY)
 				{
-					num = chunkScriptStampCell.Y;
+					lowestY = chunkScriptStampCell.Y;
 				}
 			}
 		}
 		// Walks backwards so RemoveAt does not shift the indices still to be visited.
-		for (int num2 = workingCells.Count - 1; num2 >= 0; num2--)
+		for (int i = workingCells.Count - 1; i >= 0; i--)
 		{
-			if (workingCells[num2].Y < num - 3)
+			if (workingCells[i].Y < lowestY - 3)
 			{
-				workingCells.RemoveAt(num2);
+				workingCells.RemoveAt(i);
 			}
 		}
 	}
