@@ -442,7 +442,6 @@ public partial class InteriorGenerator {
 	void FindDistancesFromWorkingCells(params ChunkScriptVariable[] DataToMatch)
 	{
 		ChunkScriptStampCell chunkScript;
-		int num;
 
 		for (int i = 0; i < workingCells.Count; i++)
 		{
@@ -457,12 +456,11 @@ public partial class InteriorGenerator {
 		while (foundTiles > 0)
 		{
 			foundTiles = 0;
-			num = workingCells.Count - 1;
 
-			for (; num >= 0; num--)
+			for (int i = workingCells.Count - 1; i >= 0; i--)
 			{
-				chunkScript = (ChunkScriptStampCell)workingCells[num];
-				workingCells.RemoveAt(num);
+				chunkScript = (ChunkScriptStampCell)workingCells[i];
+				workingCells.RemoveAt(i);
 
 				if (SetStampCellDistanceFromCoordinate(chunkScript.CellAbove, currentDistance, workingCells, DataToMatch))
 					foundTiles++;
