@@ -3577,6 +3577,7 @@ public class ActionReplay
             #region ExecuteAbility
             case ActionReplayType.ExecuteAbility:
                 Buffer.AddItem((int)ActingEntityAbility);
+                Buffer.AddItem(TargetTileOriginal == null ? -1 : TargetTileOriginal.MapTilePrimaryKeyID);
                 Buffer.AddItem(NewlyCreatedEntityID);
                 Buffer.AddItem(NewlyCreatedSystemIDs != null ? NewlyCreatedSystemIDs.Count : 0 );
                 if ( NewlyCreatedSystemIDs != null )
@@ -3657,6 +3658,7 @@ public class ActionReplay
             #region ExecuteAbility
             case ActionReplayType.ExecuteAbility:
                 toReturn.ActingEntityAbility = (AbilityType)InputBuffer.ReadInt32();
+                toReturn.TargetTileOriginal = World.Instance.FindMapTileByPrimaryKeyID(InputBuffer.ReadInt32());
                 toReturn.NewlyCreatedEntityID = InputBuffer.ReadInt32();
                 int count = InputBuffer.ReadInt32();
                 if ( count > 0 )

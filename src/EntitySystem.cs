@@ -296,7 +296,8 @@ public class EntitySystem
         {
             // Swaps the module in only for the time it takes to evaluate the delegate. Parent
             // links are swapped too, so effects that read the parent system see the trial layout.
-            // Everything is then restored in reverse.
+            // Everything is then restored in reverse, the proposed module back to its own parent.
+            EntitySystem ProposedModuleParent = ProposedModule == null ? null : ProposedModule.GetParentSystem();
             this.Modules[ProposedModuleSlotIndex] = ProposedModule;
             if (OldModule != null)
                 OldModule.SetParentSystem(null);
@@ -306,7 +307,7 @@ public class EntitySystem
 
             //now set it back!
             if (ProposedModule != null)
-                ProposedModule.SetParentSystem(null);
+                ProposedModule.SetParentSystem(ProposedModuleParent);
             if (OldModule != null)
                 OldModule.SetParentSystem(this);
             this.Modules[ProposedModuleSlotIndex] = OldModule;

@@ -243,8 +243,8 @@ public partial class InteriorGenerator {
         Cell.Variable = Data;
     }
     private void SetTileToBackSolidWallWall(ChunkScriptStampCell Cell) {
-        // Forced write: this replaces whatever the cell already holds with EmptyFloor.
-        SetTile(Cell, EmptyFloor, true);
+        // Forced write: this replaces whatever the cell already holds with SolidWall.
+        SetTile(Cell, SolidWall, true);
     }
     #endregion
     #region Searching methods

@@ -78,7 +78,7 @@ using System.Collections.Generic;
           MissionMapDefinitionCell[] CellRow = Cells[y];
           for ( int x = 0; x < CellRow.Length; x++ )
           {
-            // Each cell writes only its key, its coordinates and its room index.
+            // Each cell writes its key, coordinates, room index, tile and entity types and parent offset.
             CellRow[x].SerializeTo( Buffer, IsForSendingOverNetwork );
           }
         }
@@ -102,8 +102,6 @@ using System.Collections.Generic;
           List<MissionMapDefinitionCell> row = new List<MissionMapDefinitionCell>();
           for ( int x = 0; x < Width; x++ )
           {
-            // Cells come back with TileType None and EntityType None, because only key,
-            // coordinates and room index are stored.
             row.Add( MissionMapDefinitionCell.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion ) );
           }
           rows.Add( row.ToArray() );
@@ -498,6 +496,10 @@ using System.Collections.Generic;
       Buffer.AddItem( Coordinates.X );
       Buffer.AddItem( Coordinates.Y );
       Buffer.AddItem( ModelRoomIndex );
+      Buffer.AddItem( (int)TileType );
+      Buffer.AddItem( (int)EntityType );
+      Buffer.AddItem( ParentTileOffset.X );
+      Buffer.AddItem( ParentTileOffset.Y );
     }
     public static MissionMapDefinitionCell DeserializeFrom( ZenmevelDeserializationBuffer InputBuffer, bool IsLoadingFromNetwork, WorldSerializationVersion DeserializingWorldVersion )
     {
@@ -507,6 +509,9 @@ using System.Collections.Generic;
       int ModelRoomIndex = InputBuffer.ReadInt32();
 
       MissionMapDefinitionCell result = Create( ModelRoomIndex, PrimaryKeyWithinMapDefinition, X, Y );
+      result.TileType = (WorldMapTileType)InputBuffer.ReadInt32();
+      result.EntityType = (GameEntityType)InputBuffer.ReadInt32();
+      result.ParentTileOffset = ZenmevelPoint.Create( InputBuffer.ReadInt32(), InputBuffer.ReadInt32() );
       return result;
     }
   }

@@ -752,13 +752,14 @@ public class SettingsMenu : AbstractZenmevelWindow
     #region HandleKeyboard
 
     /// <summary>
-    /// The cancel key only hides the window. It does not call RevertToStartingVolume, so previewed
-    /// volumes stay live, and it does not reopen the escape menu the way the Cancel button does.
+    /// The cancel key throws away previewed volumes as the Cancel button does, but only hides the
+    /// window: it does not reopen the escape menu the way the Cancel button does.
     /// </summary>
     protected override bool CustomHandleKeyboard( KeyBind Bind )
     {
         if ( Bind == KeyBind.OpenMenuSlashCancel )
         {
+            RevertToStartingVolume();
             Close();
             return true;
         }

@@ -200,6 +200,10 @@ public class SystemModule
     {
         ParentSystem = System;
     }
+    public EntitySystem GetParentSystem()
+    {
+        return ParentSystem;
+    }
 
     public bool GetIsEligibleToGoIn( EntitySystem System )
     {

@@ -227,11 +227,12 @@ public class MissionTests
         WorldMapTile from = exo.GetMutable( false ).CurrentMapTile;
         WorldMapTile to = OpenNeighbor( from );
 
-        // What the host sends after the exo stepped: the recording, in a SendActionReplays ability use.
+        // What the host sends after the exo stepped and laid a mine where it stood: the recording,
+        // in a SendActionReplays ability use.
         ActionReplay move = ActionReplay.Create_MoveSingle( exo, to, 77 );
         Assert.True( move.IsValidToExecute( true ) );
         QueuedAbilityUse use = QueuedAbilityUse.Create( AbilityType.SendActionReplays );
-        use.ActionReplays = new List<ActionReplay> { move };
+        use.ActionReplays = new List<ActionReplay> { move, ActionReplay.Create_ExecuteAbility( exo, from, AbilityType.DeployMine, 78 ) };
         use.Result = AbilityUseResult.CreateNew();
         ZenmevelSerializationBuffer buffer = new ZenmevelSerializationBuffer();
         Game.Instance.IsInAbilityDeserializationOrProcessing = use;
@@ -263,6 +264,7 @@ public class MissionTests
             Game.Instance.ProcessMode = ProcessMode.SinglePlayerOrMultiplayerHost;
         }
         Assert.Equal( to.MapTilePrimaryKeyID, loadedExo.GetMutable( false ).CurrentMapTile.MapTilePrimaryKeyID );
+        Assert.Equal( WorldMapTileType.PlayerMines, World.Instance.FindMapTileByPrimaryKeyID( from.MapTilePrimaryKeyID ).MutableOfficial.TypeData.TileType );
         Assert.Empty( World.Instance.OfficialActionReplaysToPlay );
         System.IO.File.Delete( Configuration.CurrentDirectory + "Save/MissionReplayTest.save" );
     }

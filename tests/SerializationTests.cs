@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 public class SerializationTests
@@ -44,5 +45,28 @@ public class SerializationTests
             Assert.Equal( -0.375f, read.Magnitude );
             Assert.Equal( 7, read.OriginalItemLevelInvestment );
         }
+    }
+
+    [Fact]
+    public void AMissionMapDefinitionWrittenToABufferReadsBackWithItsTilesAndEntities()
+    {
+        Player.StartNewWorld();
+        CityMapNode node = World.Instance.AllCityMapNodes.First( n => n.TypeData.MissionMapType != MissionMapType.None );
+        MissionMapDefinition map = MissionMapTypeData.Lookup[(int)node.TypeData.MissionMapType].GenerateMapDefinition( node, new MersenneTwister( 5 ) );
+        ZenmevelSerializationBuffer buffer = new ZenmevelSerializationBuffer();
+        map.SerializeTo( buffer, true );
+        MissionMapDefinition read = MissionMapDefinition.DeserializeFrom( ZenmevelDeserializationBuffer.Create( buffer.ToString() ), true, Configuration.GetCurrentWorldVersion() );
+        int entities = 0;
+        for ( int y = 0; y < map.GetHeight(); y++ )
+            for ( int x = 0; x < map.GetWidth(); x++ )
+            {
+                MissionMapDefinitionCell cell = map.GetCellAtPoint( x, y ), readCell = read.GetCellAtPoint( x, y );
+                Assert.Equal( cell.TileType, readCell.TileType );
+                Assert.Equal( cell.EntityType, readCell.EntityType );
+                Assert.Equal( cell.ParentTileOffset, readCell.ParentTileOffset );
+                if ( cell.EntityType != GameEntityType.None )
+                    entities++;
+            }
+        Assert.True( entities > 0 );
     }
 }

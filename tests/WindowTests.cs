@@ -48,6 +48,15 @@ public class SettingsTests
             Assert.Equal( !before, GameSettings.LoadFromDisk().AllowMouseMovement );
             Assert.Equal( 14, GameSettings.LoadFromDisk().PlaybackSpeed );
             Assert.True( GameSettings.LoadFromDisk().SuppressOneLineBootstrappingHints );
+
+            // A volume previewed on the audio tab is thrown away by the cancel key, as by Cancel.
+            int music = Game.Instance.GameSettings.MusicVolume;
+            screen = Player.ClickText( Player.Run( "key Escape\nframes 5\nscreen" ), "MainMen_btnSetting", 4, 6, "frames 3\nscreen" );
+            Player.ClickText( Player.ClickText( screen, "AudioSettings", 4, 6, "frames 3\nscreen" ), "MusicVolume", 217 );
+            Assert.NotEqual( music, Game.Instance.GameSettings.MusicVolume );
+            Player.Run( "key Escape\nframes 3" );
+            Assert.False( SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame );
+            Assert.Equal( music, Game.Instance.GameSettings.MusicVolume );
         }
         finally
         {
